@@ -1,0 +1,47 @@
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+using BAInterfaces;
+using Shared = dalraRa.Shared;
+using Reporting = dalraRa.ReportingCoreBase;
+using BusinessObjects = dalraRa.BusinessObjects;
+using ReportTemplates = dalraRa.ReportTemplates;
+using ProcessGP = dalraRa.BusinessObjects.ProcessGP;
+using Common = dalraRa.Common;
+using Geoprocessing = dalraRa.Common.Geoprocessing;
+using DBF = dalraRa.DBF;
+using SDV = dalraRa.SpatialDataView;
+using dalraRa.Def;
+
+namespace dalraRa.ReportingRuntime
+{
+    /// <summary>
+    /// Preview variant: adds the special fields as columns and fills every existing row with
+    /// standard sample values by row index.
+    /// </summary>
+    class SpecialTradeAreaFieldsPreviewCalculator : TradeAreaPreviewCalculator
+    {
+        public override void Execute(Reporting.ReportDataSource reportDataSource)
+        {
+            base.Execute(reportDataSource);
+
+            // The table is expected to exist already, created by the base Execute under the meta
+            // name.
+            Reporting.ReportDataTable outputTable = reportDataSource.Tables[Meta.Name];
+
+            foreach(ReportTemplates.FieldMeta f in this.Meta.Fields)
+            {
+                outputTable.Columns.AddNew(f.Name, Reporting.DataType.Numeric);
+            }
+
+            for(int i = 0; i < outputTable.Rows.Count; i++)
+            {
+                foreach(ReportTemplates.FieldMeta f in this.Meta.Fields)
+                {
+                    string name = f.Name;
+                    outputTable.Rows[i].SetValue(name, GetStandardValue(name, i));
+                }
+            }
+        }
+    }
+}
