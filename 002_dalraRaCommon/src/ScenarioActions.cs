@@ -15,6 +15,7 @@ namespace dalraRa.Common
 	[XmlInclude(typeof(ScenarioCommand))]
 	[XmlInclude(typeof(ScenarioTool))]
 	[XmlInclude(typeof(ScenarioWizard))]
+	[XmlInclude(typeof(ScenarioShortcutComponent))]
 	public abstract class ScenarioAction
 	{}
 
