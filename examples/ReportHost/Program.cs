@@ -1,0 +1,27 @@
+// The start: one command per hosted entry point. Each creates the project's real classes as the
+// hosting application would, calls them with the files named on the command line and prints where
+// it wrote its output.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ReportHost
+{
+	internal static class Program
+	{
+		private static readonly Dictionary<string, Func<string[], int>> Commands = new Dictionary<string, Func<string[], int>>(StringComparer.OrdinalIgnoreCase)
+		{
+		};
+
+		private static int Main(string[] args)
+		{
+			Func<string[], int> command;
+			if (args.Length == 0 || !Commands.TryGetValue(args[0], out command))
+			{
+				Console.Error.WriteLine("usage: ReportHost <" + string.Join("|", Commands.Keys) + "> [arguments]");
+				return 2;
+			}
+			return command(args.Skip(1).ToArray());
+		}
+	}
+}
