@@ -15,6 +15,44 @@ namespace BA9ChartLib
     [ClassInterface(ClassInterfaceType.None)]
     public class BA9ChartCtrlClass : IBA9ChartCtrl, BA9ChartCtrl, _IBA9ChartCtrlEvents_Event
     {
+        // Properties
+        [DispId(1)]
+        public virtual extern bool EnableSelection { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(2)]
+        public virtual extern int SelectedCount { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+        [DispId(3)]
+        public virtual extern int ProfilesCount { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+        [DispId(4)]
+        public virtual extern string ChartFile { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(5)]
+        public virtual extern string ChartText { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(6)]
+        public virtual extern int Profile { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(7)]
+        public virtual extern bool ShowID { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(8)]
+        public virtual extern ChartTypes ChartType { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(9)]
+        public virtual extern bool AntiAliasing { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(19)]
+        public virtual extern LegendPosition LegendPosition { [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(21)]
+        public virtual extern object TargetGroupsColors { [return: MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(22)]
+        public virtual extern object TrendLinesColors { [return: MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(26)]
+        public virtual extern object GamePlanCornersColors { [return: MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        // Events of _IBA9ChartCtrlEvents, wired through _IBA9ChartCtrlEvents_EventProvider
+        public virtual extern event _IBA9ChartCtrlEvents_OnUserSelectEventHandler OnUserSelect;
+        public virtual extern event _IBA9ChartCtrlEvents_OnShowPropertyEventHandler OnShowProperty;
+        public virtual extern event _IBA9ChartCtrlEvents_OnUpdateToolTipEventHandler OnUpdateToolTip;
+        public virtual extern event _IBA9ChartCtrlEvents_OnDragBarsEventHandler OnDragBars;
+        public virtual extern event _IBA9ChartCtrlEvents_OnDragBarsCancelEventHandler OnDragBarsCancel;
+        public virtual extern event _IBA9ChartCtrlEvents_OnProfileChangeEventHandler OnProfileChange;
+        public virtual extern event _IBA9ChartCtrlEvents_OnMouseLeaveChartEventHandler OnMouseLeaveChart;
+        public virtual extern event _IBA9ChartCtrlEvents_OnAxesChangedEventHandler OnAxesChanged;
+
         // Methods
         [MethodImpl(MethodImplOptions.InternalCall), DispId(10)]
         public virtual extern void ResetAxes();

@@ -4,13 +4,39 @@ using System.Runtime.InteropServices;
 namespace BA9ChartLib
 {
     /// <summary>
-    /// This is a dual interface, so callers may bind through the vtable or through IDispatch. The
-    /// vtable path depends on this declaration order, so members must not be reordered, removed or
-    /// inserted in the middle.
+    /// The control's interface is dual, but the vtable slots of its properties are not known, so
+    /// it is bound through IDispatch: every member is called by its DispId, and the declaration
+    /// order does not matter.
     /// </summary>
-    [Guid("5935d307-8ea7-4157-a7c6-4c7e4b01e46c"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable), ComImport]
+    [Guid("5935d307-8ea7-4157-a7c6-4c7e4b01e46c"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), ComImport]
     public interface IBA9ChartCtrl
     {
+        [DispId(1)]
+        bool EnableSelection { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(2)]
+        int SelectedCount { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+        [DispId(3)]
+        int ProfilesCount { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+        [DispId(4)]
+        string ChartFile { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(5)]
+        string ChartText { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(6)]
+        int Profile { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(7)]
+        bool ShowID { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(8)]
+        ChartTypes ChartType { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(9)]
+        bool AntiAliasing { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(19)]
+        LegendPosition LegendPosition { [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(21)]
+        object TargetGroupsColors { [return: MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(22)]
+        object TrendLinesColors { [return: MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        [DispId(26)]
+        object GamePlanCornersColors { [return: MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.Struct)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
         /// <summary>
         /// DispIds must match those on BA9ChartCtrlClass exactly.
         /// </summary>
