@@ -156,8 +156,31 @@ namespace Interop.TerritoryDesign {
       }
 
       public void Dispose() {
-		   Finalize();
+		   Cleanup();
 		   System.GC.SuppressFinalize(this);
 	   }
+
+      ~ITDLevelFieldsEvents_EventProvider() {
+         Cleanup();
+      }
+
+      /// <summary>
+      /// Unadvises every sink still connected and releases the connection point. Errors are
+      /// ignored, because the source may already be gone when this runs from the finalizer.
+      /// </summary>
+      private void Cleanup() {
+         lock (this) {
+            if (m_ConnectionPoint == null)
+               return;
+            try {
+               foreach (ITDLevelFieldsEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                  m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+               Marshal.ReleaseComObject(m_ConnectionPoint);
+            } catch (Exception) {
+            }
+            m_ConnectionPoint = null;
+            m_aEventSinkHelpers = null;
+         }
+      }
    }
 }

@@ -33,7 +33,7 @@ namespace Interop.TerritoryDesign
 			System.Guid g = new System.Guid("C7920813-323E-41C3-880D-C4D7290DE58F");
 			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref g, out pConnectionPoint);
 			// The connection point and the helper list are created together and cleared together;
-			// the add methods rely on both being non-null after Init.
+			// the add accessors rely on both being non-null after Init.
 			m_ConnectionPoint = pConnectionPoint;
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
 		}
@@ -42,607 +42,643 @@ namespace Interop.TerritoryDesign
 		/// Each subscription gets its own sink helper and its own Advise call, so adding the same
 		/// delegate twice yields two connections and two callbacks per event.
 		/// </summary>
-		public void add_GetAlignmentLayerName(ITDEngineEvents_GetAlignmentLayerNameEventHandler value)
+		public event ITDEngineEvents_GetAlignmentLayerNameEventHandler GetAlignmentLayerName
 		{
-            // Locking on this serialises add and remove across all events, since they share one
-            // connection point and one helper list.
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                // Advise must succeed before the helper is stored; if it throws, nothing is added
-                // and the list stays as it was.
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                // The cookie is kept on the helper because Unadvise needs it to detach this one
-                // sink later.
-                sinkHelper.m_dwCookie = cookie;
-                // A helper carries only the delegate for the event it was created for; its other
-                // delegate fields stay null, which the remove methods check before comparing.
-                sinkHelper.m_GetAlignmentLayerNameDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
-		}
-		/// <summary>
-		/// Detaches the first helper whose delegate for this event equals the given one; a delegate
-		/// never added, or null, matches nothing and the call does nothing.
-		/// </summary>
-		public void remove_GetAlignmentLayerName(ITDEngineEvents_GetAlignmentLayerNameEventHandler value)
-		{
-            lock (this)
-            {
-                // A null list means nothing was ever added or the last subscription was already
-                // removed, so there is nothing to detach.
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                // The count is taken before removal; the loop ends by break right after RemoveAt,
-                // so the shifted indices are never visited.
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+			add
+			{
+                // Locking on this serialises add and remove across all events, since they share one
+                // connection point and one helper list.
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    // Delegate equality compares target and method, so a new delegate built over
-                    // the same method and instance still matches.
-                    if ((sinkHelper.m_GetAlignmentLayerNameDelegate != null) && (sinkHelper.m_GetAlignmentLayerNameDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    // Advise must succeed before the helper is stored; if it throws, nothing is added
+                    // and the list stays as it was.
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    // The cookie is kept on the helper because Unadvise needs it to detach this one
+                    // sink later.
+                    sinkHelper.m_dwCookie = cookie;
+                    // A helper carries only the delegate for the event it was created for; its other
+                    // delegate fields stay null, which the remove accessors check before comparing.
+                    sinkHelper.m_GetAlignmentLayerNameDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			// Detaches the first helper whose delegate for this event equals the given one; a delegate
+			// never added, or null, matches nothing and the call does nothing.
+			remove
+			{
+                lock (this)
+                {
+                    // A null list means nothing was ever added or the last subscription was already
+                    // removed, so there is nothing to detach.
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    // The count is taken before removal; the loop ends by break right after RemoveAt,
+                    // so the shifted indices are never visited.
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        // Removed from the list before Unadvise; if Unadvise throws, the helper is
-                        // already gone from the list.
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        // The count was taken before removal, so count <= 1 means this was the
-                        // last helper of any event. Example: with 1 helper left, count is 1 and
-                        // the connection point is released; with 3 it stays.
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        // Delegate equality compares target and method, so a new delegate built over
+                        // the same method and instance still matches.
+                        if ((sinkHelper.m_GetAlignmentLayerNameDelegate != null) && (sinkHelper.m_GetAlignmentLayerNameDelegate.Equals(value)))
                         {
-                            // Releases the runtime callable wrapper for the cached connection
-                            // point so the COM side can go away; the next add runs Init again.
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            // The list is cleared along with the connection point so the null
-                            // checks in add and remove stay consistent.
-                            m_aEventSinkHelpers = null;
+                            // Removed from the list before Unadvise; if Unadvise throws, the helper is
+                            // already gone from the list.
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            // The count was taken before removal, so count <= 1 means this was the
+                            // last helper of any event. Example: with 1 helper left, count is 1 and
+                            // the connection point is released; with 3 it stays.
+                            if (count <= 1)
+                            {
+                                // Releases the runtime callable wrapper for the cached connection
+                                // point so the COM side can go away; the next add runs Init again.
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                // The list is cleared along with the connection point so the null
+                                // checks in add and remove stay consistent.
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
+		}
         /// <summary>
-        /// Same pattern as the other add methods: one Advise and one helper per subscription, with
+        /// Same pattern as the other add accessors: one Advise and one helper per subscription, with
         /// Init on first use.
         /// </summary>
-        public void add_GetImportVarsTableName(ITDEngineEvents_GetImportVarsTableNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_GetImportVarsTableNameDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
-		}
-		/// <summary>
-		/// Same pattern as the other remove methods; releases the connection point when the last
-		/// helper of any event is removed.
-		/// </summary>
-		public void remove_GetImportVarsTableName(ITDEngineEvents_GetImportVarsTableNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_GetImportVarsTableNameEventHandler GetImportVarsTableName
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_GetImportVarsTableNameDelegate != null) && (sinkHelper.m_GetImportVarsTableNameDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_GetImportVarsTableNameDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			// Same pattern as the other remove accessors; releases the connection point when the last
+			// helper of any event is removed.
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_GetImportVarsTableNameDelegate != null) && (sinkHelper.m_GetImportVarsTableNameDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_GetSeedPointsName(ITDEngineEvents_GetSeedPointsNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_GetSeedPointsNameDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_GetSeedPointsName(ITDEngineEvents_GetSeedPointsNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_GetSeedPointsNameEventHandler GetSeedPointsName
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_GetSeedPointsNameDelegate != null) && (sinkHelper.m_GetSeedPointsNameDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_GetSeedPointsNameDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_GetSeedPointsNameDelegate != null) && (sinkHelper.m_GetSeedPointsNameDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_GetBarriersName(ITDEngineEvents_GetBarriersNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_GetBarriersNameDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_GetBarriersName(ITDEngineEvents_GetBarriersNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_GetBarriersNameEventHandler GetBarriersName
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_GetBarriersNameDelegate != null) && (sinkHelper.m_GetBarriersNameDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_GetBarriersNameDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_GetBarriersNameDelegate != null) && (sinkHelper.m_GetBarriersNameDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_GetDatasourceName(ITDEngineEvents_GetDatasourceNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_GetDatasourceNameDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_GetDatasourceName(ITDEngineEvents_GetDatasourceNameEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_GetDatasourceNameEventHandler GetDatasourceName
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_GetDatasourceNameDelegate != null) && (sinkHelper.m_GetDatasourceNameDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_GetDatasourceNameDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_GetDatasourceNameDelegate != null) && (sinkHelper.m_GetDatasourceNameDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_GetTerritoryNetworkIndexPath(ITDEngineEvents_GetTerritoryNetworkIndexPathEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_GetTerritoryNetworkIndexPathDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_GetTerritoryNetworkIndexPath(ITDEngineEvents_GetTerritoryNetworkIndexPathEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_GetTerritoryNetworkIndexPathEventHandler GetTerritoryNetworkIndexPath
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_GetTerritoryNetworkIndexPathDelegate != null) && (sinkHelper.m_GetTerritoryNetworkIndexPathDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_GetTerritoryNetworkIndexPathDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_GetTerritoryNetworkIndexPathDelegate != null) && (sinkHelper.m_GetTerritoryNetworkIndexPathDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
+		}
         /// <summary>
-        /// Same pattern as the other add methods, for the saving event.
+        /// Same pattern as the other add accessors, for the saving event.
         /// </summary>
-        public void add_OnSaving(ITDEngineEvents_OnSavingEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnSavingDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
-		}
-		/// <summary>
-		/// Same pattern as the other remove methods, for the saving event.
-		/// </summary>
-		public void remove_OnSaving(ITDEngineEvents_OnSavingEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnSavingEventHandler OnSaving
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnSavingDelegate != null) && (sinkHelper.m_OnSavingDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnSavingDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			// Same pattern as the other remove accessors, for the saving event.
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnSavingDelegate != null) && (sinkHelper.m_OnSavingDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_OnSaved(ITDEngineEvents_OnSavedEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnSavedDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_OnSaved(ITDEngineEvents_OnSavedEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnSavedEventHandler OnSaved
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnSavedDelegate != null) && (sinkHelper.m_OnSavedDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnSavedDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnSavedDelegate != null) && (sinkHelper.m_OnSavedDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_OnTDLayerContentsChanged(ITDEngineEvents_OnTDLayerContentsChangedEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnTDLayerContentsChangedDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_OnTDLayerContentsChanged(ITDEngineEvents_OnTDLayerContentsChangedEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnTDLayerContentsChangedEventHandler OnTDLayerContentsChanged
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnTDLayerContentsChangedDelegate != null) && (sinkHelper.m_OnTDLayerContentsChangedDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnTDLayerContentsChangedDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnTDLayerContentsChangedDelegate != null) && (sinkHelper.m_OnTDLayerContentsChangedDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_OnShowTDLayerPropertySheet(ITDEngineEvents_OnShowTDLayerPropertySheetEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnShowTDLayerPropertySheetDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_OnShowTDLayerPropertySheet(ITDEngineEvents_OnShowTDLayerPropertySheetEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnShowTDLayerPropertySheetEventHandler OnShowTDLayerPropertySheet
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnShowTDLayerPropertySheetDelegate != null) && (sinkHelper.m_OnShowTDLayerPropertySheetDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnShowTDLayerPropertySheetDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnShowTDLayerPropertySheetDelegate != null) && (sinkHelper.m_OnShowTDLayerPropertySheetDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_OnShowTDLevelPropertySheet(ITDEngineEvents_OnShowTDLevelPropertySheetEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnShowTDLevelPropertySheetDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_OnShowTDLevelPropertySheet(ITDEngineEvents_OnShowTDLevelPropertySheetEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnShowTDLevelPropertySheetEventHandler OnShowTDLevelPropertySheet
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnShowTDLevelPropertySheetDelegate != null) && (sinkHelper.m_OnShowTDLevelPropertySheetDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnShowTDLevelPropertySheetDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnShowTDLevelPropertySheetDelegate != null) && (sinkHelper.m_OnShowTDLevelPropertySheetDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_OnGetLevelToolTipText(ITDEngineEvents_OnGetLevelToolTipTextEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnGetLevelToolTipTextDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_OnGetLevelToolTipText(ITDEngineEvents_OnGetLevelToolTipTextEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnGetLevelToolTipTextEventHandler OnGetLevelToolTipText
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnGetLevelToolTipTextDelegate != null) && (sinkHelper.m_OnGetLevelToolTipTextDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnGetLevelToolTipTextDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnGetLevelToolTipTextDelegate != null) && (sinkHelper.m_OnGetLevelToolTipTextDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_OnBuildTerritoryIndexRequest(ITDEngineEvents_OnBuildTerritoryIndexRequestEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnBuildTerritoryIndexRequestDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_OnBuildTerritoryIndexRequest(ITDEngineEvents_OnBuildTerritoryIndexRequestEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnBuildTerritoryIndexRequestEventHandler OnBuildTerritoryIndexRequest
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnBuildTerritoryIndexRequestDelegate != null) && (sinkHelper.m_OnBuildTerritoryIndexRequestDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnBuildTerritoryIndexRequestDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnBuildTerritoryIndexRequestDelegate != null) && (sinkHelper.m_OnBuildTerritoryIndexRequestDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
-        public void add_OnImportChargeableData(ITDEngineEvents_OnImportChargeableDataEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_ConnectionPoint == null)
-                    Init();
-                int cookie = 0;
-                ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
-                m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
-                sinkHelper.m_OnImportChargeableDataDelegate = value;
-                m_aEventSinkHelpers.Add(sinkHelper);
-            }
 		}
-		public void remove_OnImportChargeableData(ITDEngineEvents_OnImportChargeableDataEventHandler value)
-		{
-            lock (this)
-            {
-                if (m_aEventSinkHelpers == null)
-                    return;
-
-                int count = m_aEventSinkHelpers.Count;
-                for (int i = 0; i < count; i++)
+        public event ITDEngineEvents_OnImportChargeableDataEventHandler OnImportChargeableData
+        {
+            add
+			{
+                lock (this)
                 {
-                    ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
-                    if ((sinkHelper.m_OnImportChargeableDataDelegate != null) && (sinkHelper.m_OnImportChargeableDataDelegate.Equals(value)))
+                    if (m_ConnectionPoint == null)
+                        Init();
+                    int cookie = 0;
+                    ITDEngineEvents_SinkHelper sinkHelper = new ITDEngineEvents_SinkHelper();
+                    m_ConnectionPoint.Advise(sinkHelper, out cookie);
+                    sinkHelper.m_dwCookie = cookie;
+                    sinkHelper.m_OnImportChargeableDataDelegate = value;
+                    m_aEventSinkHelpers.Add(sinkHelper);
+                }
+			}
+			remove
+			{
+                lock (this)
+                {
+                    if (m_aEventSinkHelpers == null)
+                        return;
+
+                    int count = m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        m_aEventSinkHelpers.RemoveAt(i);
-                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-                        if (count <= 1)
+                        ITDEngineEvents_SinkHelper sinkHelper = (ITDEngineEvents_SinkHelper)m_aEventSinkHelpers[i];
+                        if ((sinkHelper.m_OnImportChargeableDataDelegate != null) && (sinkHelper.m_OnImportChargeableDataDelegate.Equals(value)))
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
+                            m_aEventSinkHelpers.RemoveAt(i);
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                            if (count <= 1)
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
-        }
+		}
 		/// <summary>
 		/// Holds the container only through a weak, short reference, so this provider does not keep
 		/// the COM object alive; Init dereferences Target, which is null once the container has
@@ -654,13 +690,42 @@ namespace Interop.TerritoryDesign
 		}
 
 		/// <summary>
-		/// Runs the finalizer logic directly, then suppresses finalization so that cleanup does not
-		/// run a second time during collection.
+		/// Runs the cleanup of the finalizer directly, then suppresses finalization so that cleanup
+		/// does not run a second time during collection.
 		/// </summary>
 		public void Dispose()
 		{
-			Finalize();
+			Cleanup();
 			System.GC.SuppressFinalize(this);
+		}
+
+		~ITDEngineEvents_EventProvider()
+		{
+			Cleanup();
+		}
+
+		/// <summary>
+		/// Unadvises every sink still connected and releases the connection point. Errors are
+		/// ignored, because the source may already be gone when this runs from the finalizer.
+		/// </summary>
+		private void Cleanup()
+		{
+			lock (this)
+			{
+				if (m_ConnectionPoint == null)
+					return;
+				try
+				{
+					foreach (ITDEngineEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+				}
+				catch (System.Exception)
+				{
+				}
+				m_ConnectionPoint = null;
+				m_aEventSinkHelpers = null;
+			}
 		}
 	}
 

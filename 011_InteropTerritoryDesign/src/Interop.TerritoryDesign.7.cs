@@ -158,7 +158,7 @@ namespace Interop.TerritoryDesign
   [ClassInterface(ClassInterfaceType.None)]
   [ComSourceInterfaces("Interop.TerritoryDesign.ITDEngineEvents\0\0")]
   [TypeLibType(TypeLibTypeFlags.FCanCreate)]
-  public class TDEngineContextClass : ESRI.ArcGIS.Display.IConnectionPointContainer, TDEngineContext, ITDEngineEvents_Event, ITDEngineContext, ITDEngineContextState
+  public class TDEngineContextClass : ESRI.ArcGIS.Display.IConnectionPointContainer, TDEngineContext, ITDEngineContext, ITDEngineContextState
   {
     
     [MethodImpl(MethodImplOptions.InternalCall)]

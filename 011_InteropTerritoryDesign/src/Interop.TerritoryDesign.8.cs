@@ -22,6 +22,19 @@ namespace Interop.TerritoryDesign
 	[ComImport]
 	public class TDLayerExtensionClass : TDLayerExtension, ITDLayer, ITDEditTerritoriesEvents_Event, ITDLayerExtension, ITDLayerAppearance, ITDDataAccess, IMetadata, IDataLayer, ILayerPropertySheet, IConnectionPointContainer, IPersist, IPersistStream, ISupportErrorInfo, ITDInternal, ITDLevelFieldsEvents_Event, ILayerEvents_Event
 	{
+		public virtual extern event ITDEditTerritoriesEvents_LevelAddedEventHandler LevelAdded;
+		public virtual extern event ITDEditTerritoriesEvents_LevelNameChangedEventHandler LevelNameChanged;
+		public virtual extern event ITDEditTerritoriesEvents_LevelRemovedEventHandler LevelRemoved;
+		public virtual extern event ITDEditTerritoriesEvents_TerritoriesAddedEventHandler TerritoriesAdded;
+		public virtual extern event ITDEditTerritoriesEvents_TerritoriesDeletedEventHandler TerritoriesDeleted;
+		public virtual extern event ITDEditTerritoriesEvents_TerritoryNamesChangedEventHandler TerritoryNamesChanged;
+		public virtual extern event ITDEditTerritoriesEvents_TerritoriesContentChangedEventHandler TerritoriesContentChanged;
+		public virtual extern event ITDEditTerritoriesEvents_AlignmentFeaturesAssignedEventHandler AlignmentFeaturesAssigned;
+		public virtual extern event ITDEditTerritoriesEvents_AlignmentFeaturesRemovedEventHandler AlignmentFeaturesRemoved;
+		public virtual extern event ITDLevelFieldsEvents_FieldAddedEventHandler FieldAdded;
+		public virtual extern event ITDLevelFieldsEvents_FieldRemovedEventHandler FieldRemoved;
+		public virtual extern event ILayerEvents_VisibilityChangedEventHandler VisibilityChanged;
+
 		/// <summary>
 		/// Relation defaults to esriTDContainCentroid when omitted, and Extent and Tracker may be
 		/// left out because they are marked Optional.
@@ -87,29 +100,31 @@ namespace Interop.TerritoryDesign
 		public virtual extern double[] CalcDistance([In][ComAliasName("esriSystem.WKSPoint")] WKSPoint PointFrom, [In] int Level, [In][MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)] ref int[] FIDs, [In] bool IgnoreSolver, [In][Optional][MarshalAs(UnmanagedType.Interface)] ITrackCancel Tracker);
 
 		/// <summary>
-		/// The get_ and set_ pairs marked SpecialName are the accessor methods behind the COM
-		/// properties Metadata, DataSourceName and RelativeBase.
+		/// Metadata, DataSourceName and RelativeBase are the COM properties of IMetadata and
+		/// IDataLayer.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		[SpecialName]
-		[return: MarshalAs(UnmanagedType.Interface)]
-		public virtual extern IPropertySet get_Metadata();
-
-		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		[SpecialName]
-		public virtual extern void set_Metadata([In][MarshalAs(UnmanagedType.Interface)] IPropertySet PropertySet);
+		public virtual extern IPropertySet Metadata
+		{
+			[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+			[param: In][param: MarshalAs(UnmanagedType.Interface)]
+			set;
+		}
 
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		public virtual extern void Synchronize([In] esriMetadataSyncAction action, [In] int interval);
 
-		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		[SpecialName]
-		[return: MarshalAs(UnmanagedType.Interface)]
-		public virtual extern IName get_DataSourceName();
-
-		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		[SpecialName]
-		public virtual extern void set_DataSourceName([In][MarshalAs(UnmanagedType.Interface)] IName Name);
+		public virtual extern IName DataSourceName
+		{
+			[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+			[return: MarshalAs(UnmanagedType.Interface)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+			[param: In][param: MarshalAs(UnmanagedType.Interface)]
+			set;
+		}
 
 		/// <summary>
 		/// DataSourceSupported is a parameterized property getter, so it is exposed as a method
@@ -122,14 +137,15 @@ namespace Interop.TerritoryDesign
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		public virtual extern bool Connect([In][MarshalAs(UnmanagedType.Interface)] IName pOptRepairName);
 
-		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		[SpecialName]
-		[return: MarshalAs(UnmanagedType.BStr)]
-		public virtual extern string get_RelativeBase();
-
-		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		[SpecialName]
-		public virtual extern void set_RelativeBase([In][MarshalAs(UnmanagedType.BStr)] string basePath);
+		public virtual extern string RelativeBase
+		{
+			[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+			[param: In][param: MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
 
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		public virtual extern bool ShowPropertySheet();

@@ -17,63 +17,65 @@ namespace Interop.TerritoryDesign
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
-        public void add_VisibilityChanged(ILayerEvents_VisibilityChangedEventHandler handler)
+        public event ILayerEvents_VisibilityChangedEventHandler VisibilityChanged
         {
-            ILayerEvents_SinkHelper typedSinkHelper;
-
-            // Add and remove share this lock, so the list, the connection point and the cookies
-            // change together.
-            lock (this)
+            add
             {
-                // The connection point is found lazily on the first add, and again after the last
-                // handler has been removed.
-                if (m_ConnectionPoint == null)
-                {
-                    Init();
-                }
-                typedSinkHelper = new ILayerEvents_SinkHelper();
-                int cookie = 0;
-                // Each handler gets its own sink and its own Advise call, so the engine calls back
-                // once per registered handler.
-                m_ConnectionPoint.Advise(typedSinkHelper, out cookie);
-                typedSinkHelper.m_dwCookie = cookie;
-                typedSinkHelper.m_VisibilityChangedDelegate = handler;
-                m_aEventSinkHelpers.Add(typedSinkHelper);
-            }
-        }
+                ILayerEvents_SinkHelper typedSinkHelper;
 
-        public void remove_VisibilityChanged(ILayerEvents_VisibilityChangedEventHandler handler)
-        {
-            int index, count;
-            ILayerEvents_SinkHelper eventSinkHelper;
-
-            lock (this)
-            {
-                // The list is null before the first add and after the last remove, so removing
-                // then does nothing.
-                if (m_aEventSinkHelpers != null)
+                // Add and remove share this lock, so the list, the connection point and the cookies
+                // change together.
+                lock (this)
                 {
-                    count = m_aEventSinkHelpers.Count;
-                    for (index = 0; index < count; index++)
+                    // The connection point is found lazily on the first add, and again after the last
+                    // handler has been removed.
+                    if (m_ConnectionPoint == null)
                     {
-                        eventSinkHelper = (ILayerEvents_SinkHelper)m_aEventSinkHelpers[index];
-                        // Only the first sink whose delegate equals the handler is removed, so a
-                        // handler added twice must be removed twice.
-                        if ((eventSinkHelper.m_VisibilityChangedDelegate != null) && (eventSinkHelper.m_VisibilityChangedDelegate.Equals(handler) == true))
+                        Init();
+                    }
+                    typedSinkHelper = new ILayerEvents_SinkHelper();
+                    int cookie = 0;
+                    // Each handler gets its own sink and its own Advise call, so the engine calls back
+                    // once per registered handler.
+                    m_ConnectionPoint.Advise(typedSinkHelper, out cookie);
+                    typedSinkHelper.m_dwCookie = cookie;
+                    typedSinkHelper.m_VisibilityChangedDelegate = value;
+                    m_aEventSinkHelpers.Add(typedSinkHelper);
+                }
+            }
+            remove
+            {
+                int index, count;
+                ILayerEvents_SinkHelper eventSinkHelper;
+
+                lock (this)
+                {
+                    // The list is null before the first add and after the last remove, so removing
+                    // then does nothing.
+                    if (m_aEventSinkHelpers != null)
+                    {
+                        count = m_aEventSinkHelpers.Count;
+                        for (index = 0; index < count; index++)
                         {
-                            m_aEventSinkHelpers.RemoveAt(index);
-                            // Unadvise uses the cookie stored at add time; the entry leaves the
-                            // list first, so it is gone from the list even if Unadvise throws.
-                            m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
-                            // When this was the last sink, the connection point is released and
-                            // the list nulled, so the next add re-runs Init and finds the
-                            // connection point again.
-                            if (count != 1)
+                            eventSinkHelper = (ILayerEvents_SinkHelper)m_aEventSinkHelpers[index];
+                            // Only the first sink whose delegate equals the handler is removed, so a
+                            // handler added twice must be removed twice.
+                            if ((eventSinkHelper.m_VisibilityChangedDelegate != null) && (eventSinkHelper.m_VisibilityChangedDelegate.Equals(value) == true))
+                            {
+                                m_aEventSinkHelpers.RemoveAt(index);
+                                // Unadvise uses the cookie stored at add time; the entry leaves the
+                                // list first, so it is gone from the list even if Unadvise throws.
+                                m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
+                                // When this was the last sink, the connection point is released and
+                                // the list nulled, so the next add re-runs Init and finds the
+                                // connection point again.
+                                if (count != 1)
+                                    break;
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                                m_ConnectionPoint = null;
+                                m_aEventSinkHelpers = null;
                                 break;
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-                            m_ConnectionPoint = null;
-                            m_aEventSinkHelpers = null;
-                            break;
+                            }
                         }
                     }
                 }
@@ -89,10 +91,39 @@ namespace Interop.TerritoryDesign
 
         public void Dispose()
         {
-            // Runs the finalizer logic at once, and SuppressFinalize stops it from running a
-            // second time on collection.
-            Finalize();
+            // Runs the cleanup of the finalizer at once, and SuppressFinalize stops it from running
+            // a second time on collection.
+            Cleanup();
             System.GC.SuppressFinalize(this);
+        }
+
+        ~ILayerEvents_EventProvider()
+        {
+            Cleanup();
+        }
+
+        /// <summary>
+        /// Unadvises every sink still connected and releases the connection point. Errors are
+        /// ignored, because the source may already be gone when this runs from the finalizer.
+        /// </summary>
+        private void Cleanup()
+        {
+            lock (this)
+            {
+                if (m_ConnectionPoint == null)
+                    return;
+                try
+                {
+                    foreach (ILayerEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                }
+                catch (System.Exception)
+                {
+                }
+                m_ConnectionPoint = null;
+                m_aEventSinkHelpers = null;
+            }
         }
     }
 

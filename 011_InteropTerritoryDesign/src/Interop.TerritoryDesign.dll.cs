@@ -154,11 +154,15 @@ namespace Interop.TerritoryDesign
         /// NameString is marshalled as a BSTR; a null string crosses as a null BSTR, and how the
         /// COM side treats it is up to that side.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        public virtual extern void set_NameString([In()] [MarshalAs(UnmanagedType.BStr)] string NameString);
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        public virtual extern string get_NameString();
+        public virtual extern string NameString
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: In()] [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
         /// <summary>
         /// Returns the opened object as a bare IUnknown; callers must cast to the interface they
         /// expect, and an invalid NameString surfaces as a COMException.

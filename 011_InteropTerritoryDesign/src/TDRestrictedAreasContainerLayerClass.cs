@@ -22,6 +22,12 @@ namespace Interop.TerritoryDesign
     public class TDRestrictedAreasContainerLayerClass : TDRestrictedAreasContainerLayer, IPersist, IPersistStream, ICompositeLayer, IDisplayAdmin, IDisplayAdmin2, IGeoDataset, IGroupLayer, IIdentify, IIdentify2, ILayer, ILayer2, ILayerDrawingProperties, ILayerEffects, ILayerExtensions, ILayerGeneralProperties, ILayerInfo, ILayerMasking, ILayerPosition, ILayerSymbologyExtents, ILevelMasking, IMapLevel, IPublishLayer, ISymbolLevels
     {
         /// <summary>
+        /// ITDRestrictedAreasContainerLayer, the default interface of this coclass.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern void SetupDefaultProperties();
+
+        /// <summary>
         /// Provides access to the CLSID.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -63,24 +69,7 @@ namespace Interop.TerritoryDesign
         /// Count and get_Layer form the ICompositeLayer view of the children. Valid indexes run
         /// from 0 to Count - 1, and out-of-range values surface as COM errors raised as exceptions.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern int get_Count();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern ESRI.ArcGIS.Carto.ILayer get_Layer([In()] int Index);
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_UsesFilter();
-
-        /// <summary>
-        /// IDisplayAdmin and IDisplayAdmin2 both declare UsesFilter. This explicit property fills
-        /// the IDisplayAdmin2 slot, and the public get_UsesFilter fills the other.
-        /// </summary>
-        extern bool ESRI.ArcGIS.Display.IDisplayAdmin2.UsesFilter
+        public virtual extern int Count
         {
             [MethodImpl(MethodImplOptions.InternalCall)]
             get;
@@ -88,75 +77,117 @@ namespace Interop.TerritoryDesign
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         [SpecialName]
-        public virtual extern bool get_RequiresBanding();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_DoesBlending();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
         [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern ESRI.ArcGIS.Geometry.ISpatialReference get_SpatialReference();
+        public virtual extern ESRI.ArcGIS.Carto.ILayer get_Layer([In()] int Index);
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern ESRI.ArcGIS.Geometry.IEnvelope get_Extent();
+        public virtual extern bool UsesFilter
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
-        /// Methods marked SpecialName with get_ or set_ prefixes are property accessors of the
-        /// implemented interfaces. Renaming them breaks the mapping to the interface properties.
+        /// IDisplayAdmin and IDisplayAdmin2 both declare UsesFilter. This explicit property fills
+        /// the IDisplayAdmin2 slot, and the public UsesFilter fills the other.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        public virtual extern string get_Name();
+        extern bool ESRI.ArcGIS.Display.IDisplayAdmin2.UsesFilter
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Name([In(), MarshalAs(UnmanagedType.BStr)] string Name);
+        public virtual extern bool RequiresBanding
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_Valid();
+        public virtual extern bool DoesBlending
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern ESRI.ArcGIS.Geometry.IEnvelope get_AreaOfInterest();
+        public virtual extern ESRI.ArcGIS.Geometry.ISpatialReference SpatialReference
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+            // The setter serves the write-only SpatialReference of ILayer; the getter belongs to
+            // IGeoDataset.
+            [param: In(), MarshalAs(UnmanagedType.Interface)]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern double get_MinimumScale();
+        public virtual extern ESRI.ArcGIS.Geometry.IEnvelope Extent
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_MinimumScale([In()] double MinScale);
+        public virtual extern string Name
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [param: In(), MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern double get_MaximumScale();
+        public virtual extern bool Valid
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_MaximumScale([In()] double MaxScale);
+        public virtual extern ESRI.ArcGIS.Geometry.IEnvelope AreaOfInterest
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+            [param: In(), MarshalAs(UnmanagedType.Interface)]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_Visible();
+        public virtual extern double MinimumScale
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Visible([In()] bool Visible);
+        public virtual extern double MaximumScale
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_ShowTips();
+        public virtual extern bool Visible
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_ShowTips([In()] bool Show);
+        public virtual extern bool ShowTips
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
         /// <summary>
         /// x, y and Tolerance are in the units of the display the layer is drawn in. The BSTR
@@ -167,28 +198,23 @@ namespace Interop.TerritoryDesign
         [return: MarshalAs(UnmanagedType.BStr)]
         public virtual extern string get_TipText([In()] double x, [In()] double y, [In()] double Tolerance);
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_Cached();
+        public virtual extern bool Cached
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Cached([In()] bool Cached);
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern int get_SupportedDrawPhases();
-
-        /// <summary>
-        /// The spatial reference property is write-only on ILayer here; reads go through
-        /// get_SpatialReference, which belongs to IGeoDataset.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_SpatialReference([In(), MarshalAs(UnmanagedType.Interface)] ESRI.ArcGIS.Geometry.ISpatialReference p0);
+        public virtual extern int SupportedDrawPhases
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
-        /// The draw phase must be one of those reported by get_SupportedDrawPhases. TrackCancel may
+        /// The draw phase must be one of those reported by SupportedDrawPhases. TrackCancel may
         /// let the caller stop a long draw.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -207,13 +233,14 @@ namespace Interop.TerritoryDesign
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void Clear();
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_Expanded();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Expanded([In()] bool Expanded);
+        public virtual extern bool Expanded
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
         /// <summary>
         /// The single-argument Identify belongs to IIdentify and the overload with a cancel tracker
@@ -231,9 +258,12 @@ namespace Interop.TerritoryDesign
         /// Scale is write-only on IIdentify2. It sets the scale that the following Identify calls
         /// use.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Scale([In()] double p0);
+        public virtual extern double Scale
+        {
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
         /// <summary>
         /// ILayer and ILayer2 declare the same members. These explicit implementations bind each
@@ -422,87 +452,98 @@ namespace Interop.TerritoryDesign
 
         /// <summary>
         /// This is true when the native layer does not allow its scale range to be edited. Check it
-        /// before calling set_MinimumScale or set_MaximumScale.
+        /// before setting MinimumScale or MaximumScale.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_ScaleRangeReadOnly();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_AreaOfInterest([In(), MarshalAs(UnmanagedType.Interface)] ESRI.ArcGIS.Geometry.IEnvelope aoi);
+        public virtual extern bool ScaleRangeReadOnly
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
         /// The drawing-properties dirty flag is separate from the persistence dirty state reported
         /// through IsDirty.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_DrawingPropsDirty();
+        public virtual extern bool DrawingPropsDirty
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_DrawingPropsDirty([In()] bool Dirty);
+        public virtual extern bool SupportsTransparency
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_SupportsTransparency();
+        public virtual extern bool SupportsContrastChange
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_SupportsContrastChange();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_SupportsBrightnessChange();
+        public virtual extern bool SupportsBrightnessChange
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
         /// SupportsInteractive has a public setter, unlike the other Supports properties, which are
         /// read-only.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_SupportsInteractive([In()] bool supported);
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_SupportsInteractive();
+        public virtual extern bool SupportsInteractive
+        {
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
         /// Transparency, Contrast and Brightness are exchanged as 16-bit values. Only use them when
         /// the matching Supports property returns true.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern short get_Transparency();
+        public virtual extern short Transparency
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Transparency([In()] short alpha);
+        public virtual extern short Contrast
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern short get_Contrast();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Contrast([In()] short ContrastValue);
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern short get_Brightness();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_Brightness([In()] short BrightnessValue);
+        public virtual extern short Brightness
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
         /// <summary>
         /// Extensions are addressed by index from 0 to ExtensionCount - 1. RemoveExtension shifts
         /// the indexes of later entries.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern int get_ExtensionCount();
+        public virtual extern int ExtensionCount
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
         /// Extensions are exchanged as raw IUnknown. Callers must cast the result to the interface
@@ -523,54 +564,68 @@ namespace Interop.TerritoryDesign
         /// These return the scale range in effect before the current one, as kept by the native
         /// side.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern double get_LastMinimumScale();
+        public virtual extern double LastMinimumScale
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern double get_LastMaximumScale();
+        public virtual extern double LastMaximumScale
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        public virtual extern string get_LayerDescription();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_LayerDescription([In(), MarshalAs(UnmanagedType.BStr)] string Text);
+        public virtual extern string LayerDescription
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [param: In(), MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
         /// <summary>
         /// The image getters return OLE_HANDLE values marshaled as int. They are native handles,
         /// not managed objects, and their lifetime belongs to the native side.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: ComAliasName("esriSystem.OLE_HANDLE")]
-        public virtual extern int get_SmallImage();
+        public virtual extern int SmallImage
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: ComAliasName("esriSystem.OLE_HANDLE")]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: ComAliasName("esriSystem.OLE_HANDLE")]
-        public virtual extern int get_SmallSelectedImage();
+        public virtual extern int SmallSelectedImage
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: ComAliasName("esriSystem.OLE_HANDLE")]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: ComAliasName("esriSystem.OLE_HANDLE")]
-        public virtual extern int get_LargeImage();
+        public virtual extern int LargeImage
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: ComAliasName("esriSystem.OLE_HANDLE")]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: ComAliasName("esriSystem.OLE_HANDLE")]
-        public virtual extern int get_LargeSelectedImage();
+        public virtual extern int LargeSelectedImage
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: ComAliasName("esriSystem.OLE_HANDLE")]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_UseMasking([In()] bool flag);
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_UseMasking();
+        public virtual extern bool UseMasking
+        {
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
         /// MaskingLayers is an indexed property keyed by the masked layer: the set given applies to
@@ -588,18 +643,21 @@ namespace Interop.TerritoryDesign
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void ClearMasking([In(), MarshalAs(UnmanagedType.Interface)] ESRI.ArcGIS.Carto.ILayer Layer);
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: MarshalAs(UnmanagedType.Interface)]
-        public virtual extern ESRI.ArcGIS.esriSystem.ISet get_MaskedLayers();
+        public virtual extern ESRI.ArcGIS.esriSystem.ISet MaskedLayers
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern double get_LayerWeight();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_LayerWeight([In()] double LayerWeight);
+        public virtual extern double LayerWeight
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void ExpandRegionForSymbols([In(), MarshalAs(UnmanagedType.Interface)] ESRI.ArcGIS.Display.IDisplay pDisplay, [In(), MarshalAs(UnmanagedType.Interface)] ESRI.ArcGIS.Geometry.IGeometry pRegion);
@@ -621,26 +679,33 @@ namespace Interop.TerritoryDesign
         /// IMapLevel and ISymbolLevels settings affect the order in which the native side draws
         /// symbols.
         /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern int get_MapLevel();
+        public virtual extern int MapLevel
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_MapLevel([In()] int MapLevel);
+        public virtual extern bool SupportsPublishing
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_SupportsPublishing();
+        public virtual extern string PublishingDescription
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        public virtual extern string get_PublishingDescription();
-
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_DataValid();
+        public virtual extern bool DataValid
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
 
         /// <summary>
         /// bsPadding is passed through to the native side along with the request for a description
@@ -652,18 +717,20 @@ namespace Interop.TerritoryDesign
         public virtual extern string get_DataDetails([In(), MarshalAs(UnmanagedType.BStr)] string bsPadding);
 
         /// <summary>
-        /// Call this once get_SupportsPublishing and get_DataValid report true. Publishing
+        /// Call this once SupportsPublishing and DataValid report true. Publishing
         /// operations depend on the state this call prepares.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void PrepareForPublishing();
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern bool get_UseSymbolLevels();
+        public virtual extern bool UseSymbolLevels
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+            [param: In()]
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            set;
+        }
 
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        [SpecialName]
-        public virtual extern void set_UseSymbolLevels([In()] bool UseSymbolLevels);
     }
 }

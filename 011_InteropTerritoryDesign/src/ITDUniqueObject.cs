@@ -1,0 +1,11 @@
+namespace Interop.TerritoryDesign
+{
+    /// <summary>
+    /// Interface of the engine's layer objects. The code uses it only as a type or in the
+    /// interface list of a coclass that declares no members for it, so neither its members nor its
+    /// IID are known here.
+    /// </summary>
+    public interface ITDUniqueObject
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Interop.TerritoryDesign
+{
+    /// <summary>
+    /// Coclass interface of TDCreateTerritoriesDBParametersClass, over its default interface
+    /// IClone. The code gives no IID for that interface, so this one has none either.
+    /// </summary>
+    public interface TDCreateTerritoriesDBParameters : ESRI.ArcGIS.esriSystem.IClone
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Interop.TerritoryDesign
+{
+    /// <summary>
+    /// Coclass interface of TDUniqueFeatureLayerClass, over its default interface ITDUniqueObject.
+    /// The code gives no IID for that interface, so this one has none either.
+    /// </summary>
+    public interface TDUniqueFeatureLayer : ITDUniqueObject
+    {
+    }
+}
