@@ -13,7 +13,6 @@ using ESRI.ArcGIS.DataSourcesGDB;
 using BADatasetsManagerLib;
 
 using BACommonInterfacesLib;
-using BACommon;
 using dalraRa.Common;
 using BABusinessObjectsLib;
 

@@ -11,6 +11,7 @@ namespace ReportHost
 	{
 		private static readonly Dictionary<string, Func<string[], int>> Commands = new Dictionary<string, Func<string[], int>>(StringComparer.OrdinalIgnoreCase)
 		{
+			{ "query", QueryCommand.Run },
 		};
 
 		private static int Main(string[] args)

@@ -1,0 +1,8 @@
+// Stand-in for the product's native dataset-manager library (stubs/BALibraries, see README).
+namespace BADatasetsManagerLib
+{
+	public interface IDataQueryOptions
+	{
+		bool AskForCD { get; set; }
+	}
+}

@@ -1,0 +1,42 @@
+// Stand-in for the host GIS framework's shapefile feature class (stubs/ESRI.ArcGIS, see README): the
+// fields are FID, Shape and the dBase columns; a search reads the .shp and .dbf files with
+// NetTopologySuite.IO.Esri.Shapefile.
+using System.Collections.Generic;
+using ESRI.ArcGIS.Geodatabase;
+using NetTopologySuite.IO.Esri;
+using NetTopologySuite.IO.Esri.Dbf.Fields;
+
+namespace ESRI.ArcGIS.DataSourcesFile
+{
+	internal class ShapefileFeatureClass : DbfTable, IFeatureClass
+	{
+		internal ShapefileFeatureClass(ShapefileWorkspace workspace, string path)
+			: base(workspace, path)
+		{
+		}
+
+		public IFeatureCursor Search(IQueryFilter filter, bool Recycling)
+		{
+			return new FileCursor(ReadRows().GetEnumerator());
+		}
+
+		protected override string[] LeadingFields { get { return new[] { "FID", "Shape" }; } }
+
+		protected override IEnumerable<IRow> ReadRows()
+		{
+			using (var reader = Shapefile.OpenRead(m_path))
+			{
+				int oid = 0;
+				bool deleted;
+				while (reader.Read(out deleted))
+				{
+					var values = new List<object> { oid++, reader.Geometry };
+					foreach (DbfField column in reader.Fields)
+						values.Add(column.Value);
+					if (!deleted)
+						yield return new FileFeature(values.ToArray());
+				}
+			}
+		}
+	}
+}

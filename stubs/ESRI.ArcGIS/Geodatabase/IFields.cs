@@ -1,0 +1,9 @@
+// Stand-in for the host GIS framework's field collection interface (stubs/ESRI.ArcGIS, see README).
+namespace ESRI.ArcGIS.Geodatabase
+{
+	public interface IFields
+	{
+		int FieldCount { get; }
+		IField get_Field(int Index);
+	}
+}
