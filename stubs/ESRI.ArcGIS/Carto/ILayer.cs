@@ -5,6 +5,7 @@ using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Carto
 {
+	/// <summary>A layer of a map.</summary>
 	public interface ILayer
 	{
 		string Name { get; set; }

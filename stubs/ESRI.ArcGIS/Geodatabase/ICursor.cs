@@ -3,5 +3,7 @@ namespace ESRI.ArcGIS.Geodatabase
 {
 	public interface ICursor
 	{
+		/// <summary>The next row, or null after the last.</summary>
+		IRow NextRow();
 	}
 }

@@ -3,5 +3,8 @@ namespace ESRI.ArcGIS.Geodatabase
 {
 	public interface ITable
 	{
+		IFields Fields { get; }
+		/// <summary>A cursor over the rows; a null filter gives every row.</summary>
+		ICursor Search(IQueryFilter QueryFilter, bool Recycling);
 	}
 }
