@@ -4,12 +4,11 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Xml;
 using Color = System.Drawing.Color;
 using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
-using Orientation = System.Windows.Controls.Orientation;
+using Orientation = dalraRa.ReportingCoreBase.Orientation;
 
 namespace dalraRa.ReportingCoreBase {
 	public class HTMLextReader : HtmlExt {
