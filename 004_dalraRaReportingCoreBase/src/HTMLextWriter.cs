@@ -935,13 +935,13 @@ public class HTMLextWriter : HtmlExt
         writeTwipsAttribute("scaleX", fieldObject, FloatingElement.WidthProperty);
         writeTwipsAttribute("scaleY", fieldObject, FloatingElement.HeightProperty);
 
+        writeTrigger(fieldObject.Trigger);
+
         var script = fieldObject.Script;
         if (script != null)
         {
             output.WriteElementString("script", script);
         }
-
-        writeTrigger(fieldObject.Trigger);
 
         output.WriteEndElement();
     }

@@ -9,7 +9,28 @@ namespace dalraRa.ReportingCoreBase
 	{
 		internal List<TableCell> Cells = new List<TableCell>();
 
-		public int Height { get; set; }
+		private int height;
+
+		/// <summary>
+		/// A row is at least as tall as the subtables its cells hold.
+		/// </summary>
+		public int Height
+		{
+			get
+			{
+				int result = height;
+				foreach (var cell in Cells)
+				{
+					var subtable = cell.Content as SubtableObject;
+					if (subtable != null && subtable.Subtable != null && cell.RowSpan == 1)
+					{
+						result = System.Math.Max(result, subtable.Subtable.Height);
+					}
+				}
+				return result;
+			}
+			set { height = value; }
+		}
 
 		public bool IsSuppressed { get; set; }
 

@@ -63,10 +63,15 @@ namespace dalraRa.ReportingCoreBase
 		public abstract void WriteXml(XmlWriter writer);
 
 		/// <summary>
-		/// Adds the case of the key; a key the trigger cannot evaluate throws FormatException.
+		/// Adds the case of the key; a key the trigger cannot evaluate throws FormatException. The
+		/// default case has no key, so a null key adds nothing.
 		/// </summary>
 		public void ReadInterval(string key)
 		{
+			if (key == null)
+			{
+				return;
+			}
 			var triggerCase = Switch.GetOrAdd(key);
 			triggerCase.Condition = ParseKey(key);
 		}
