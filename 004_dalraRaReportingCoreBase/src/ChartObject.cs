@@ -155,6 +155,11 @@ namespace dalraRa.ReportingCoreBase
 			foreach (var s in series)
 			{
 				yield return s;
+				// ChartSeries keeps its points to itself, so they are listed here.
+				foreach (var point in s.Points)
+				{
+					yield return point;
+				}
 			}
 		}
 
