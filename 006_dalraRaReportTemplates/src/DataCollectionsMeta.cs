@@ -1,5 +1,4 @@
 using dalraRa.ReportingCoreBase;
-using dalraRa.ReportingCoreBase.FinalUpgrade.Common;
 using dalraRa.ReportTemplates.res;
 using dalraRa.Shared;
 using System;

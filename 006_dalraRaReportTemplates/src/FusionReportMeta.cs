@@ -8,7 +8,6 @@ using System.Linq;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text;
-using dalraRa.ReportTemplates.Script;
 using dalraRa.Shared;
 using dalraRa.ReportingCoreBase;
 

@@ -2,7 +2,6 @@ namespace dalraRa.ReportTemplates
 {
 	using System;
 
-	using dalraRa.ReportingCore;
 	using dalraRa.ReportingCoreBase;
 	using dalraRa.Shared;
 
@@ -20,7 +19,7 @@ namespace dalraRa.ReportTemplates
 			// bound to a parameter.
 			TypeProperty = MetaProperty.Register(
 				name: "Type",
-				type: thisType,
+				ownerType: thisType,
 				propertyType: typeof(LocatorStoresFilterType),
 				metadata: new MetaProperty.Metadata(LocatorStoresFilterType.All, MetaPropertyOptions.MergeSignificant)
 				{
@@ -29,7 +28,7 @@ namespace dalraRa.ReportTemplates
 
 			ValueProperty = MetaProperty.Register(
 				name: "Value",
-				type: thisType,
+				ownerType: thisType,
 				propertyType: typeof(string),
 				metadata: new MetaProperty.Metadata(null, MetaPropertyOptions.MergeSignificant)
 				{
@@ -38,8 +37,8 @@ namespace dalraRa.ReportTemplates
 
 			// The inherited Name property is hidden from the editor for this element only.
 			NameProperty.OverrideMetadata(
-				type: thisType,
-				typeMetadata: new MetaProperty.Metadata
+				forType: thisType,
+				metadata: new MetaProperty.Metadata
 				{
 					Options = MetaPropertyOptions.EditorInvisible
 				});

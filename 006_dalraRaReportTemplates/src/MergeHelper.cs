@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using dalraRa.ReportingCoreBase;
-using dalraRa.ReportingCoreBase.Implementation;
 
 namespace dalraRa.ReportTemplates
 {

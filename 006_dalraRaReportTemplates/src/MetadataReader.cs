@@ -8,7 +8,6 @@ using System.Xml;
 
 using dalraRa.Shared;
 using dalraRa.ReportingCoreBase;
-using dalraRa.ReportingCoreBase.Implementation;
 
 namespace dalraRa.ReportTemplates
 {

@@ -94,7 +94,7 @@ namespace dalraRa.ReportTemplates
 
         public override CalcTypeEnum CalcType
         {
-            get { return MultiplyBy100 ? CalcTypeEnum.Percent : CalcTypeEnum.Average; }
+            get { return MultiplyBy100 ? CalcTypeEnum.Percentage : CalcTypeEnum.Average; }
         }
 
         public override string[] UsedFields

@@ -79,6 +79,7 @@ namespace dalraRa.Shared
     public enum DataCollectionType
     {
         Standard,
+        Simple = Standard,
         Own,
         Shared
     }

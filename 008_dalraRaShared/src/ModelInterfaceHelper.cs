@@ -41,13 +41,15 @@ namespace dalraRa.Shared
         esriDistanceCalcTypeUnknown = -1,
         esriDistanceCalcTypeDriveTime = 0,
         esriDistanceCalcTypeDriveDistance = 1,
-        esriDistanceCalcTypeStraightLine = 2
+        esriDistanceCalcTypeStraightLine = 2,
+        Planar = esriDistanceCalcTypeStraightLine
     }
 
     public enum SummarizationOptions
     {
         esriBAIndividualFeatures = 0,
         esriBAWholeLayer = 1,
-        esriBABoth = 2
+        esriBABoth = 2,
+        None = esriBAIndividualFeatures
     }
 }

@@ -11,7 +11,9 @@ namespace dalraRa.Shared
     {
         VB = 0,
         Python = 1,
-        Undefined = 2
+        Undefined = 2,
+        Unknown = Undefined,
+        JavaScript = 3
     }
 
     public interface IScriptError
