@@ -1,0 +1,28 @@
+// Stand-in for the product's native BDS library (stubs/BALibraries, see README): the summarizations
+// of a BDS in file order.
+using System;
+using System.Collections.Generic;
+
+namespace BDSLib
+{
+	public class BDSSummarizationsClass : IBDSSummarizations
+	{
+		private readonly List<IBDSSummarization> m_items = new List<IBDSSummarization>();
+
+		public int Count { get { return m_items.Count; } }
+
+		public void Add(IBDSSummarization summarization)
+		{
+			m_items.Add(summarization);
+		}
+
+		/// <summary>Null for a name that no summarization has; a position out of range throws.</summary>
+		public IBDSSummarization GetSum(object index)
+		{
+			string name = index as string;
+			if (name == null)
+				return m_items[Convert.ToInt32(index)];
+			return m_items.Find(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+		}
+	}
+}
