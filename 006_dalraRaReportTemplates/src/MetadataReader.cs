@@ -477,6 +477,7 @@ namespace dalraRa.ReportTemplates
 					if (TryGetDouble("indexbase", out d))
 					{
 						index.BaseValue = d;
+						index.IsCustomBaseValue = true;
 					}
 					return index;
 				case CalcTypes.Script:

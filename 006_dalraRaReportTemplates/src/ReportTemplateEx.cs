@@ -85,7 +85,8 @@ namespace dalraRa.ReportTemplates
                 .SelectMany(d => d.CalculatedFields.OfType<CalculatedField>()).ToArray();
             if (calculated.Length > 0)
             {
-                using (var writer = new CalcSummsWriter(directory.Create(CalcSummsFileName)))
+                using (var stream = directory.Create(CalcSummsFileName))
+                using (var writer = new CalcSummsWriter(stream))
                 {
                     foreach (var field in calculated)
                         writer.Write(field);
