@@ -33,12 +33,12 @@ namespace dalraRa.ReportTemplates
             var parameters = meta.Parameters;
             parameters.Add(new LayerParameter { Name = Boundaries, Alias = "Boundary Layer", LayerType = LayerType.Boundaries, ShapeType = ShapeType.Polygon });
             parameters.Add(CreateFieldsParameter(AreaIdField, "Area ID Field", FieldRole.AreaId, false));
-            parameters.Add(CreateFieldsParameter(AreaDescField, "Area Description Field", FieldRole.None, false));
+            parameters.Add(CreateFieldsParameter(AreaDescField, "Area Description Field", FieldRole.AreaDesc, false));
             parameters.Add(CreateFieldsParameter(StoreIdField, "Store ID Field", FieldRole.StoreId, true));
-            parameters.Add(CreateFieldsParameter(RingIdField, "Ring ID Field", FieldRole.None, true));
-            parameters.Add(CreateFieldsParameter(StoreNameField, "Store Name Field", FieldRole.None, true));
-            parameters.Add(CreateFieldsParameter(Header1Field, "Header 1 Field", FieldRole.None, true));
-            parameters.Add(CreateFieldsParameter(Header2Field, "Header 2 Field", FieldRole.None, true));
+            parameters.Add(CreateFieldsParameter(RingIdField, "Ring ID Field", FieldRole.RingId, true));
+            parameters.Add(CreateFieldsParameter(StoreNameField, "Store Name Field", FieldRole.StoreName, true));
+            parameters.Add(CreateFieldsParameter(Header1Field, "Header 1 Field", FieldRole.Header1, true));
+            parameters.Add(CreateFieldsParameter(Header2Field, "Header 2 Field", FieldRole.Header2, true));
             parameters.Add(new UseSelectedParameter { Name = UseSelectedFeatures, Alias = "Use Selected Features", LayerParameter = Boundaries });
             parameters.Add(new BdsParameter { Name = Data, Alias = "Data" });
         }

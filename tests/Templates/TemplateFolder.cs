@@ -11,6 +11,12 @@ namespace dalraRa.Tests.Templates
 	/// </summary>
 	public class TemplateFolder : IDisposable
 	{
+		/// <summary>
+		/// The template tests run one after another: the metadata model registers its types in
+		/// static tables, lazily and without locks, as its single-threaded hosts do.
+		/// </summary>
+		public const string Collection = "Template metadata";
+
 		public readonly string Root = Path.Combine(Path.GetTempPath(), "templates-" + Guid.NewGuid().ToString("N"));
 
 		public static string DataPath(string name)

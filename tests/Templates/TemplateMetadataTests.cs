@@ -9,6 +9,7 @@ using Xunit;
 
 namespace dalraRa.Tests.Templates
 {
+	[Collection(TemplateFolder.Collection)]
 	public class TemplateMetadataTests : TemplateFolder
 	{
 		/// <summary>
