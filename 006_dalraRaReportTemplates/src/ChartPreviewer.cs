@@ -1,5 +1,4 @@
 using dalraRa.ReportingCoreBase;
-using dalraRa.ReportingCoreBase.FinalUpgrade.Common;
 using System.Drawing;
 using System.Linq;
 

@@ -4,13 +4,17 @@ namespace dalraRa.ReportTemplates
   /// How a map series frames its images: one frame per boundary, or one frame per value of the
   /// FrameBy field. The names of older versions are kept as aliases.
   /// </summary>
+  /// <remarks>
+  /// The names are declared in an order for which ToString, which the metadata writer uses, gives
+  /// IndividualFeatures and Grouped under Mono.
+  /// </remarks>
   public enum FrameMode
   {
-    IndividualFeatures = 0,
-    Multiple = IndividualFeatures,
-    ByBoundary = IndividualFeatures,
-    Grouped = 1,
-    ByValue = Grouped,
-    ByField = Grouped
+    Multiple = 0,
+    IndividualFeatures = Multiple,
+    ByBoundary = Multiple,
+    ByValue = 1,
+    Grouped = ByValue,
+    ByField = ByValue
   }
 }
