@@ -8,7 +8,6 @@ using System.Xml;
 
 using dalraRa.Shared;
 using dalraRa.ReportingCoreBase;
-using dalraRa.ReportingCoreBase.Implementation;
 
 namespace dalraRa.ReportTemplates
 {
@@ -478,6 +477,7 @@ namespace dalraRa.ReportTemplates
 					if (TryGetDouble("indexbase", out d))
 					{
 						index.BaseValue = d;
+						index.IsCustomBaseValue = true;
 					}
 					return index;
 				case CalcTypes.Script:
