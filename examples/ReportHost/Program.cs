@@ -11,6 +11,8 @@ namespace ReportHost
 	{
 		private static readonly Dictionary<string, Func<string[], int>> Commands = new Dictionary<string, Func<string[], int>>(StringComparer.OrdinalIgnoreCase)
 		{
+			{ "render", RenderCommand.Run },
+			{ "stitch", StitchCommand.Run },
 		};
 
 		private static int Main(string[] args)
