@@ -4,6 +4,7 @@ using System.Linq;
 using System.IO;
 using System.IO.Compression;
 using dalraRa.ReportingCoreBase;
+using dalraRa.Shared;
 using System.Security.Policy;
 using System.Runtime.Remoting.Lifetime;
 

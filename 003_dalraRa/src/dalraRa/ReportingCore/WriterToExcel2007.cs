@@ -6,6 +6,7 @@ using System.Linq;
 using System.Globalization;
 using System.IO.Compression;
 using dalraRa.ReportingCoreBase;
+using dalraRa.Shared;
 
 // OpenXML SDK 2.5 reference
 using DocumentFormat.OpenXml;

@@ -13,6 +13,7 @@ using System.Windows;
 using System.Xml;
 
 using dalraRa.ReportingCoreBase;
+using dalraRa.Shared;
 using Style = dalraRa.ReportingCoreBase.Style;
 
 namespace dalraRa.ReportingCore

@@ -12,6 +12,7 @@ using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
 using BAPdfExporter;
 using dalraRa.ReportingCoreBase;
+using dalraRa.Shared;
 using Brush = System.Windows.Media.Brush;
 using Brushes = System.Windows.Media.Brushes;
 using Color = System.Windows.Media.Color;
