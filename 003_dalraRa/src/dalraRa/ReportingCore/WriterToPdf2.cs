@@ -14,7 +14,7 @@ using BAPdfExporter;
 using dalraRa.ReportingCoreBase;
 using Brush = System.Windows.Media.Brush;
 using Brushes = System.Windows.Media.Brushes;
-using Color = System.Windows.Media.Color;
+using Color = System.Drawing.Color;
 using FontFamily = System.Windows.Media.FontFamily;
 using Point = System.Windows.Point;
 using Size = System.Drawing.Size;
