@@ -470,7 +470,7 @@ namespace dalraRa.ReportingCore
             float lineSpacing = Convert.ToSingle(cell.GetValue(ReportTemplate.LineSpacingProperty), CultureInfo.InvariantCulture);
             using (var font = new Font(cell.FontFamily, cell.FontSize, style, GraphicsUnit.Point))
             {
-                SizeF size = measureGraphics.MeasureString(text, font, width);
+                SizeF size = measureGraphics.MeasureString(text, font, (int)Math.Ceiling(width));
                 return (int)Math.Ceiling(size.Height * Math.Max(1f, lineSpacing) * Twips.PerPoint);
             }
         }
@@ -711,7 +711,7 @@ namespace dalraRa.ReportingCore
             }
             if (IsNumber(value))
             {
-                return new NumericRun { Value = value, Format = format };
+                return new NumericRun { Value = value, Format = format, Culture = culture };
             }
             if (value is DateTime)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using dalraRa.ReportingCoreBase;
 
 namespace dalraRa.ReportingCore
@@ -30,6 +31,16 @@ namespace dalraRa.ReportingCore
         {
             get { return GetValue(ValueProperty); }
             set { SetValue(ValueProperty, value); }
+        }
+
+        /// <summary>
+        /// The culture of the report the number was rendered for; its plain text is formatted in it.
+        /// </summary>
+        public CultureInfo Culture { get; set; }
+
+        public override string GetPlainText()
+        {
+            return DynamicContentResolver.FormatNumber(this, Culture);
         }
     }
 }

@@ -44,7 +44,8 @@ namespace dalraRa.ReportingCore
             AppDomainSetup domainInfo = new AppDomainSetup();
             domainInfo.ApplicationBase = Path.GetDirectoryName(typeof(T).Assembly.Location);
             Evidence adevidence = new Evidence();
-            adevidence.AddHostEvidence<Zone>(new Zone(System.Security.SecurityZone.MyComputer));
+            // AddHost rather than AddHostEvidence<T>, which Mono lacks; both add the zone as host evidence.
+            adevidence.AddHost(new Zone(System.Security.SecurityZone.MyComputer));
             AppDomain domain = AppDomain.CreateDomain("RemoteLoader Domain", adevidence, domainInfo);
             // The handler is attached only while the proxy is unwrapped, so the current domain can
             // load T's assembly by its full name.

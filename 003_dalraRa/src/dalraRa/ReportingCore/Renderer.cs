@@ -7,6 +7,7 @@ using dalraRa.ReportingCoreBase;
 using dalraRa.Shared;
 using System.Security.Policy;
 using System.Runtime.Remoting.Lifetime;
+using System.Runtime.CompilerServices;
 
 namespace dalraRa.ReportingCore
 {
@@ -78,7 +79,7 @@ namespace dalraRa.ReportingCore
                 switch (output.Format.ToLower())
                 {
                     case PdfFormat:
-                        writer = new WriterToPdf2();
+                        writer = CreatePdfWriter();
                         break;
                     case ExcelFormat:
                     case ExcelFormat2:
@@ -245,6 +246,16 @@ namespace dalraRa.ReportingCore
                     throw new AggregateException(errors);
                 }
             }
+        }
+
+        /// <summary>
+        /// WriterToPdf2 is built on WPF, which Mono does not have; creating it in a method of its
+        /// own keeps the other formats from loading WPF when CreateReport is compiled.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static LayoutWriter CreatePdfWriter()
+        {
+            return new WriterToPdf2();
         }
 
         /// <summary>

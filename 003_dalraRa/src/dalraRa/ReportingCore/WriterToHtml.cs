@@ -15,6 +15,8 @@ using System.Xml;
 using dalraRa.ReportingCoreBase;
 using dalraRa.Shared;
 using Style = dalraRa.ReportingCoreBase.Style;
+using TextAlignment = dalraRa.ReportingCoreBase.TextAlignment;
+using VerticalAlignment = dalraRa.ReportingCoreBase.VerticalAlignment;
 
 namespace dalraRa.ReportingCore
 {

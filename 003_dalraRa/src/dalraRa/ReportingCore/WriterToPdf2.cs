@@ -21,7 +21,7 @@ using Point = System.Windows.Point;
 using Size = System.Drawing.Size;
 using TextAlignment = System.Windows.TextAlignment;
 using TextRun = dalraRa.ReportingCoreBase.TextRun;
-using VerticalAlignment = System.Windows.VerticalAlignment;
+using VerticalAlignment = dalraRa.ReportingCoreBase.VerticalAlignment;
 
 namespace dalraRa.ReportingCore
 {
@@ -165,7 +165,7 @@ namespace dalraRa.ReportingCore
             int width = image.Width;
             int height = image.Height;
 
-            switch (cell.Align)
+            switch ((TextAlignment)cell.Align)
             {
                 case TextAlignment.Center:
                 case TextAlignment.Justify:
@@ -634,7 +634,7 @@ namespace dalraRa.ReportingCore
             // about 15.33 px.
             double lineSpacing = Pt.ToPx(emSize * (float)fontFamily2.LineSpacing * (float)cell.GetValue(ReportTemplate.LineSpacingProperty));
             double paragraphWidth = Twips.ToPx(width);
-            ParagraphProperties paragraphProperties = new ParagraphProperties(cell.Align);
+            ParagraphProperties paragraphProperties = new ParagraphProperties((TextAlignment)cell.Align);
 
             System.Drawing.Color color = cell.ForeColor;
             exporter.SetColor(color.R / 255.0, color.G / 255.0, color.B / 255.0);
