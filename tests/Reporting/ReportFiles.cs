@@ -55,39 +55,54 @@ namespace dalraRa.Tests.Reporting
 		}
 
 		/// <summary>
-		/// data.xml with one table whose columns take their types from the first row's values.
+		/// data.xml with one table whose columns take their types from the first values; the
+		/// first row holds the column names.
 		/// </summary>
 		public static byte[] Data(string table, params object[][] rows)
 		{
+			return Data(Tuple.Create(table, rows));
+		}
+
+		public static byte[] Data(params Tuple<string, object[][]>[] tables)
+		{
 			var data = new ReportDataSource { Title = "Title", Culture = new System.Globalization.CultureInfo("en-US") };
-			var dataTable = new ReportDataTable(table);
-			var names = (string[])rows[0];
-			for (int c = 0; c < names.Length; c++)
+			foreach (var table in tables)
 			{
-				object sample = rows.Skip(1).Select(r => r[c]).FirstOrDefault(v => v != null);
-				dataTable.Columns.AddNew(names[c], sample is string || sample == null ? DataType.String : sample is int ? DataType.Integer : DataType.Double);
-			}
-			foreach (var values in rows.Skip(1))
-			{
-				var row = dataTable.NewRow();
+				var rows = table.Item2;
+				var dataTable = new ReportDataTable(table.Item1);
+				var names = rows[0].Cast<string>().ToArray();
 				for (int c = 0; c < names.Length; c++)
 				{
-					row.SetValue(names[c], values[c]);
+					object sample = rows.Skip(1).Select(r => r[c]).FirstOrDefault(v => v != null);
+					dataTable.Columns.AddNew(names[c], sample is string || sample == null ? DataType.String : sample is int ? DataType.Integer : DataType.Double);
 				}
-				row.Store();
+				foreach (var values in rows.Skip(1))
+				{
+					var row = dataTable.NewRow();
+					for (int c = 0; c < names.Length; c++)
+					{
+						row.SetValue(names[c], values[c]);
+					}
+					row.Store();
+				}
+				data.Tables.Add(dataTable);
 			}
-			data.Tables.Add(dataTable);
 			var stream = new MemoryStream();
 			data.WriteXml(stream);
 			return stream.ToArray();
 		}
 
-		public static string Render(string template, byte[] data, string format)
+		public static byte[] RenderBytes(string template, byte[] data, string format)
 		{
 			var wrapper = new ReportingWrapper();
 			wrapper.AddFile("report.xml", Encoding.UTF8.GetBytes(template), FileType.Static);
 			wrapper.AddFile("data.xml", data, FileType.Dynamic);
-			return Encoding.UTF8.GetString(wrapper.CreateReport(format)).TrimStart('\uFEFF');
+			return wrapper.CreateReport(format);
+		}
+
+		public static string Render(string template, byte[] data, string format)
+		{
+			return Encoding.UTF8.GetString(RenderBytes(template, data, format)).TrimStart('\uFEFF');
 		}
 
 		/// <summary>

@@ -308,8 +308,9 @@ namespace dalraRa.ReportingCore
         }
 
         /// <summary>
-        /// Rows without fields are kept once in place; each run of rows with fields is repeated
-        /// for every record of the subtable's source, every second copy in the alternating style.
+        /// Each run of rows that show a record's values (IsRecordRow) is repeated for every record
+        /// of the subtable's source, every second copy in the alternating style; the other rows
+        /// (headings, sums) are kept once in place and show all records.
         /// </summary>
         private Content ResolveSubtable(SubtableObject subtableObject, Scope scope)
         {
@@ -324,7 +325,7 @@ namespace dalraRa.ReportingCore
             int r = 0;
             while (r < template.RowCount)
             {
-                if (!RowHasFields(template, r))
+                if (!IsRecordRow(template, r))
                 {
                     rows.Add(r);
                     rowRecords.Add(-1);
@@ -332,7 +333,7 @@ namespace dalraRa.ReportingCore
                     continue;
                 }
                 int end = r;
-                while (end < template.RowCount && RowHasFields(template, end))
+                while (end < template.RowCount && IsRecordRow(template, end))
                 {
                     end++;
                 }
@@ -405,15 +406,27 @@ namespace dalraRa.ReportingCore
             return new DataRecord[0];
         }
 
-        private static bool RowHasFields(Table table, int row)
+        /// <summary>
+        /// A row repeats per record when it shows a record's own value: a field that takes the
+        /// first record (not a sum or the last), or a link to a field's address.
+        /// </summary>
+        private static bool IsRecordRow(Table table, int row)
         {
             for (int c = 0; c < table.ColumnCount; c++)
             {
                 var content = table[c, row].Content;
-                if (content != null && (content is FieldObject || content is ChartObject || content is SwfObject
-                    || TreeHelper.GetChildrenRecursively<ReportElement>(content).Any(e => e is FieldObject || e is HyperlinkObject && ((HyperlinkObject)e).UrlSource == HyperlinkUrlSource.Field)))
+                if (content == null)
                 {
-                    return true;
+                    continue;
+                }
+                foreach (var element in new[] { content }.Concat(TreeHelper.GetChildrenRecursively<ReportElement>(content)))
+                {
+                    var field = element as FieldObject;
+                    var hyperlink = element as HyperlinkObject;
+                    if ((field != null && field.SummaryType == SummaryType.First) || (hyperlink != null && hyperlink.UrlSource == HyperlinkUrlSource.Field))
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
@@ -455,7 +468,6 @@ namespace dalraRa.ReportingCore
             if (measureGraphics == null)
             {
                 measureGraphics = Graphics.FromImage(new Bitmap(1, 1));
-                measureGraphics.PageUnit = GraphicsUnit.Point;
             }
             var style = FontStyle.Regular;
             if ((bool?)cell.GetValue(StyledElement.IsBoldProperty) == true)
@@ -466,12 +478,13 @@ namespace dalraRa.ReportingCore
             {
                 style |= FontStyle.Italic;
             }
-            float width = Math.Max(1, cell.Size.Width - cell.Indent) / (float)Twips.PerPoint;
+            // measured in pixels of the graphics' resolution
+            float width = Math.Max(1, cell.Size.Width - cell.Indent) * measureGraphics.DpiX / Twips.PerInch;
             float lineSpacing = Convert.ToSingle(cell.GetValue(ReportTemplate.LineSpacingProperty), CultureInfo.InvariantCulture);
             using (var font = new Font(cell.FontFamily, cell.FontSize, style, GraphicsUnit.Point))
             {
-                SizeF size = measureGraphics.MeasureString(text, font, (int)Math.Ceiling(width));
-                return (int)Math.Ceiling(size.Height * Math.Max(1f, lineSpacing) * Twips.PerPoint);
+                SizeF size = measureGraphics.MeasureString(text, font, new SizeF(width, float.MaxValue), StringFormat.GenericTypographic);
+                return (int)Math.Ceiling(size.Height * Math.Max(1f, lineSpacing) * Twips.PerInch / measureGraphics.DpiY);
             }
         }
 
