@@ -185,10 +185,7 @@ namespace dalraRa.ReportingCore.Excel
                             runs[i].Text = run.InnerText;
                             foreach (var fonts in run.Descendants<RunProperties>())
                             {
-                                foreach (var font in fonts.ChildElements)
-                                {
-                                    PopulateTextRun(font, runs[i]);
-                                }
+                                PopulateTextRun(fonts, runs[i]);
                             }
                         }
                         else if (child is DocumentFormat.OpenXml.Spreadsheet.Text)
