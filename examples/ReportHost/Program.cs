@@ -12,6 +12,8 @@ namespace ReportHost
 		private static readonly Dictionary<string, Func<string[], int>> Commands = new Dictionary<string, Func<string[], int>>(StringComparer.OrdinalIgnoreCase)
 		{
 			{ "query", QueryCommand.Run },
+			{ "render", RenderCommand.Run },
+			{ "stitch", StitchCommand.Run },
 		};
 
 		private static int Main(string[] args)
