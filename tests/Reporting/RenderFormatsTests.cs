@@ -57,7 +57,7 @@ namespace dalraRa.Tests.Reporting
 		{
 			using (var zip = new ZipArchive(new MemoryStream(ReportFiles.RenderSample("zip"))))
 			{
-				Assert.Equal(new[] { "logo.png", "main.html" }, zip.Entries.Select(e => e.FullName).OrderBy(n => n));
+				Assert.Equal(new[] { "chart1.jpg", "chart2.jpg", "logo.png", "main.html" }, zip.Entries.Select(e => e.FullName).OrderBy(n => n));
 				string html;
 				using (var reader = new StreamReader(zip.GetEntry("main.html").Open()))
 				{
