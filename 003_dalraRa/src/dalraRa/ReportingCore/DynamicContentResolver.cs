@@ -870,7 +870,7 @@ namespace dalraRa.ReportingCore
             }
         }
 
-        private static bool IsNumber(object value)
+        internal static bool IsNumber(object value)
         {
             if (value == null)
             {

@@ -74,32 +74,11 @@ namespace dalraRa.ReportingCore
                     row.Append(cell);
                     continue;
                 }
-                cell.DataType = IsNumber(value) ? CellValues.Number : CellValues.String;
+                cell.DataType = DynamicContentResolver.IsNumber(value) ? CellValues.Number : CellValues.String;
                 cell.CellValue = new CellValue(Convert.ToString(value, CultureInfo.InvariantCulture));
                 row.Append(cell);
             }
             return row;
-        }
-
-        private static bool IsNumber(object value)
-        {
-            switch (Type.GetTypeCode(value.GetType()))
-            {
-                case TypeCode.Byte:
-                case TypeCode.SByte:
-                case TypeCode.Int16:
-                case TypeCode.UInt16:
-                case TypeCode.Int32:
-                case TypeCode.UInt32:
-                case TypeCode.Int64:
-                case TypeCode.UInt64:
-                case TypeCode.Single:
-                case TypeCode.Double:
-                case TypeCode.Decimal:
-                    return true;
-                default:
-                    return false;
-            }
         }
 
         /// <summary>
