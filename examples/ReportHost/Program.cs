@@ -24,7 +24,16 @@ namespace ReportHost
 				Console.Error.WriteLine("usage: ReportHost <" + string.Join("|", Commands.Keys) + "> [arguments]");
 				return 2;
 			}
-			return command(args.Skip(1).ToArray());
+			try
+			{
+				return command(args.Skip(1).ToArray());
+			}
+			catch (Exception e)
+			{
+				// What the host would show its user: the error, not a stack trace.
+				Console.Error.WriteLine(args[0] + " failed: " + e.GetType().Name + ": " + e.Message);
+				return 1;
+			}
 		}
 	}
 }
