@@ -1,3 +1,4 @@
+
 using System;
 
 namespace dalraRa.Common
@@ -8,6 +9,11 @@ namespace dalraRa.Common
 	[Serializable]
 	public class BAException : Exception
 	{
+		public BAException(string message)
+			: base(message)
+		{
+		}
+
 		public BAException(string message, Exception innerException)
 			: base(message, innerException)
 		{

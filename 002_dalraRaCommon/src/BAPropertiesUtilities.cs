@@ -1,3 +1,6 @@
+
+using BAInterfaces;
+
 namespace dalraRa.Common
 {
 	/// <summary>
@@ -22,6 +25,36 @@ namespace dalraRa.Common
 		public static void SetCurrDatasetID(object datasetID)
 		{
 			s_currDatasetID = datasetID;
+		}
+
+		/// <summary>
+		/// The global settings (GlobalProperties) as named properties; "Default Dataset ID" is the
+		/// current dataset.
+		/// </summary>
+		public static IBA9PropertySet GetBAGlobalProperties()
+		{
+			return new GlobalPropertySet();
+		}
+
+		/// <summary>
+		/// The settings of the current dataset
+		/// </summary>
+		public static IBA9PropertySet GetCurrentDatasetProperties()
+		{
+			return new BADatasetProperties { DatasetID = s_currDatasetID as string };
+		}
+
+		private class GlobalPropertySet : IBA9PropertySet
+		{
+			public object GetProperty(string name)
+			{
+				return name == "Default Dataset ID" ? s_currDatasetID : GlobalProperties.Get(name, null);
+			}
+
+			public void SetProperty(string name, object value)
+			{
+				GlobalProperties.Set(name, value == null ? null : value.ToString());
+			}
 		}
 	}
 }

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using BACommonInterfacesLib;
 using BADatasetsManagerLib;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+using ESRI.ArcGIS.Geoprocessing;
 
 namespace dalraRa.Common
 {
@@ -74,6 +78,89 @@ namespace dalraRa.Common
 			IFeatureLayer featureLayer = layer as IFeatureLayer;
 			IDataset dataset = featureLayer == null ? null : featureLayer.FeatureClass as IDataset;
 			return dataset == null ? null : dataset.Workspace.PathName;
+		}
+
+		/// <summary>
+		/// ID of the dataset the application works with, or null when none is chosen
+		/// </summary>
+		public static string CurrentDatasetID
+		{
+			get { return BAPropertiesUtilities.GetCurrDatasetID() as string; }
+		}
+
+		/// <summary>
+		/// The dataset the application works with; null when none is chosen or the catalogue does
+		/// not hold it
+		/// </summary>
+		public static IDSDataset CurrentDataset
+		{
+			get
+			{
+				string id = CurrentDatasetID;
+				return string.IsNullOrEmpty(id) ? null : GetDSManager().Datasets.FindDatasetByID(id);
+			}
+		}
+
+		/// <summary>
+		/// True when the application works with a dataset that the catalogue holds
+		/// </summary>
+		public static bool IsDatasetAvailable
+		{
+			get { return CurrentDataset != null; }
+		}
+
+		/// <summary>
+		/// The data folders of the current dataset
+		/// </summary>
+		public static IEnumerable<string> DemographyDataDirs
+		{
+			get { return GetDemographyDataDirs(CurrentDatasetID); }
+		}
+
+		/// <summary>
+		/// The standard-geography task of the current dataset, or null
+		/// </summary>
+		public static IDSTask GetStandardGeographyTask()
+		{
+			IDSDataset dataset = CurrentDataset;
+			return dataset == null ? null : dataset.Tasks.FindTaskByID("StandardGeography");
+		}
+
+		/// <summary>
+		/// True when the layer or feature class has features (the selected ones only, when asked)
+		/// inside the extent; a null extent holds every feature. featureCount is their number.
+		/// </summary>
+		public static bool CheckBoundariesInExtent(IDataset dataset, bool useSelectedFeatures, IGeometry extent, out int featureCount)
+		{
+			IQueryFilter filter = new QueryFilterClass();
+			if (extent != null && !extent.IsEmpty)
+			{
+				IFeatureClass featureClass = dataset is IFeatureLayer ? ((IFeatureLayer)dataset).FeatureClass : (IFeatureClass)dataset;
+				filter = new SpatialFilterClass { Geometry = extent, GeometryField = featureClass.ShapeFieldName, SpatialRel = esriSpatialRelEnum.esriSpatialRelIntersects };
+			}
+			featureCount = 0;
+			IFeatureCursor cursor = Utilities.GetFeatureCursor(dataset, useSelectedFeatures, filter);
+			while (cursor.NextFeature() != null)
+			{
+				featureCount++;
+			}
+			return featureCount > 0;
+		}
+
+		/// <summary>
+		/// True when the layer or feature class has features inside the environment's extent (when
+		/// useAnalysisExtent is set) or at all.
+		/// </summary>
+		public static bool CheckBoundariesInExtent(IDataset dataset, bool useSelectedFeatures, IGPEnvironmentManager envMgr, bool useAnalysisExtent, out int featureCount)
+		{
+			IGeometry extent = useAnalysisExtent && envMgr != null ? envMgr.Extent : null;
+			return CheckBoundariesInExtent(dataset, useSelectedFeatures, extent, out featureCount);
+		}
+
+		public static bool CheckBoundariesInExtent(IDataset dataset, bool useSelectedFeatures, IGPEnvironmentManager envMgr, bool useAnalysisExtent)
+		{
+			int featureCount;
+			return CheckBoundariesInExtent(dataset, useSelectedFeatures, envMgr, useAnalysisExtent, out featureCount);
 		}
 	}
 }

@@ -16,6 +16,29 @@ namespace dalraRa.Common
 
 		public ScriptLanguage ScriptLanguage { get; set; }
 
+		/// <summary>The small areas of the BDS, as a feature class.</summary>
+		public ESRI.ArcGIS.Geodatabase.IFeatureClass FeatureClass
+		{
+			get { throw new NotImplementedException("BDS small areas come with the report calculators."); }
+			set { throw new NotImplementedException("BDS small areas come with the report calculators."); }
+		}
+
+		/// <summary>The variables of the BDS file.</summary>
+		public BDSSummarizationCollection Summarizations
+		{
+			get
+			{
+				var reader = (BDSLib.IBDSReader)((BDSLib.IBDSReaderProvider2)new BDSLib.BDSReaderProviderClass()).GetBDSReader2(BdsFile, true);
+				return new BDSSummarizationCollection(reader.Summarizations);
+			}
+		}
+
+		/// <summary>The dataset and layer IDs of a reference text "datasetID.layerID".</summary>
+		public static void GetDatasetIdAndLayerID(string text, out string datasetID, out string layerID)
+		{
+			throw new NotImplementedException("BDS small areas come with the report calculators.");
+		}
+
 		public override bool Equals(object obj)
 		{
 			var other = obj as DesktopBdsReference;

@@ -1,3 +1,4 @@
+
 using System;
 using System.Diagnostics;
 
@@ -6,7 +7,7 @@ namespace dalraRa.Common
 	/// <summary>
 	/// Trace log of the product. Entries go to the System.Diagnostics trace listeners under their
 	/// category, when the "dalraRa" trace switch lets their level through; with no switch configured
-	/// only errors pass.
+	/// only errors pass. Indent and Unindent nest the entries that follow.
 	/// </summary>
 	public static class Logger
 	{
@@ -37,6 +38,29 @@ namespace dalraRa.Common
 			{
 				return;
 			}
+			Write(message, category, withTime);
+		}
+
+		/// <summary>
+		/// Logs a message whatever the level of the switch
+		/// </summary>
+		public static void TraceUnconditionally(string message)
+		{
+			Write(message, null, true);
+		}
+
+		public static void Indent()
+		{
+			System.Diagnostics.Trace.Indent();
+		}
+
+		public static void Unindent()
+		{
+			System.Diagnostics.Trace.Unindent();
+		}
+
+		private static void Write(string message, string category, bool withTime)
+		{
 			if (withTime)
 			{
 				message = DateTime.Now.ToString("HH:mm:ss.fff") + " " + message;

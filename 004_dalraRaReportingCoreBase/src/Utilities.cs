@@ -5,7 +5,7 @@ namespace dalraRa.ReportingCoreBase
 	/// <summary>
 	/// Number parsing in invariant culture, as report.xml stores numbers.
 	/// </summary>
-	public static class Utilities
+	internal static class Utilities
 	{
 		public static bool TryParse(string s, out float result)
 		{

@@ -10,13 +10,8 @@ using ESRI.ArcGIS.Output;
 using ESRI.ArcGIS.Carto;
 using BDSLib;
 using BAInterfaces;
-using dalraRa.BABDS;
-using dalraRa.BAInterfaces;
-using dalraRa.BAInterfaces.DataAccess;
 using dalraRa.Common;
 using dalraRa.Common.DataAccess;
-using dalraRa.BAMetadata;
-using dalraRa.BAReportTemplates;
 using dalraRa.ReportTemplates;
 using dalraRa.Shared;
 using dalraRa.ReportingRuntime.res;
@@ -372,7 +367,7 @@ namespace dalraRa.ReportingRuntime
             bool onlineTemplatesOnly = true;
             for (int i = 0; i < ReportTemplates.Count; i++)
             {
-                if (!OnlineReportsBuilder.IsOnlineTemplateName(ReportTemplates.Element[i]))
+                if (!OnlineReportsBuilder.IsOnlineTemplateName(ReportTemplates.get_Element(i)))
                 {
                     onlineTemplatesOnly = false;
                     break;

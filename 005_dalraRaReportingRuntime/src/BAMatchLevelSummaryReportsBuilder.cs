@@ -11,7 +11,6 @@ using ESRI.ArcGIS.Geoprocessing;
 using ESRI.ArcGIS.esriSystem;
 
 using dalraRa.Common;
-using dalraRa.BABDS;
 
 namespace dalraRa.ReportingRuntime
 {
@@ -265,7 +264,7 @@ namespace dalraRa.ReportingRuntime
         {
             base.Validate();
 
-            ValidateFeatureClass(FeatureLayer.FeatureClass, esriGeometryType.esriGeometryPoint);
+            ValidateFeatureClass(FeatureLayer.FeatureClass, esriGeometryType.esriGeometryPoint, null, null);
             ValidateReportTemplate(ReportTemplatePath);
 
             if (string.IsNullOrEmpty(OutputFolder))

@@ -6,7 +6,6 @@ using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using BDSLib;
 using BAInterfaces;
-using dalraRa.BAInterfaces;
 using dalraRa.Common;
 using dalraRa.Common.DataAccess;
 using dalraRa.ReportingCoreBase;
@@ -108,7 +107,7 @@ namespace dalraRa.ReportingRuntime
         {
             for (int i = 0; i < m_reportTemplates.Count; i++)
             {
-                string templateId = m_reportTemplates.Element[i];
+                string templateId = m_reportTemplates.get_Element(i);
                 if (!OnlineReportsBuilder.IsOnlineTemplateName(templateId))
                     ValidateReportTemplate(templateId);
             }

@@ -5,9 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using BAInterfaces;
-using BAInterfaces.ServerMetadata;
-using BAReportingCore;
-using BAReportTemplates;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.DataSourcesFile;
 using ESRI.ArcGIS.esriSystem;
@@ -451,7 +448,7 @@ namespace dalraRa.ReportingRuntime
                     // level 2.
                     for (int  i = 1; i < atdLevelsCount; i++)
                     {
-                        levelName = atdLevelProperties.get_LevelName(i);
+                        levelName = atdLevelProperties[i];
                         territoryLevelDomain.AddStringCode(levelName, levelName);
                     }
                     if(m_paramsSupport.UnpackGPValue(TERRITORY_LEVEL).IsEmpty() || m_isChangeTDLayer)
@@ -475,12 +472,12 @@ namespace dalraRa.ReportingRuntime
                     // level in the loop below overrides that choice.
                     if (string.Empty == terLevelName)
                     {
-                        terLevelName = atdLevelProperties.get_LevelName(atdLevelsCount - 1);
+                        terLevelName = atdLevelProperties[atdLevelsCount - 1];
                         flayer = atdLevelProperties.get_LevelLayer(atdLevelsCount - 1);
                     }
                     for (int i = 0; i < atdLevelsCount; i++ )
                     {
-                        if(atdLevelProperties.get_LevelName(i) == terLevelName)
+                        if(atdLevelProperties[i] == terLevelName)
                         {
                             flayer = atdLevelProperties.get_LevelLayer(i);
                             break;
@@ -726,12 +723,12 @@ namespace dalraRa.ReportingRuntime
                     // fields.
                     if (string.Empty == m_territoryLavel)
                     {
-                        m_territoryLavel = atdLevelProperties.get_LevelName(atdLevelsCount - 1);
+                        m_territoryLavel = atdLevelProperties[atdLevelsCount - 1];
                         flayer = atdLevelProperties.get_LevelLayer(atdLevelsCount - 1);
                     }
                     for (int i = 0; i < atdLevelsCount; i++)
                     {
-                        if (atdLevelProperties.get_LevelName(i) == m_territoryLavel)
+                        if (atdLevelProperties[i] == m_territoryLavel)
                         {
                             levelIndex = i;
                             flayer = atdLevelProperties.get_LevelLayer(i);

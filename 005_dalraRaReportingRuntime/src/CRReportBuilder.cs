@@ -55,7 +55,7 @@ namespace dalraRa.ReportingRuntime
 			m_subReportBuilders.Clear();
             m_isBuilt = false;
             m_createdFiles = new ESRI.ArcGIS.esriSystem.StrArrayClass();
-			m_templateMeta = ReportTemplateMetadata.Deserialize(folderPath);
+			m_templateMeta = dalraRa.Common.ReportTemplateMetadata.Deserialize(folderPath);
 		}
 
 		public void CreateReportFolder(string reportFolderPath, string reportFileName, string reportTitle)
@@ -272,7 +272,7 @@ namespace dalraRa.ReportingRuntime
         public IStringArray GetSupportedFormatNames()
         {
             var result = new StrArrayClass();
-            foreach (var item in ReportFormatDescriptions.SupportedFormats)
+            foreach (FormatDescription item in ReportFormatDescriptions.SupportedFormats)
             {
                 result.Add(item.HtmlExtType);
             }

@@ -88,7 +88,7 @@ namespace dalraRa.ReportingRuntime
             IStringArray result = new StrArrayClass();
             // The stitch report supports its own format subset, which may differ from that of a
             // single report.
-            foreach (var item in ReportFormatDescriptions.SupportedFormatsForStitchReport)
+            foreach (FormatDescription item in ReportFormatDescriptions.SupportedFormatsForStitchReport)
             {
                 result.Add(item.HtmlExtType);
             }

@@ -5,20 +5,13 @@ using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.DataSourcesFile;
 using System.IO;
-using dalraRa.BAShared;
 using dalraRa.Common;
 using BDSLib;
-using BAMetadataLib;
 using BABusinessObjectsLib;
-using STDFGDBWriter = BAMetadataLib.BAMetadataSTDFGDBWriterClass;
-using STDMDBWriter = BAMetadataLib.BAMetadataSTDMDBWriterClass;
 using ESRI.ArcGIS.Geoprocessing;
 using System.Text.RegularExpressions;
 using dalraRa.ReportTemplates;
 using Geometry = ESRI.ArcGIS.Geometry;
-using IRasterLayer2 = ESRI.ArcGIS.Carto.IRasterLayer;
-using DataField = dalraRa.BAShared.BdsField;
-using LegacyUpgrade = dalraRa.ReportTemplates.ReportTemplateLegacyUpgrade;
 using dalraRa.Shared;
 
 namespace dalraRa.ReportingRuntime
@@ -67,15 +60,15 @@ namespace dalraRa.ReportingRuntime
             CalculatorMeta calc;
             if (calculators.TryGetValue("demographics", out calc))
             {
-                ((DemographicMeta)calc).SummarizationOptions = boundaryInfo.SummarizationOptions;
+                ((DemographicMeta)calc).SummarizationOptions = (SummarizationOptions)boundaryInfo.SummarizationOptions;
             }
             if (calculators.TryGetValue("headers", out calc))
             {
-                ((SpecialTradeAreaFieldsMeta)calc).SummarizationOptions = boundaryInfo.SummarizationOptions;
+                ((SpecialTradeAreaFieldsMeta)calc).SummarizationOptions = (SummarizationOptions)boundaryInfo.SummarizationOptions;
             }
             if (calculators.TryGetValue("images", out calc))
             {
-                ((MapSeriesMeta)calc).SummarizationOptions = boundaryInfo.SummarizationOptions;
+                ((MapSeriesMeta)calc).SummarizationOptions = (SummarizationOptions)boundaryInfo.SummarizationOptions;
             }
             meta.Subtitle = boundaryInfo.GetName();
         }

@@ -7,28 +7,14 @@ using System.Data;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Geodatabase;
 using dalraRa.Shared;
-using dalraRa.BAShared;
-using ScriptField = dalraRa.ReportingRuntime.ScriptField;
-using DataField = dalraRa.BAShared.BdsField;
 using ESRI.ArcGIS.esriSystem;
 using dalraRa.Common;
 using BABusinessObjectsLib;
 using BDSLib;
 using dalraRa.ReportTemplates;
-using BAMetadataLib;
-using BAReportTemplatesLib;
 using ESRI.ArcGIS.Carto;
-using InvalidBdsReference = dalraRa.Shared.BinaryDataStoreReferenceException;
 using Stopwatch = System.Diagnostics.Stopwatch;
-using BAArcGISMethodSelector = BABusinessObjectsLib.BaDemoCalcMethodSelectorClass;
-using BAShapeFileMethodSelector = BABusinessObjectsLib.BaDemoCalcMethodSelectorForShpClass;
-using BABDSStdGeoMethod = BABusinessObjectsLib.BABDSStdGeoDemoCalcMethodClass;
-using BABDSMethod = BABusinessObjectsLib.BABDSDemoCalcMethodClass;
-using PattyCake = dalraRa.Common.PattyCake;
-using dalraRa.DBF;
 using System.Dynamic;
-using BAFGDBWriter = BAMetadataLib.BAMetadataFGDBWriterClass;
-using BAMDBWriter = BAMetadataLib.BAMetadataMDBWriterClass;
 using Geometry = ESRI.ArcGIS.Geometry;
 
 namespace dalraRa.ReportingRuntime

@@ -70,7 +70,7 @@ namespace dalraRa.ReportingRuntime
 				// back to the template type otherwise.
 				if (reportFieldNameToVariable.TryGetValue(f.Name, out var) && var.FieldType.HasValue)
 				{
-					return EsriTypeConvert.GetDataType(var.FieldType.Value);
+					return ReportFrameworkUtilities.GetDataType(var.FieldType.Value);
 				}
 				else
 				{

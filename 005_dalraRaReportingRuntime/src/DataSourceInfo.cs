@@ -6,7 +6,7 @@ using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.esriSystem;
 using dalraRa.Common;
-using dalraRa.Common.MetadataValues;
+using static dalraRa.Common.MetadataValues;
 
 namespace dalraRa.ReportingRuntime
 {

@@ -53,7 +53,7 @@ namespace dalraRa.ReportingRuntime
                 String summName = field.MapTo;
                 IBDSSummarization4 summ = summs.GetSum(summName);
                 // Unlike the report calculator, a missing summarization is not checked here.
-                outputTable.Columns.AddNew(name, summ.Type.GetDataType());
+                outputTable.Columns.AddNew(name, ReportFrameworkUtilities.GetDataType(summ.Type));
 
                 this.AddUsedStandardField(summName, summs, standardFields);
             }

@@ -12,14 +12,13 @@ using BDSLib;
 using BABusinessObjectsLib;
 
 using dalraRa.Common;
-using dalraRa.Common.MetadataValues;
+using static dalraRa.Common.MetadataValues;
 using dalraRa.ReportingCoreBase;
 using dalraRa.ReportTemplates;
 using dalraRa.Shared;
 
 namespace dalraRa.ReportingRuntime
 {
-    using IBoundary = TradeAreaReportCalculator.IBoundary;
 
     class DemographicReportCalculator : TradeAreaReportCalculator
     {

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Display;
-using dalraRa.UI.Controls;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 
@@ -66,6 +65,6 @@ namespace dalraRa.ReportingRuntime
 
   public enum ReportDataExportFormats { CSV, DBase, Access };
 
-  public enum ReportShellAction { Open };
+  public enum ReportShellAction { Open, OpenReportAfterExecution = Open };
 
 }

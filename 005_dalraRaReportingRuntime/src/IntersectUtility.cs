@@ -3,12 +3,9 @@ using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Carto;
 using Shared = dalraRa.Shared;
-using MD = dalraRa.Metadata;
 using Common = dalraRa.Common;
-using BusinessObjects = dalraRa.BusinessObjects;
 using ReportingCoreBase = dalraRa.ReportingCoreBase;
 using ReportingCore = dalraRa.ReportingCore;
-using dalraRa.Def;
 using ReportTemplates = dalraRa.ReportTemplates;
 using BAInterfaces;
 

@@ -39,13 +39,12 @@ namespace dalraRa.ReportingRuntime
             {
                 switch (storesFilter.Type)
                 {
-                    case LocatorStoresFilterType.StoreID:
-                    // All three filter kinds hand their value to SingleStoreID unchanged.
-                    case LocatorStoresFilterType.SQLWherein:
-                    case LocatorStoresFilterType.SQLWhereNotIn:
+                    case LocatorStoresFilterType.ById:
+                    // Both filter kinds hand their value to SingleStoreID unchanged.
+                    case LocatorStoresFilterType.ByName:
                         function.SingleStoreID = storesFilter.Value;
                         break;
-                    case LocatorStoresFilterType.Selection:
+                    case LocatorStoresFilterType.Selected:
                         function.UseSelectedFeaturesOnly = true;
                         break;
                 }
@@ -66,11 +65,11 @@ namespace dalraRa.ReportingRuntime
                         distanceUnits = (int) pointsFilter.Units;
                         function.NearestDistanceUnits = distanceUnits;
                         break;
-                    case LocatorPointsFilterType.ClosestCount:
+                    case LocatorPointsFilterType.Count:
                         function.BusinessesLimitMethod = esriLimitBusinessesMethod.esriLBLimitClosest;
                         function.ClosestBusinessesCount = (int) pointsFilter.Value;
                         break;
-                    case LocatorPointsFilterType.SelectionOnly:
+                    case LocatorPointsFilterType.Selected:
                         function.BusinessesLimitMethod = esriLimitBusinessesMethod.esriLBLimitSelectedOnly;
                         break;
                 }
@@ -86,7 +85,7 @@ namespace dalraRa.ReportingRuntime
             }
 
             var calcType = meta.DistanceCalcType;
-            function.CalculationMethod = calcType;
+            function.CalculationMethod = (int)calcType;
 
             // Only network-based calculation types need the network initialized.
             if (calcType != DistanceCalcType.dctCrowFlies)

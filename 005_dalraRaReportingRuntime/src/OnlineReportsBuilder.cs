@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using BAInterfaces;
 using dalraRa.BAOClient;
 using dalraRa.Common;
 using dalraRa.Common.GEClient;
@@ -10,7 +11,6 @@ using dalraRa.Common.Portal.CommonAuxiliaryClasses;
 using dalraRa.Reports.ReportTemplates.PortalReports;
 using System.IO;
 using ESRI.ArcGIS.Carto;
-using dalraRa.BAOClient.Extensions;
 using dalraRa.Shared;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Geodatabase;
@@ -43,7 +43,7 @@ namespace dalraRa.ReportingRuntime
             var reportTemplates = new List<string>();
             for (int i = 0; i < reportsBuilder.ReportTemplates.Count; i++)
             {
-                string template = reportsBuilder.ReportTemplates[i];
+                string template = reportsBuilder.ReportTemplates.get_Element(i);
                 
                 if (!IsOnlineTemplateName(template))
                     continue;

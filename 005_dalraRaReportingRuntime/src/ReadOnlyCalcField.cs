@@ -17,7 +17,7 @@ namespace dalraRa.ReportingRuntime
             this.summ = summ;
             Name = summ.Name;
             Alias = summ.Alias;
-            var type = Common.EsriTypeConvert.GetDataType(summ.Type);
+            var type = ReportFrameworkUtilities.GetDataType(summ.Type);
             // A NULL type from the conversion leaves the field's type as it was.
             if (type != ReportingCoreBase.DataType.NULL)
                 Type = type;

@@ -12,9 +12,8 @@ using BACommonInterfacesLib;
 using BDSLib;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
-using dalraRa.Ba.Core.ReportFramework;
 using dalraRa.Common;
-using dalraRa.Common.ReportTemplateMetadata;
+using static dalraRa.Common.ReportTemplateMetadata;
 using dalraRa.Shared;
 
 namespace dalraRa.ReportingRuntime
@@ -916,7 +915,7 @@ namespace dalraRa.ReportingRuntime
                         int columnIndex = columnIndices[i];
                         if (columnIndex >= 0)
                         {
-                            object dbValue = row.Value[i];
+                            object dbValue = row.get_Value(i);
                             if (dbValue != null && dbValue != DBNull.Value)
                             {
                                 try

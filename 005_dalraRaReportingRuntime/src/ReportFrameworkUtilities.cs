@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 
 using dalraRa.Common;
 using dalraRa.Common.Dataset;
-using dalraRa.Common.MetadataValues;
+using static dalraRa.Common.MetadataValues;
 using dalraRa.ReportingCoreBase;
 using dalraRa.ReportingCoreBase.ReportStyles;
 using dalraRa.ReportTemplates;
@@ -726,7 +726,7 @@ namespace dalraRa.ReportingRuntime
             Interop.TerritoryDesign.ITDTerritory childTerr = null;
 			for (int i=0; i<childCount; i++)
 			{
-				childTerr = terrHierarchy.get_Territory(i);
+				childTerr = terrHierarchy[i];
 				if (childTerr.TerritoryLevel == level)
 					array.Add(childTerr);
 				else

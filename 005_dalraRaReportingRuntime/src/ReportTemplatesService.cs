@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using dalraRa.Common;
 using dalraRa.ReportingCore;
 using dalraRa.ReportingCoreBase;
@@ -166,7 +167,7 @@ namespace dalraRa.ReportingRuntime
 			foreach (var item in builder.Templates)
 			{
 				// Template files are copied next to the saved data before rendering reads them.
-				ReportFrameworkUtilities.CopyTemplateFiles(item.Files, item.DataSource.Directory);
+				ReportFrameworkUtilities.CopyTemplateFiles(item.Files, item.DataSource.Directory, meta.StaticImages.Select(i => i.Name));
 			}
 
 			builder.Run();

@@ -6,14 +6,12 @@ using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using BAInterfaces;
+using dalraRa.Common;
 using Shared = dalraRa.Shared;
 using Reporting = dalraRa.ReportingCoreBase;
-using BusinessObjects = dalraRa.BusinessObjects;
 using ReportTemplates = dalraRa.ReportTemplates;
-using Metadata = dalraRa.Metadata;
 using Common = dalraRa.Common;
 using MetadataValues = dalraRa.Common.MetadataValues;
-using dalraRa.Def;
 
 namespace dalraRa.ReportingRuntime
 {

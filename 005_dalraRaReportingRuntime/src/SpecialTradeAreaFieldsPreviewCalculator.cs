@@ -4,14 +4,8 @@ using ESRI.ArcGIS.Geometry;
 using BAInterfaces;
 using Shared = dalraRa.Shared;
 using Reporting = dalraRa.ReportingCoreBase;
-using BusinessObjects = dalraRa.BusinessObjects;
 using ReportTemplates = dalraRa.ReportTemplates;
-using ProcessGP = dalraRa.BusinessObjects.ProcessGP;
 using Common = dalraRa.Common;
-using Geoprocessing = dalraRa.Common.Geoprocessing;
-using DBF = dalraRa.DBF;
-using SDV = dalraRa.SpatialDataView;
-using dalraRa.Def;
 
 namespace dalraRa.ReportingRuntime
 {

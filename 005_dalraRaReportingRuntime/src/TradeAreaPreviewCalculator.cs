@@ -1,5 +1,4 @@
 using dalraRa.Common;
-using dalraRa.Data;
 using dalraRa.ReportingCoreBase;
 using dalraRa.ReportTemplates;
 using ESRI.ArcGIS.Geodatabase;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using dalraRa.Common;
-using dalraRa.Data;
 using dalraRa.ReportingCoreBase;
 using dalraRa.ReportTemplates;
 using ESRI.ArcGIS.Geodatabase;
@@ -12,13 +11,10 @@ using ESRI.ArcGIS.esriSystem;
 using dalraRa.Shared;
 using System.Data.OleDb;
 using System.Text;
-using BAReporting.UI;
 using ESRI.ArcGIS.Carto;
 using System.Runtime.InteropServices;
 using BABusinessObjectsLib;
-using BusinessObjects;
 using System.Windows.Forms;
-using BAMetadata;
 
 namespace dalraRa.ReportingRuntime
 {
@@ -87,7 +83,7 @@ namespace dalraRa.ReportingRuntime
 				sb.Length--;
 			}
 			queryFilter.SubFields = sb.ToString();
-            IDataset boundarySource = boundariesUI.GetFeatureLayer() ?? (IDataset)boundaryFC;
+            IDataset boundarySource = (IDataset)boundariesUI.GetFeatureLayer() ?? (IDataset)boundaryFC;
             IFeatureCursor featCursor = Utilities.GetFeatureCursor(boundarySource, meta.UseSelectedBoundaries, queryFilter);
 
 			// A value of -1 tells EnumerateUnions to yield each feature on its own without

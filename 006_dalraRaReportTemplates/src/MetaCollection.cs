@@ -99,6 +99,8 @@ namespace dalraRa.ReportTemplates
         public T[] ToArray() { return Items.ToArray(); }
         public IEnumerable<T> Where(Func<T, bool> predicate) { return Items.Where(predicate); }
         public IEnumerable<TResult> Select<TResult>(Func<T, TResult> selector) { return Items.Select(selector); }
+        public IEnumerable<T> Concat(IEnumerable<T> second) { return Items.Concat(second); }
+        public IEnumerable<T> Skip(int count) { return Items.Skip(count); }
         public Dictionary<TKey, T> ToDictionary<TKey>(Func<T, TKey> keySelector) { return Items.ToDictionary(keySelector); }
         public Dictionary<TKey, T> ToDictionary<TKey>(Func<T, TKey> keySelector, IEqualityComparer<TKey> keyComparer) { return Items.ToDictionary(keySelector, keyComparer); }
 

@@ -7,6 +7,8 @@ namespace dalraRa.ReportTemplates
     /// Explicit numbers keep each member's value fixed even if the members are reordered.
     /// </summary>
     Sum = 0,
-    Count = 1
+    Count = 1,
+    Points = Sum,
+    PointCount = Count
   }
 }

@@ -27,6 +27,7 @@ namespace dalraRa.ReportTemplates
             GroupByProperty = MetaProperty.Register("GroupBy", owner, typeof(FieldMeta), new MetaProperty.Metadata(null, MetaPropertyOptions.MergeSignificant));
             FieldsProperty.OverrideMetadata(owner, new MetaProperty.Metadata { Alias = "Point Sums" });
             RegisterType(owner);
+            RegisterType(typeof(Sum));
         }
 
         public ILayerReference Points

@@ -8,6 +8,9 @@ namespace dalraRa.ReportTemplates
     /// </summary>
     Shapefile = 0,
     MDB = 1,
-    FGDB = 2
+    FGDB = 2,
+    Personal = MDB,
+    File = FGDB,
+    SDE = 3
   }
 }

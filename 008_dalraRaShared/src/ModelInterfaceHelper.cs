@@ -42,7 +42,9 @@ namespace dalraRa.Shared
         esriDistanceCalcTypeDriveTime = 0,
         esriDistanceCalcTypeDriveDistance = 1,
         esriDistanceCalcTypeStraightLine = 2,
-        Planar = esriDistanceCalcTypeStraightLine
+        Planar = esriDistanceCalcTypeStraightLine,
+        dctCrowFlies = esriDistanceCalcTypeStraightLine,
+        dctTravelTime = esriDistanceCalcTypeDriveTime
     }
 
     public enum SummarizationOptions
@@ -50,6 +52,7 @@ namespace dalraRa.Shared
         esriBAIndividualFeatures = 0,
         esriBAWholeLayer = 1,
         esriBABoth = 2,
-        None = esriBAIndividualFeatures
+        None = esriBAIndividualFeatures,
+        Union = esriBAWholeLayer
     }
 }

@@ -13,7 +13,9 @@ namespace dalraRa.Shared
         Python = 1,
         Undefined = 2,
         Unknown = Undefined,
-        JavaScript = 3
+        JavaScript = 3,
+        Javascript = JavaScript,
+        NotSpecified = Undefined
     }
 
     public interface IScriptError

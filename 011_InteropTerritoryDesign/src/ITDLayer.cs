@@ -46,5 +46,8 @@ namespace Interop.TerritoryDesign
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void Update([In, MarshalAs(UnmanagedType.Interface)] ITDTerritoryIndexOptions IndexOptions, [In, MarshalAs(UnmanagedType.Interface), Optional] ITrackCancel Tracker);
+
+        /// <summary>The levels of the territory layer: their names, fields and layers.</summary>
+        ITDLevelProperties TDLevelProperties { [return: MarshalAs(UnmanagedType.Interface)] [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] get; }
     }
 }

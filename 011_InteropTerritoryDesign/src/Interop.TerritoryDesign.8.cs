@@ -65,6 +65,8 @@ namespace Interop.TerritoryDesign
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		public virtual extern void Update([In][MarshalAs(UnmanagedType.Interface)] ITDTerritoryIndexOptions IndexOptions, [In][Optional][MarshalAs(UnmanagedType.Interface)] ITrackCancel Tracker);
 
+		public virtual extern ITDLevelProperties TDLevelProperties { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+
 		/// <summary>
 		/// FIDs is passed by ref as a SAFEARRAY of 32-bit integers, so callers must supply an
 		/// int[]; a differently typed array cannot be marshalled to VT_I4.

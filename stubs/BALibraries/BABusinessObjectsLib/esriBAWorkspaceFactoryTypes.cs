@@ -6,6 +6,8 @@ namespace BABusinessObjectsLib
 		esriBAShapefileWorkspaceFactory,
 		esriBASDCWorkspaceFactory,
 		esriBAAccessWorkspaceFactory,
-		esriBAFileGDBWorkspaceFactory
+		esriBAFileGDBWorkspaceFactory,
+		esriBAWorkspaceFactoryTypesAccessWorkspace = esriBAAccessWorkspaceFactory,
+		esriBAWorkspaceFactoryTypesFileGDBWorkspace = esriBAFileGDBWorkspaceFactory
 	}
 }

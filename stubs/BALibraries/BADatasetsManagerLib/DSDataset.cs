@@ -8,7 +8,7 @@ using BACommonInterfacesLib;
 
 namespace BADatasetsManagerLib
 {
-	internal class DSDataset : IDSDataset
+	internal class DSDataset : IDSDataset, IDSDataset3
 	{
 		internal DSDataset(XElement element, string folder)
 		{
@@ -16,6 +16,8 @@ namespace BADatasetsManagerLib
 			PresetDataDir = Path.Combine(folder, (string)element.Attribute("PresetDataDir") ?? "");
 			var dirs = element.Elements("DataDir").Select(d => Path.Combine(folder, d.Value));
 			SimpleProperties = new DSSimpleProperties(new Dictionary<string, string> { { "DataDirs", string.Join(";", dirs) } });
+			Version = (string)element.Attribute("Version") ?? "";
+			Tasks = new DSTask(element);
 			Layers = new DSLayers(element.Elements("Layer").Select(l => new DSLayer(l)));
 		}
 
@@ -23,5 +25,8 @@ namespace BADatasetsManagerLib
 		public IDSLayers Layers { get; private set; }
 		public string PresetDataDir { get; private set; }
 		public IDSSimpleProperties SimpleProperties { get; private set; }
+		public string Version { get; private set; }
+		/// <summary>The dataset's tasks: its Task elements.</summary>
+		public IDSTasks Tasks { get; private set; }
 	}
 }

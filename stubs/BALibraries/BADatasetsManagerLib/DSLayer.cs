@@ -15,6 +15,9 @@ namespace BADatasetsManagerLib
 			LayerName = (string)element.Attribute("LayerName") ?? "";
 			WorkspaceType = (string)element.Attribute("WorkspaceType") ?? "";
 			PathType = (string)element.Attribute("PathType") ?? "";
+			ReportFormat = (string)element.Attribute("ReportFormat");
+			SingleDescription = (string)element.Attribute("SingleDescription") ?? "";
+			MultipleDescription = (string)element.Attribute("MultipleDescription") ?? "";
 			WorkspaceProperties = new DSSimpleProperties(element.Elements("Property").ToDictionary(
 				p => (string)p.Attribute("Name"), p => p.Value, StringComparer.OrdinalIgnoreCase));
 		}
@@ -24,5 +27,8 @@ namespace BADatasetsManagerLib
 		public IDSSimpleProperties WorkspaceProperties { get; private set; }
 		public string LayerName { get; private set; }
 		public string PathType { get; private set; }
+		public string ReportFormat { get; private set; }
+		public string SingleDescription { get; private set; }
+		public string MultipleDescription { get; private set; }
 	}
 }

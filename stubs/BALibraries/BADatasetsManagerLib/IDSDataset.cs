@@ -11,5 +11,7 @@ namespace BADatasetsManagerLib
 		string PresetDataDir { get; }
 		/// <summary>The dataset's settings; DataDirs holds its data folders, separated by ';'.</summary>
 		IDSSimpleProperties SimpleProperties { get; }
+		/// <summary>The settings of the dataset's tasks.</summary>
+		IDSTasks Tasks { get; }
 	}
 }

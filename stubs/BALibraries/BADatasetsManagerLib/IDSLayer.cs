@@ -13,5 +13,11 @@ namespace BADatasetsManagerLib
 		string LayerName { get; }
 		/// <summary>"Preset" when the data may lie in the dataset's preset folder.</summary>
 		string PathType { get; }
+		/// <summary>How a standard-geography feature is named in report headers, e.g. "%ID% %Name% %State%".</summary>
+		string ReportFormat { get; }
+		/// <summary>The header text for one selected feature.</summary>
+		string SingleDescription { get; }
+		/// <summary>The header text for several selected features; {0} is their count.</summary>
+		string MultipleDescription { get; }
 	}
 }

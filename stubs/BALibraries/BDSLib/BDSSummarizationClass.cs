@@ -1,13 +1,17 @@
-// Stand-in for the product's native BDS library (stubs/BALibraries, see README): a summarization.
+// Stand-in for the product's native BDS library (stubs/BALibraries, see README).
+using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 
 namespace BDSLib
 {
-	public class BDSSummarizationClass : IBDSSummarization
+	/// <summary>A summarization.</summary>
+	public class BDSSummarizationClass : BDSSummarization, IClone
 	{
 		public BDSSummarizationClass()
 		{
 			Type = esriFieldType.esriFieldTypeDouble;
+			SummaryType = "SUM";
+			DefaultDecimalPlaces = 2;
 		}
 
 		public string Name { get; set; }
@@ -15,5 +19,39 @@ namespace BDSLib
 		public string FieldName { get; set; }
 		public string Category { get; set; }
 		public esriFieldType Type { get; set; }
+		public string SummaryType { get; set; }
+		public string UsedFields { get; set; }
+		public string SummarizationScript { get; set; }
+		public int DefaultDecimalPlaces { get; set; }
+
+		public IClone Clone()
+		{
+			return (IClone)MemberwiseClone();
+		}
+
+		public void Assign(IClone src)
+		{
+			var other = (BDSSummarizationClass)src;
+			Name = other.Name;
+			Alias = other.Alias;
+			FieldName = other.FieldName;
+			Category = other.Category;
+			Type = other.Type;
+			SummaryType = other.SummaryType;
+			UsedFields = other.UsedFields;
+			SummarizationScript = other.SummarizationScript;
+			DefaultDecimalPlaces = other.DefaultDecimalPlaces;
+		}
+
+		public bool IsEqual(IClone other)
+		{
+			var summarization = other as IBDSSummarization;
+			return summarization != null && summarization.Name == Name && summarization.SummarizationScript == SummarizationScript;
+		}
+
+		public bool IsIdentical(IClone other)
+		{
+			return ReferenceEquals(this, other);
+		}
 	}
 }

@@ -1,6 +1,7 @@
-// Stand-in for the product's native BDS library (stubs/BALibraries, see README): the summarizations
-// of a BDS in file order.
+// Stand-in for the product's native BDS library (stubs/BALibraries, see README).
+// The summarizations of a BDS in file order.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace BDSLib
@@ -22,7 +23,18 @@ namespace BDSLib
 			string name = index as string;
 			if (name == null)
 				return m_items[Convert.ToInt32(index)];
-			return m_items.Find(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+			int i = FindSummarization(name);
+			return i < 0 ? null : m_items[i];
+		}
+
+		public int FindSummarization(string name)
+		{
+			return m_items.FindIndex(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return m_items.GetEnumerator();
 		}
 	}
 }

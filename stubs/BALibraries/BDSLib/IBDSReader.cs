@@ -9,5 +9,7 @@ namespace BDSLib
 		/// <summary>The language of the BDS's scripts: "VB" or "Python".</summary>
 		string ScriptLanguage { get; }
 		IBDSSummarizations Summarizations { get; }
+		/// <summary>The dataset layer of the standard geography that the BDS belongs to; empty for none.</summary>
+		string StandardLayerDatasetID { get; }
 	}
 }

@@ -3,7 +3,7 @@ using ESRI.ArcGIS.Geodatabase;
 
 namespace BDSLib
 {
-	/// <summary>A variable of a BDS: a summary of one of its fields.</summary>
+	/// <summary>A variable of a BDS: a summary of one of its fields, or a script over other variables.</summary>
 	public interface IBDSSummarization
 	{
 		string Name { get; set; }
@@ -11,5 +11,11 @@ namespace BDSLib
 		string FieldName { get; set; }
 		string Category { get; set; }
 		esriFieldType Type { get; set; }
+		/// <summary>How the values of several areas are combined: SUM, AVG, ...</summary>
+		string SummaryType { get; set; }
+		/// <summary>The variables that the script uses, separated by ';' or ','.</summary>
+		string UsedFields { get; set; }
+		/// <summary>The script that computes a calculated variable; empty for a field.</summary>
+		string SummarizationScript { get; set; }
 	}
 }

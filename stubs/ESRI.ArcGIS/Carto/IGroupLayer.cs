@@ -1,24 +1,9 @@
 // Stand-in for the host GIS framework's group layer interface (stubs/ESRI.ArcGIS, see README).
-using ESRI.ArcGIS.Display;
-using ESRI.ArcGIS.esriSystem;
-using ESRI.ArcGIS.Geometry;
-
 namespace ESRI.ArcGIS.Carto
 {
-	public interface IGroupLayer
+	/// <summary>A layer that holds other layers.</summary>
+	public interface IGroupLayer : ILayer
 	{
-		string Name { get; set; }
-		bool Valid { get; }
-		IEnvelope AreaOfInterest { get; }
-		double MinimumScale { get; set; }
-		double MaximumScale { get; set; }
-		bool Visible { get; set; }
-		bool ShowTips { get; set; }
-		string get_TipText(double x, double y, double Tolerance);
-		bool Cached { get; set; }
-		int SupportedDrawPhases { get; }
-		ISpatialReference SpatialReference { set; }
-		void Draw(esriDrawPhase DrawPhase, IDisplay Display, ITrackCancel TrackCancel);
 		void Add(ILayer Layer);
 		void Delete(ILayer Layer);
 		void Clear();

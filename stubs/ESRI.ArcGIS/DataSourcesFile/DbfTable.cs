@@ -2,6 +2,7 @@
 // the object ID and the dBase columns; a search reads the file with NetTopologySuite.IO.Esri.Shapefile.
 using System.Collections.Generic;
 using System.IO;
+using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 using NetTopologySuite.IO.Esri.Dbf;
 using NetTopologySuite.IO.Esri.Dbf.Fields;
@@ -43,7 +44,59 @@ namespace ESRI.ArcGIS.DataSourcesFile
 
 		public ICursor Search(IQueryFilter QueryFilter, bool Recycling)
 		{
-			return new FileCursor(ReadRows().GetEnumerator());
+			return new FileCursor(Fields, ReadRows().GetEnumerator());
+		}
+
+		public bool HasOID { get { return true; } }
+
+		public string OIDFieldName { get { return LeadingFields[0]; } }
+
+		public int FindField(string Name)
+		{
+			return Fields.FindField(Name);
+		}
+
+		public int RowCount(IQueryFilter QueryFilter)
+		{
+			int count = 0;
+			foreach (IRow row in ReadRows())
+				count++;
+			return count;
+		}
+
+		public IRow GetRow(int OID)
+		{
+			foreach (IRow row in ReadRows())
+				if (row.OID == OID)
+					return row;
+			throw new System.ArgumentException("The table " + Name + " has no row " + OID + ".");
+		}
+
+		public IName FullName { get { throw new System.NotImplementedException("Names of file tables come with the report builders."); } }
+
+		public IDataset Copy(string copyName, IWorkspace copyWorkspace)
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+		}
+
+		public void Delete()
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+		}
+
+		public IRow CreateRow()
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+		}
+
+		public IRowBuffer CreateRowBuffer()
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+		}
+
+		public ICursor Insert(bool useBuffering)
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
 		}
 
 		/// <summary>The fields before the dBase columns.</summary>
@@ -62,7 +115,7 @@ namespace ESRI.ArcGIS.DataSourcesFile
 					foreach (DbfField column in reader.Fields)
 						values.Add(column.Value);
 					if (!deleted)
-						yield return new FileRow(values.ToArray());
+						yield return new FileRow(this, values.ToArray());
 				}
 			}
 		}

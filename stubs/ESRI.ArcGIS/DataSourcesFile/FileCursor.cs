@@ -8,9 +8,28 @@ namespace ESRI.ArcGIS.DataSourcesFile
 	{
 		private readonly IEnumerator<IRow> m_rows;
 
-		internal FileCursor(IEnumerator<IRow> rows)
+		private readonly IFields m_fields;
+
+		internal FileCursor(IFields fields, IEnumerator<IRow> rows)
 		{
+			m_fields = fields;
 			m_rows = rows;
+		}
+
+		public IFields Fields { get { return m_fields; } }
+
+		public int FindField(string Name)
+		{
+			return m_fields.FindField(Name);
+		}
+
+		public object InsertRow(IRowBuffer buffer)
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+		}
+
+		public void Flush()
+		{
 		}
 
 		/// <summary>The next row; after the last the file is closed and null returned.</summary>

@@ -1,13 +1,26 @@
 // Stand-in for the host GIS framework's feature of a shapefile (stubs/ESRI.ArcGIS, see README).
+using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.DataSourcesFile
 {
 	internal class FileFeature : FileRow, IFeature
 	{
-		internal FileFeature(object[] values)
-			: base(values)
+		internal FileFeature(DbfTable table, object[] values)
+			: base(table, values)
 		{
 		}
+
+		/// <summary>The shape, the value of the Shape field.</summary>
+		public IGeometry Shape
+		{
+			get { return (IGeometry)Values[1]; }
+			set { Values[1] = value; }
+		}
+
+		public IGeometry ShapeCopy { get { return (IGeometry)((IClone)Shape).Clone(); } }
+
+		public IObjectClass Class { get { return (IObjectClass)Table; } }
 	}
 }

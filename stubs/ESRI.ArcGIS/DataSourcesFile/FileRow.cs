@@ -7,10 +7,41 @@ namespace ESRI.ArcGIS.DataSourcesFile
 	{
 		/// <summary>The values in the order of the table's fields.</summary>
 		internal readonly object[] Values;
+		private readonly DbfTable m_table;
 
-		internal FileRow(object[] values)
+		internal FileRow(DbfTable table, object[] values)
 		{
+			m_table = table;
 			Values = values;
+		}
+
+		public IFields Fields { get { return m_table.Fields; } }
+
+		public object get_Value(int Index)
+		{
+			return Values[Index];
+		}
+
+		public void set_Value(int Index, object Value)
+		{
+			Values[Index] = Value;
+		}
+
+		public bool HasOID { get { return true; } }
+
+		/// <summary>The record number, from 0.</summary>
+		public int OID { get { return (int)Values[0]; } }
+
+		public ITable Table { get { return m_table; } }
+
+		public void Store()
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+		}
+
+		public void Delete()
+		{
+			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
 		}
 	}
 }

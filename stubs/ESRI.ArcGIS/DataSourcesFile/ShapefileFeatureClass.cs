@@ -3,12 +3,13 @@
 // NetTopologySuite.IO.Esri.Shapefile.
 using System.Collections.Generic;
 using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
 using NetTopologySuite.IO.Esri;
 using NetTopologySuite.IO.Esri.Dbf.Fields;
 
 namespace ESRI.ArcGIS.DataSourcesFile
 {
-	internal class ShapefileFeatureClass : DbfTable, IFeatureClass
+	internal class ShapefileFeatureClass : DbfTable, IFeatureClass, IObjectClass
 	{
 		internal ShapefileFeatureClass(ShapefileWorkspace workspace, string path)
 			: base(workspace, path)
@@ -17,7 +18,40 @@ namespace ESRI.ArcGIS.DataSourcesFile
 
 		public IFeatureCursor Search(IQueryFilter filter, bool Recycling)
 		{
-			return new FileCursor(ReadRows().GetEnumerator());
+			return new FileCursor(Fields, ReadRows().GetEnumerator());
+		}
+
+		public string ShapeFieldName { get { return LeadingFields[1]; } }
+
+		public esriGeometryType ShapeType { get { throw new System.NotImplementedException("Shapes of shapefiles come with the report calculators."); } }
+
+		public string AliasName { get { return Name; } }
+
+		public int FeatureClassID { get { return -1; } }
+
+		public int FeatureCount(IQueryFilter QueryFilter)
+		{
+			return RowCount(QueryFilter);
+		}
+
+		public IFeature GetFeature(int ID)
+		{
+			return (IFeature)GetRow(ID);
+		}
+
+		public IFeature CreateFeature()
+		{
+			throw new System.NotImplementedException("Writing shapefiles comes with the report calculators.");
+		}
+
+		public IFeatureBuffer CreateFeatureBuffer()
+		{
+			throw new System.NotImplementedException("Writing shapefiles comes with the report calculators.");
+		}
+
+		IFeatureCursor IFeatureClass.Insert(bool useBuffering)
+		{
+			throw new System.NotImplementedException("Writing shapefiles comes with the report calculators.");
 		}
 
 		protected override string[] LeadingFields { get { return new[] { "FID", "Shape" }; } }
@@ -34,7 +68,7 @@ namespace ESRI.ArcGIS.DataSourcesFile
 					foreach (DbfField column in reader.Fields)
 						values.Add(column.Value);
 					if (!deleted)
-						yield return new FileFeature(values.ToArray());
+						yield return new FileFeature(this, values.ToArray());
 				}
 			}
 		}

@@ -36,6 +36,16 @@ namespace ESRI.ArcGIS.DataSourcesFile
 			throw new NotSupportedException("A shapefile workspace holds no feature datasets (asked for " + Name + ").");
 		}
 
+		public IEnumDataset get_Datasets(esriDatasetType DatasetType)
+		{
+			throw new NotImplementedException("Listing datasets comes with the survey data.");
+		}
+
+		public ITable CreateTable(string Name, IFields Fields, object CLSID, object EXTCLSID, string ConfigKeyword)
+		{
+			throw new NotImplementedException("Writing file tables comes with the report builders.");
+		}
+
 		private string FilePath(string name, string extension)
 		{
 			return Path.ChangeExtension(Path.Combine(m_path, name), extension);

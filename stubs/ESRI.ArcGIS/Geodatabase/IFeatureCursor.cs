@@ -3,6 +3,8 @@ namespace ESRI.ArcGIS.Geodatabase
 {
 	public interface IFeatureCursor
 	{
+		IFields Fields { get; }
+		int FindField(string Name);
 		/// <summary>The next feature, or null after the last.</summary>
 		IFeature NextFeature();
 	}

@@ -4,5 +4,13 @@ namespace ESRI.ArcGIS.Geodatabase
 	public interface IField
 	{
 		string Name { get; }
+		string AliasName { get; }
+		esriFieldType Type { get; }
+		/// <summary>The width of a string field.</summary>
+		int Length { get; }
+		int Precision { get; }
+		int Scale { get; }
+		/// <summary>A copy of the field.</summary>
+		IField Clone();
 	}
 }

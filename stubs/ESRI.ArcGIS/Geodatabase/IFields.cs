@@ -5,5 +5,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	{
 		int FieldCount { get; }
 		IField get_Field(int Index);
+		/// <summary>The index of the named field (case-insensitive), or -1.</summary>
+		int FindField(string Name);
 	}
 }

@@ -6,5 +6,6 @@ namespace ESRI.ArcGIS.Geodatabase
 	{
 		/// <summary>The folder or file of the workspace.</summary>
 		string PathName { get; }
+		IEnumDataset get_Datasets(esriDatasetType DatasetType);
 	}
 }

@@ -3,5 +3,15 @@ namespace ESRI.ArcGIS.Geometry
 {
 	public interface IGeometry
 	{
+		esriGeometryType GeometryType { get; }
+		/// <summary>A new envelope around the geometry.</summary>
+		IEnvelope Envelope { get; }
+		ISpatialReference SpatialReference { get; set; }
+		bool IsEmpty { get; }
+		/// <summary>Moves the geometry into the coordinate system given (README: the stand-in has no projection engine).</summary>
+		void Project(ISpatialReference newReferenceSystem);
+		/// <summary>Puts the bounds of the geometry into the envelope given.</summary>
+		void QueryEnvelope(IEnvelope outEnvelope);
+		void SetEmpty();
 	}
 }

@@ -3,5 +3,7 @@ namespace ESRI.ArcGIS.Geometry
 {
 	public interface IPolygon : IGeometry
 	{
+		/// <summary>Adds vertices so that no segment is longer than maxSegmentLength.</summary>
+		void Densify(double maxSegmentLength, double maxDeviation);
 	}
 }

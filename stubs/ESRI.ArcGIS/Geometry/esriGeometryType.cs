@@ -3,5 +3,12 @@ namespace ESRI.ArcGIS.Geometry
 {
 	public enum esriGeometryType
 	{
+		esriGeometryNull = 0,
+		esriGeometryPoint = 1,
+		esriGeometryMultipoint = 2,
+		esriGeometryPolyline = 3,
+		esriGeometryPolygon = 4,
+		esriGeometryEnvelope = 5,
+		esriGeometryBag = 17
 	}
 }

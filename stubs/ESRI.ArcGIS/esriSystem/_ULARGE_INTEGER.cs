@@ -3,5 +3,6 @@ namespace ESRI.ArcGIS.esriSystem
 {
 	public struct _ULARGE_INTEGER
 	{
+		public ulong QuadPart;
 	}
 }

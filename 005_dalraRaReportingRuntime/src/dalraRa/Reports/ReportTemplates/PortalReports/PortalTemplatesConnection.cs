@@ -3,10 +3,8 @@ using dalraRa.Common.GEClient;
 using dalraRa.Common.GEClient.ArcGISOnline;
 using dalraRa.Common.Portal;
 using dalraRa.Common.Portal.CommonAuxiliaryClasses;
-using dalraRa.Common.Portal.ManagingYourOrganization;
 using dalraRa.ReportingCoreBase;
 using dalraRa.ReportTemplates;
-using dalraRa.ReportTemplates.ComplexTemplate;
 using dalraRa.Shared;
 using System;
 using System.Collections.Generic;
@@ -16,6 +14,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Content = dalraRa.Common.Portal.Content;
 
 namespace dalraRa.Reports.ReportTemplates.PortalReports
 {

@@ -1,0 +1,76 @@
+
+using BDSLib;
+using dalraRa.Shared;
+using ESRI.ArcGIS.Geodatabase;
+
+namespace dalraRa.Common
+{
+	/// <summary>
+	/// A summarization of the BDS library seen as a BDS variable: the variable's name, alias,
+	/// field, category, script, used fields, summary type, decimal places and type are the
+	/// summarization's own, so writing the variable writes the summarization.
+	/// </summary>
+	public class BDSVariableSummarization : IBDSVariable, IBDSSummarization4
+	{
+		public BDSVariableSummarization(BDSSummarization summarization)
+		{
+			Summarization = summarization;
+		}
+
+		/// <summary>The summarization of the BDS library.</summary>
+		public BDSSummarization Summarization { get; private set; }
+
+		public string Name { get { return Summarization.Name; } set { Summarization.Name = value; } }
+		public string FieldName { get { return Summarization.FieldName; } set { Summarization.FieldName = value; } }
+		public string Alias { get { return Summarization.Alias; } set { Summarization.Alias = value; } }
+		public string Category { get { return Summarization.Category; } set { Summarization.Category = value; } }
+		public string UsedFields { get { return Summarization.UsedFields; } set { Summarization.UsedFields = value; } }
+		public string SummarizationScript { get { return Summarization.SummarizationScript; } set { Summarization.SummarizationScript = value; } }
+		public string SummaryType { get { return Summarization.SummaryType; } set { Summarization.SummaryType = value; } }
+		public int DefaultDecimalPlaces { get { return Summarization.DefaultDecimalPlaces; } set { Summarization.DefaultDecimalPlaces = value; } }
+
+		public BDSVariableType Type
+		{
+			get
+			{
+				switch (Summarization.Type)
+				{
+					case esriFieldType.esriFieldTypeString:
+						return BDSVariableType.String;
+					case esriFieldType.esriFieldTypeInteger:
+					case esriFieldType.esriFieldTypeSmallInteger:
+						return BDSVariableType.Int32;
+					default:
+						return BDSVariableType.Double;
+				}
+			}
+			set
+			{
+				Summarization.Type = value == BDSVariableType.String ? esriFieldType.esriFieldTypeString
+					: value == BDSVariableType.Int32 ? esriFieldType.esriFieldTypeInteger : esriFieldType.esriFieldTypeDouble;
+			}
+		}
+
+		esriFieldType IBDSSummarization.Type { get { return Summarization.Type; } set { Summarization.Type = value; } }
+
+		public string SearchTags { get; set; }
+		public string DefaultPercentageSummName { get; set; }
+		public string DefaultPercentageSummAlias { get; set; }
+		public string DefaultAverageBaseName { get; set; }
+		public string DefaultAverageBaseAlias { get; set; }
+		public string CalcType { get; set; }
+		public string PercentageField { get; set; }
+		public double IndexBaseValue { get; set; }
+		public ScriptLanguage ScriptLanguage { get; set; }
+		public string PreviewValue { get; set; }
+		public string BaseType { get; set; }
+		public string WeightField { get; set; }
+		public string IndexBaseValueName { get; set; }
+		public bool RateBasedVariable { get; set; }
+		public bool LandAreaFlag { get; set; }
+		public bool IsIndexable { get; set; }
+		public string LongDescription { get; set; }
+		public string DefaultValueType { get; set; }
+		public bool Derivative { get; set; }
+	}
+}
