@@ -5,5 +5,10 @@ namespace dalraRa.ReportTemplates
   /// </summary>
   public class PortalUserInfo
   {
+    public string Username { get; set; }
+    public string FullName { get; set; }
+    /// <summary>The level of the user's account: "1" may only view, "2" may also create and share.</summary>
+    public string Level { get; set; }
+    public string Role { get; set; }
   }
 }

@@ -1,19 +1,38 @@
 
-using System;
-
 namespace dalraRa.Common.GEClient.ArcGISOnline
 {
-	/// <summary>How the online services are reached: their address and token.</summary>
+	/// <summary>
+	/// How the online services are reached. With the global property OnlineTasksUseAltURL the report
+	/// service is one of the user's own, which takes no token unless OnlineTasksAltURLRequiresToken
+	/// is set; otherwise every call carries the signed-in user's token.
+	/// </summary>
 	public class ArcGISOnlineInfo
 	{
-		public bool OnlineTasksUseAltURL { get { throw NotYet(); } }
-		public bool OnlineTasksAltURLRequiresToken { get { throw NotYet(); } }
-		public string Token { get { throw NotYet(); } }
-		public bool UseToken { get { throw NotYet(); } }
-
-		private static Exception NotYet()
+		public bool OnlineTasksUseAltURL
 		{
-			return new NotImplementedException("Online reports come with their issue.");
+			get { return GlobalProperties.OnlineTasksUseAltURL; }
+		}
+
+		public bool OnlineTasksAltURLRequiresToken
+		{
+			get { return bool.Parse(GlobalProperties.Get("OnlineTasksAltURLRequiresToken", "false")); }
+		}
+
+		/// <summary>The signed-in user's token.</summary>
+		public string Token
+		{
+			get
+			{
+				string token, expires;
+				AGOUtilities.GetToken(out token, out expires);
+				return token;
+			}
+		}
+
+		/// <summary>True when calls of the online services carry the token.</summary>
+		public bool UseToken
+		{
+			get { return !OnlineTasksUseAltURL || OnlineTasksAltURLRequiresToken; }
 		}
 	}
 }

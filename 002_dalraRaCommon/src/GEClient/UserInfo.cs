@@ -1,11 +1,14 @@
 
-using System;
+using dalraRa.Common.Portal;
 
 namespace dalraRa.Common.GEClient
 {
 	/// <summary>The signed-in user of the portal.</summary>
 	public static class UserInfo
 	{
-		public static string fullName { get { throw new NotImplementedException("Portal sign-in comes with the online reports."); } }
+		public static string fullName
+		{
+			get { return Community.SelfAsync().GetAwaiter().GetResult().FullName; }
+		}
 	}
 }

@@ -1,13 +1,17 @@
 
-using System;
 using System.Threading.Tasks;
+using dalraRa.BAOClient;
 using dalraRa.ReportTemplates;
 
 namespace dalraRa.Common.Portal
 {
-	/// <summary>The users of the portal.</summary>
+	/// <summary>The users of the portal (sharing/rest/community/).</summary>
 	public static class Community
 	{
-		public static Task<PortalUserInfo> SelfAsync() { throw new NotImplementedException("The portal comes with the online reports."); }
+		/// <summary>The signed-in user.</summary>
+		public static async Task<PortalUserInfo> SelfAsync()
+		{
+			return Json.Deserialize<PortalUserInfo>(await Connection.GetResponseAsync(Connection.GetUri("community/self"), Connection.CreateParameters()).ConfigureAwait(false));
+		}
 	}
 }

@@ -7,9 +7,12 @@ using NetTopologySuite.Geometries;
 
 namespace ESRI.ArcGIS.Geometry
 {
-	public class PolygonClass : Polygon, IArea, ITopologicalOperator2, ISegmentCollection, IClone
+	public class PolygonClass : Polygon, IArea, ITopologicalOperator2, ISegmentCollection, IPointCollection, IClone
 	{
 		private NetTopologySuite.Geometries.Geometry m_geometry;
+		// The vertices of m_verticesOf, kept while the rings stay the same.
+		private Coordinate[] m_vertices;
+		private NetTopologySuite.Geometries.Geometry m_verticesOf;
 
 		public PolygonClass()
 			: this(NtsGeometry.Factory.CreatePolygon())
@@ -96,6 +99,18 @@ namespace ESRI.ArcGIS.Geometry
 		{
 			m_geometry = NtsGeometry.ToNts(inEnvelope);
 			SpatialReference = inEnvelope.SpatialReference;
+		}
+
+		public int PointCount { get { return m_geometry.NumPoints; } }
+
+		public IPoint get_Point(int i)
+		{
+			if (m_verticesOf != m_geometry)
+			{
+				m_vertices = m_geometry.Coordinates;
+				m_verticesOf = m_geometry;
+			}
+			return new PointClass { X = m_vertices[i].X, Y = m_vertices[i].Y, SpatialReference = SpatialReference };
 		}
 
 		public IClone Clone()

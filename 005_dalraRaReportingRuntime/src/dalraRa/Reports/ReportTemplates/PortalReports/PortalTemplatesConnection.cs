@@ -70,7 +70,7 @@ namespace dalraRa.Reports.ReportTemplates.PortalReports
 					Geoenrichment.IsRunningInfographicReportsSupported ? "esriWebReport" : "(esriWebReport NOT esriWebSingleInfographic)"
 				}
 			};
-			if (!string.IsNullOrEmpty(sParams.Owner))
+			if (!string.IsNullOrEmpty(sParams?.Owner))
 			{
 				searchQuery.Add("owner", sParams.Owner);
 			}
@@ -247,7 +247,7 @@ namespace dalraRa.Reports.ReportTemplates.PortalReports
 		{
 			// Sharing happens only after the upload. If sharing throws, the uploaded item remains.
 			string itemID = await UploadTemplateAsyncImpl(containerHandle, templateName).ConfigureAwait(continueOnCapturedContext: false);
-			if (shareParams.IsSharingRequired)
+			if (shareParams?.IsSharingRequired == true)
 			{
 				await Content.ShareItemAsItemOwnerAsync(itemID, shareParams).ConfigureAwait(continueOnCapturedContext: false);
 			}
