@@ -1,5 +1,6 @@
 
 using System;
+using System.Linq;
 using BDSLib;
 using dalraRa.Shared;
 using ESRI.ArcGIS.Geodatabase;
@@ -11,11 +12,28 @@ namespace dalraRa.Common
 	/// </summary>
 	public static class BdsReferenceExtensions
 	{
-		/// <summary>The reference as a desktop reference (the same object when it is one).</summary>
+		/// <summary>
+		/// The reference as a desktop reference: the same object when it is one; for a reference
+		/// that names no file, the standard BDS of the current dataset whose name is its text.
+		/// </summary>
 		public static DesktopBdsReference GetDesktopReference(this IBdsReference reference)
 		{
-			return reference as DesktopBdsReference
-				?? new DesktopBdsReference { Text = reference.Text, BdsFile = reference.BdsFile, ScriptLanguage = reference.ScriptLanguage };
+			var desktop = reference as DesktopBdsReference;
+			if (desktop != null)
+			{
+				return desktop;
+			}
+			if (!string.IsNullOrEmpty(reference.BdsFile))
+			{
+				return new DesktopBdsReference { Text = reference.Text, BdsFile = reference.BdsFile, ScriptLanguage = reference.ScriptLanguage };
+			}
+			desktop = new DesktopBdsService().GetAllStdBds().Result.Cast<DesktopBdsReference>()
+				.FirstOrDefault(b => string.Equals(b.Text, reference.Text, StringComparison.OrdinalIgnoreCase));
+			if (desktop == null)
+			{
+				throw new BAUserInfoException("The current dataset has no BDS named " + reference.Text + ".");
+			}
+			return desktop;
 		}
 
 		/// <summary>The variables of the referenced BDS file.</summary>
