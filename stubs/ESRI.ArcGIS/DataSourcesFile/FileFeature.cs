@@ -15,11 +15,11 @@ namespace ESRI.ArcGIS.DataSourcesFile
 		/// <summary>The shape, the value of the Shape field.</summary>
 		public IGeometry Shape
 		{
-			get { return (IGeometry)Values[1]; }
+			get { return Values[1] as IGeometry; }
 			set { Values[1] = value; }
 		}
 
-		public IGeometry ShapeCopy { get { return (IGeometry)((IClone)Shape).Clone(); } }
+		public IGeometry ShapeCopy { get { return Shape == null ? null : (IGeometry)((IClone)Shape).Clone(); } }
 
 		public IObjectClass Class { get { return (IObjectClass)Table; } }
 	}

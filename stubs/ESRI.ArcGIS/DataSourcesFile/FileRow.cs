@@ -5,7 +5,7 @@ namespace ESRI.ArcGIS.DataSourcesFile
 {
 	internal class FileRow : IRow
 	{
-		/// <summary>The values in the order of the table's fields.</summary>
+		/// <summary>The values in the order of the table's fields; the first is the object ID (-1 for a row not yet stored).</summary>
 		internal readonly object[] Values;
 		private readonly DbfTable m_table;
 
@@ -36,12 +36,12 @@ namespace ESRI.ArcGIS.DataSourcesFile
 
 		public void Store()
 		{
-			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+			m_table.Store(this);
 		}
 
 		public void Delete()
 		{
-			throw new System.NotImplementedException("Writing file tables comes with the report builders.");
+			m_table.Delete(OID);
 		}
 	}
 }

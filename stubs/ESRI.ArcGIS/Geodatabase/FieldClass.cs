@@ -18,6 +18,8 @@ namespace ESRI.ArcGIS.Geodatabase
 
 		public int Scale { get; set; }
 
+		public IGeometryDef GeometryDef { get; set; }
+
 		public IField Clone()
 		{
 			return (IField)MemberwiseClone();

@@ -10,6 +10,8 @@ namespace ESRI.ArcGIS.Geodatabase
 		int Length { get; }
 		int Precision { get; }
 		int Scale { get; }
+		/// <summary>The shape type and coordinate system of a geometry field; null for other fields.</summary>
+		IGeometryDef GeometryDef { get; }
 		/// <summary>A copy of the field.</summary>
 		IField Clone();
 	}

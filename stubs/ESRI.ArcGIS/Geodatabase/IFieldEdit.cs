@@ -9,5 +9,6 @@ namespace ESRI.ArcGIS.Geodatabase
 		new int Length { get; set; }
 		new int Precision { get; set; }
 		new int Scale { get; set; }
+		new IGeometryDef GeometryDef { get; set; }
 	}
 }
