@@ -1,5 +1,6 @@
 
-using System;
+using System.IO;
+using System.Xml;
 
 namespace dalraRa.Common
 {
@@ -11,9 +12,27 @@ namespace dalraRa.Common
 	{
 		public string Type { get; private set; }
 
+		/// <summary>
+		/// The header of the template folder's metadata.xml: the type of its Template element (the
+		/// ReportTemplateMetadata format) or of its Metadata's reportType (the DataCollection format).
+		/// Null when the folder holds no metadata.xml.
+		/// </summary>
 		public static FusionReportMetaHeader FromDirectory(string path)
 		{
-			throw new NotImplementedException("Template metadata comes with the report builders.");
+			string file = Path.Combine(path, ReportTemplateMetadata.FileName);
+			if (!File.Exists(file))
+			{
+				return null;
+			}
+			using (XmlReader reader = XmlReader.Create(file, new XmlReaderSettings { IgnoreComments = true }))
+			{
+				reader.MoveToContent();
+				if (reader.Name == "ReportTemplateMetadata")
+				{
+					return new FusionReportMetaHeader { Type = reader.ReadToDescendant("Template") ? reader.GetAttribute("type") : null };
+				}
+				return new FusionReportMetaHeader { Type = reader.ReadToDescendant("reportType") ? reader.ReadElementContentAsString() : null };
+			}
 		}
 	}
 }

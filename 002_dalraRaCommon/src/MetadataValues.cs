@@ -10,9 +10,31 @@ namespace dalraRa.Common
 	/// </summary>
 	public class MetadataValues
 	{
+		/// <summary>The path of the element of layer metadata that the product writes the field roles on.</summary>
+		public const string LayerInfoPath = "Esri/BusinessAnalyst/LayerInfo";
+
+		/// <summary>
+		/// The field roles that the feature class's metadata keeps as attributes NameField and
+		/// RingDescField of its element Esri/BusinessAnalyst/LayerInfo; null for a role it does not
+		/// name (or when the class keeps no metadata).
+		/// </summary>
 		public MetadataValues(IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("Layer metadata comes with the report builders.");
+			var metadata = featureClass as IMetadata;
+			var xml = metadata == null ? null : metadata.Metadata as IXmlPropertySet2;
+			if (xml != null)
+			{
+				NameField = GetAttribute(xml, "NameField");
+				RingDescField = GetAttribute(xml, "RingDescField");
+			}
+		}
+
+		private static string GetAttribute(IXmlPropertySet2 xml, string attribute)
+		{
+			object values;
+			xml.GetAttribute(LayerInfoPath, attribute, out values);
+			var array = values as Array;
+			return array != null && array.Length > 0 ? array.GetValue(0) as string : null;
 		}
 
 		/// <summary>The field that names each boundary.</summary>

@@ -122,10 +122,20 @@ namespace dalraRa.Common
 			return featureClass.Search(filter, false);
 		}
 
-		/// <summary>Limits the filter to the analysis extent of the product.</summary>
+		/// <summary>
+		/// Limits the filter to the analysis extent of the product: the global property
+		/// AnalysisExtent ("xmin ymin xmax ymax"); the filter is left as it is when none is set.
+		/// </summary>
 		public static void ApplySAGeometryFilter(ISpatialFilter filter, IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("The analysis extent comes with the report builders.");
+			string[] extent = GlobalProperties.Get("AnalysisExtent", "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (extent.Length == 4)
+			{
+				double[] c = extent.Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+				var envelope = new EnvelopeClass();
+				envelope.PutCoords(c[0], c[1], c[2], c[3]);
+				ApplySAGeometryFilter(filter, featureClass, envelope);
+			}
 		}
 
 		/// <summary>Limits the filter to the geometry given.</summary>
@@ -134,10 +144,21 @@ namespace dalraRa.Common
 			throw new NotImplementedException("The analysis extent comes with the report calculators.");
 		}
 
-		/// <summary>A filter of the features of the class that intersect the geometry, fetching the fields given.</summary>
-		public static ISpatialFilter CreateSAGeometryFilter(IFeatureClass featureClass, string[] subFields, IGeometry geometry)
+		/// <summary>
+		/// A filter of the features of the class that intersect the geometry (all features for a
+		/// null geometry), fetching the fields given.
+		/// </summary>
+		public static IQueryFilter CreateSAGeometryFilter(IFeatureClass featureClass, string[] subFields, IGeometry geometry)
 		{
-			throw new NotImplementedException("The analysis extent comes with the report builders.");
+			IQueryFilter filter = new QueryFilterClass();
+			if (geometry != null)
+			{
+				var spatialFilter = new SpatialFilterClass();
+				ApplySAGeometryFilter(spatialFilter, featureClass, geometry);
+				filter = spatialFilter;
+			}
+			filter.SubFields = string.Join(",", subFields);
+			return filter;
 		}
 
 		/// <summary>The territory-design extension of a layer, or null when it has none.</summary>
@@ -216,19 +237,30 @@ namespace dalraRa.Common
 			throw new NotImplementedException("Road networks come with the report calculators.");
 		}
 
+		/// <summary>
+		/// The repository workspace that the application works in (the global property
+		/// RepositoryWorkspace, default "Default"); null when the repository has no such folder.
+		/// </summary>
 		public static IBARepository GetRepository()
 		{
-			throw new NotImplementedException("The report repository comes with the report builders.");
+			string path = System.IO.Path.Combine(DataAccess.Repository2.Root, GlobalProperties.Get("RepositoryWorkspace", "Default"));
+			return System.IO.Directory.Exists(path) ? new DataAccess.RepositoryWorkspace(path) : null;
 		}
 
+		/// <summary>The project that the application works with, or null when there is no repository.</summary>
 		public static IBAProject GetActiveProject()
 		{
-			throw new NotImplementedException("The report repository comes with the report builders.");
+			IBARepository repository = GetRepository();
+			return repository == null ? null : repository.GetProject(GetProjectProperty(GetApplicationObject()));
 		}
 
+		/// <summary>
+		/// The name of the application's project: the global property ActiveProject (default
+		/// "Default Project"), as no application object is here.
+		/// </summary>
 		public static string GetProjectProperty(object application)
 		{
-			throw new NotImplementedException("The report repository comes with the report builders.");
+			return GlobalProperties.Get("ActiveProject", "Default Project");
 		}
 	}
 }

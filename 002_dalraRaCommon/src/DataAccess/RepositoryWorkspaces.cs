@@ -1,5 +1,6 @@
 
-using System;
+using System.Collections.Generic;
+using System.IO;
 
 namespace dalraRa.Common.DataAccess
 {
@@ -8,9 +9,17 @@ namespace dalraRa.Common.DataAccess
 	/// </summary>
 	public class RepositoryWorkspaces
 	{
+		private readonly string m_root;
+
+		public RepositoryWorkspaces(string root)
+		{
+			m_root = root;
+		}
+
+		/// <summary>The workspace of the name; KeyNotFoundException when the repository has no such folder.</summary>
 		public RepositoryWorkspace this[string name]
 		{
-			get { throw new NotImplementedException("The report repository comes with the report builders."); }
+			get { return new RepositoryWorkspace(RepositoryFolder.Existing(Path.Combine(m_root, name))); }
 		}
 	}
 }
