@@ -408,7 +408,8 @@ namespace dalraRa.ReportingRuntime
                 insCur.Flush();
                 // The insert cursor is a COM object and must be released even when hint creation
                 // fails.
-                Marshal.ReleaseComObject(insCur);
+                if (Marshal.IsComObject(insCur))
+                    Marshal.ReleaseComObject(insCur);
             }
         }
 
@@ -558,7 +559,7 @@ namespace dalraRa.ReportingRuntime
             }
             finally
             {
-                if (cursor != null)
+                if (cursor != null && System.Runtime.InteropServices.Marshal.IsComObject(cursor))
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(cursor);
             }
         }

@@ -956,7 +956,8 @@ namespace dalraRa.ReportingRuntime
                 if (cur != null)
                 {
                     // Release the cursor.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cur);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(cur))
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(cur);
                     cur = null;
                 }
             }

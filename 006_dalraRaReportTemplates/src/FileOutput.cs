@@ -6,8 +6,9 @@ using dalraRa.ReportingCoreBase.ReportStyles;
 namespace dalraRa.ReportTemplates
 {
   /// <summary>
-  /// A report rendered into a file.
+  /// A report rendered into a file. Serializable: the renderer's own application domain opens it.
   /// </summary>
+  [Serializable]
   public class FileOutput : IFileOutput
   {
     private FileOutput(string path, string format)

@@ -14,6 +14,7 @@ namespace ReportHost
 			{ "query", QueryCommand.Run },
 			{ "render", RenderCommand.Run },
 			{ "stitch", StitchCommand.Run },
+			{ "build", BuildCommand.Run },
 		};
 
 		private static int Main(string[] args)

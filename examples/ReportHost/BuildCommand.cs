@@ -1,0 +1,35 @@
+// The "build" command: does the hosting application's part for one report through CRReportBuilder.
+using System;
+using System.IO;
+using System.Linq;
+using BAInterfaces;
+using dalraRa.ReportingRuntime;
+
+namespace ReportHost
+{
+	internal static class BuildCommand
+	{
+		/// <summary>
+		/// build &lt;template folder&gt; &lt;layer .shp&gt; &lt;report folder&gt; &lt;format&gt; ...
+		/// </summary>
+		public static int Run(string[] args)
+		{
+			if (args.Length < 4)
+			{
+				Console.Error.WriteLine("usage: ReportHost build <template folder> <layer .shp> <report folder> <format> ...");
+				return 2;
+			}
+			var builder = new CRReportBuilder();
+			builder.Init(Path.GetFullPath(args[0]));
+			builder.CreateReportFolder(Path.GetFullPath(args[2]), "Report.rpt", Path.GetFileNameWithoutExtension(args[1]));
+			LayerArguments.FillReportTables(builder, LayerArguments.OpenFeatureClass(args[1]));
+			((IReportFormatOptions)builder).ReportFormats = LayerArguments.Formats(args.Skip(3).ToArray());
+			builder.BuildReport();
+			for (int i = 0; i < builder.CreatedFiles.Count; i++)
+			{
+				Console.WriteLine("wrote " + builder.CreatedFiles.get_Element(i));
+			}
+			return 0;
+		}
+	}
+}
