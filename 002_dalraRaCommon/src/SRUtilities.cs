@@ -9,10 +9,13 @@ namespace dalraRa.Common
 	/// </summary>
 	public static class SRUtilities
 	{
-		/// <summary>The coordinate system of the dataset's data, or a geographic one when there is no dataset.</summary>
+		/// <summary>
+		/// The coordinate system that shapes are given in when no map gives one: geographic WGS 1984
+		/// (code 4326), that of the online services.
+		/// </summary>
 		public static ISpatialReference CreateDefaultSR(object dataset)
 		{
-			throw new NotImplementedException("Coordinate systems come with the online reports.");
+			return new SpatialReferenceClass { Name = "GCS_WGS_1984", FactoryCode = 4326 };
 		}
 
 		/// <summary>An equidistant conic projection centred on the extent.</summary>

@@ -240,6 +240,7 @@ namespace dalraRa.ReportingRuntime
                 var task = new ReportTemplateInfo
                                 {
                                     Name = portalTemplateName,
+                                    Title = item.title,
                                     Formats = BaoReports.FormatFromString(formats)
                                 };
                 task.SelectedFormat = task.Formats & selectedFormats;

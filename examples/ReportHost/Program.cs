@@ -16,6 +16,7 @@ namespace ReportHost
 			{ "stitch", StitchCommand.Run },
 			{ "preview", PreviewCommand.Run },
 			{ "build", BuildCommand.Run },
+			{ "online", OnlineCommand.Run },
 		};
 
 		private static int Main(string[] args)
