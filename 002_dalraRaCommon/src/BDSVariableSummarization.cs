@@ -7,7 +7,8 @@ namespace dalraRa.Common
 {
 	/// <summary>
 	/// A summarization of the BDS library seen as a BDS variable: the variable's name, alias,
-	/// field, category, script, used fields, summary type, decimal places and type are the
+	/// field, category, script and its language, used fields, summary type, decimal places, type,
+	/// calculation type, index base, percentage and weight fields are the
 	/// summarization's own, so writing the variable writes the summarization.
 	/// </summary>
 	public class BDSVariableSummarization : IBDSVariable, IBDSSummarization4
@@ -58,13 +59,22 @@ namespace dalraRa.Common
 		public string DefaultPercentageSummAlias { get; set; }
 		public string DefaultAverageBaseName { get; set; }
 		public string DefaultAverageBaseAlias { get; set; }
-		public string CalcType { get; set; }
-		public string PercentageField { get; set; }
-		public double IndexBaseValue { get; set; }
-		public ScriptLanguage ScriptLanguage { get; set; }
+		public string CalcType { get { return Summarization.CalcType; } set { Summarization.CalcType = value; } }
+		public string PercentageField { get { return Summarization.PercentageField; } set { Summarization.PercentageField = value; } }
+		public double IndexBaseValue { get { return Summarization.IndexBaseValue; } set { Summarization.IndexBaseValue = value; } }
+		public ScriptLanguage ScriptLanguage
+		{
+			get
+			{
+				ScriptLanguage language;
+				return System.Enum.TryParse(Summarization.ScriptLanguage, true, out language) ? language : ScriptLanguage.Undefined;
+			}
+			set { Summarization.ScriptLanguage = value.ToString(); }
+		}
+		string IBDSSummarization4.ScriptLanguage { get { return Summarization.ScriptLanguage; } set { Summarization.ScriptLanguage = value; } }
 		public string PreviewValue { get; set; }
 		public string BaseType { get; set; }
-		public string WeightField { get; set; }
+		public string WeightField { get { return Summarization.WeightField; } set { Summarization.WeightField = value; } }
 		public string IndexBaseValueName { get; set; }
 		public bool RateBasedVariable { get; set; }
 		public bool LandAreaFlag { get; set; }

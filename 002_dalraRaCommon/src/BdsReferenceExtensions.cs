@@ -1,5 +1,6 @@
 
 using System;
+using System.Linq;
 using BDSLib;
 using dalraRa.Shared;
 using ESRI.ArcGIS.Geodatabase;
@@ -11,11 +12,29 @@ namespace dalraRa.Common
 	/// </summary>
 	public static class BdsReferenceExtensions
 	{
-		/// <summary>The reference as a desktop reference (the same object when it is one).</summary>
+		/// <summary>
+		/// The reference as a desktop reference (the same object when it is one). A reference known
+		/// only by its text names a standard BDS of the current dataset by its name or file name.
+		/// </summary>
 		public static DesktopBdsReference GetDesktopReference(this IBdsReference reference)
 		{
-			return reference as DesktopBdsReference
-				?? new DesktopBdsReference { Text = reference.Text, BdsFile = reference.BdsFile, ScriptLanguage = reference.ScriptLanguage };
+			var desktop = reference as DesktopBdsReference;
+			if (desktop != null)
+			{
+				return desktop;
+			}
+			if (string.IsNullOrEmpty(reference.BdsFile))
+			{
+				desktop = new DesktopBdsService().GetAllStdBds().Result.Cast<DesktopBdsReference>().FirstOrDefault(b =>
+					string.Equals(b.Text, reference.Text, StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(System.IO.Path.GetFileNameWithoutExtension(b.BdsFile), reference.Text, StringComparison.OrdinalIgnoreCase));
+				if (desktop == null)
+				{
+					throw new ArgumentException("No BDS \"" + reference.Text + "\" in the data folders of the current dataset.");
+				}
+				return desktop;
+			}
+			return new DesktopBdsReference { Text = reference.Text, BdsFile = reference.BdsFile, ScriptLanguage = reference.ScriptLanguage };
 		}
 
 		/// <summary>The variables of the referenced BDS file.</summary>

@@ -16,11 +16,22 @@ namespace dalraRa.Common
 
 		public ScriptLanguage ScriptLanguage { get; set; }
 
-		/// <summary>The small areas of the BDS, as a feature class.</summary>
+		private ESRI.ArcGIS.Geodatabase.IFeatureClass m_featureClass;
+
+		/// <summary>The small areas of the BDS, as a feature class: the shapefile of the BDS file's name beside it, unless set.</summary>
 		public ESRI.ArcGIS.Geodatabase.IFeatureClass FeatureClass
 		{
-			get { throw new NotImplementedException("BDS small areas come with the report calculators."); }
-			set { throw new NotImplementedException("BDS small areas come with the report calculators."); }
+			get
+			{
+				if (m_featureClass == null)
+				{
+					var workspace = (ESRI.ArcGIS.Geodatabase.IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass()
+						.OpenFromFile(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(BdsFile)), 0);
+					m_featureClass = workspace.OpenFeatureClass(System.IO.Path.GetFileNameWithoutExtension(BdsFile));
+				}
+				return m_featureClass;
+			}
+			set { m_featureClass = value; }
 		}
 
 		/// <summary>The variables of the BDS file.</summary>
@@ -33,10 +44,15 @@ namespace dalraRa.Common
 			}
 		}
 
-		/// <summary>The dataset and layer IDs of a reference text "datasetID.layerID".</summary>
+		/// <summary>
+		/// The dataset and layer IDs of a reference text "datasetID.layerID"; a text without a dot is
+		/// a layer of the current dataset.
+		/// </summary>
 		public static void GetDatasetIdAndLayerID(string text, out string datasetID, out string layerID)
 		{
-			throw new NotImplementedException("BDS small areas come with the report calculators.");
+			int dot = (text ?? "").IndexOf('.');
+			datasetID = dot < 0 ? DatasetUtilities.CurrentDatasetID : text.Substring(0, dot);
+			layerID = dot < 0 ? text : text.Substring(dot + 1);
 		}
 
 		public override bool Equals(object obj)

@@ -1,6 +1,8 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using ESRI.ArcGIS.Geodatabase;
 
 namespace dalraRa.Common
@@ -23,10 +25,22 @@ namespace dalraRa.Common
 
 		/// <summary>
 		/// The metadata of a standard-geography layer: which standard-geography areas each of its
-		/// features covers.
+		/// features covers. It is the StdGeoLevels element of the layer's metadata:
+		/// &lt;StdGeoLevels IsLocal="true" DSLayerID="BlockGroups" Version="10.1"&gt;
+		///   &lt;Feature OID="0"&gt;&lt;Area OID="3"/&gt;&lt;Area OID="4"/&gt;&lt;/Feature&gt; ...&lt;/StdGeoLevels&gt;
 		/// </summary>
 		public class StdGeoLevelsMd
 		{
+			private readonly XElement m_element;
+
+			public StdGeoLevelsMd(XElement element)
+			{
+				m_element = element;
+				IsLocal = (bool?)element.Attribute("IsLocal") ?? false;
+				DSLayerID = (string)element.Attribute("DSLayerID") ?? "";
+				MetadataVersion = (string)element.Attribute("Version") ?? "";
+			}
+
 			/// <summary>True when the areas are of the local dataset.</summary>
 			public bool IsLocal { get; set; }
 
@@ -35,15 +49,17 @@ namespace dalraRa.Common
 
 			public string MetadataVersion { get; set; }
 
+			/// <summary>The number of areas that the features cover, all features together.</summary>
 			public int GetCount()
 			{
-				throw new NotImplementedException("Standard geographies come with the report calculators.");
+				return m_element.Elements("Feature").Elements("Area").Count();
 			}
 
 			/// <summary>The areas that the feature of the object ID covers.</summary>
 			public IEnumerable<StdGeoLevelValue> GetValuesByKey(string oid)
 			{
-				throw new NotImplementedException("Standard geographies come with the report calculators.");
+				return m_element.Elements("Feature").Where(f => (string)f.Attribute("OID") == oid).Elements("Area")
+					.Select(a => new StdGeoLevelValue { OidGL = (int?)a.Attribute("OID") }).ToList();
 			}
 		}
 

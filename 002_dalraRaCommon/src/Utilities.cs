@@ -128,10 +128,24 @@ namespace dalraRa.Common
 			throw new NotImplementedException("The analysis extent comes with the report builders.");
 		}
 
-		/// <summary>Limits the filter to the geometry given.</summary>
+		/// <summary>
+		/// Limits the filter to the features of the class that intersect the geometry; the geometry
+		/// is moved into the class's coordinate system. A null filter, class or geometry changes nothing.
+		/// </summary>
 		public static void ApplySAGeometryFilter(ISpatialFilter filter, IFeatureClass featureClass, IGeometry extent)
 		{
-			throw new NotImplementedException("The analysis extent comes with the report calculators.");
+			if (filter == null || featureClass == null || extent == null)
+			{
+				return;
+			}
+			var geoDataset = featureClass as IGeoDataset;
+			if (geoDataset != null)
+			{
+				extent.Project(geoDataset.SpatialReference);
+			}
+			filter.Geometry = extent;
+			filter.GeometryField = featureClass.ShapeFieldName;
+			filter.SpatialRel = esriSpatialRelEnum.esriSpatialRelIntersects;
 		}
 
 		/// <summary>A filter of the features of the class that intersect the geometry, fetching the fields given.</summary>
@@ -171,49 +185,104 @@ namespace dalraRa.Common
 			throw new NotSupportedException("The host application's extensions are not available here.");
 		}
 
+		/// <summary>True when the feature class has a BDS: a .bds file of its name beside it.</summary>
 		public static bool IsFeatureClassBDS(IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("BDS data comes with the report calculators.");
+			return GetBDSPath(featureClass) != null;
 		}
 
+		/// <summary>True when the feature class is a BDS in a data folder of the current dataset.</summary>
 		public static bool FeatureClassIsStandardBDS(this IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("BDS data comes with the report calculators.");
+			string path = GetBDSPath(featureClass);
+			return path != null && DatasetUtilities.DemographyDataDirs.Any(dir => path.IndexOf(dir, StringComparison.OrdinalIgnoreCase) >= 0);
 		}
 
+		/// <summary>The reader of the feature class's BDS; null when it has none.</summary>
 		public static IBDSReader GetBDSReader(this IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("BDS data comes with the report calculators.");
+			string path = GetBDSPath(featureClass);
+			return path == null ? null : (IBDSReader)new BDSReaderProviderClass().GetBDSReader2(path, true);
 		}
 
+		/// <summary>The .bds file of the feature class (its name, beside it); null when there is none.</summary>
 		public static string GetBDSPath(IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("BDS data comes with the report calculators.");
+			var dataset = featureClass as IDataset;
+			if (dataset == null || dataset.Workspace == null)
+			{
+				return null;
+			}
+			string path = System.IO.Path.Combine(dataset.Workspace.PathName, dataset.Name + ".bds");
+			return System.IO.File.Exists(path) ? path : null;
 		}
 
+		/// <summary>The geography levels of the BDS file; null when it lists none.</summary>
 		public static IBDSHierarchy GetBDSHierarchy(string bdsPath)
 		{
-			throw new NotImplementedException("BDS data comes with the report calculators.");
+			return ((IBDSReader2)new BDSReaderProviderClass().GetBDSReader2(bdsPath, true)).Hierarchy;
 		}
 
+		/// <summary>The finest geography level of the feature class's BDS; null when the BDS lists no levels.</summary>
 		public static IFeatureClass GetFirstLayerInHierarchy(IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("BDS data comes with the report calculators.");
+			var reader = GetBDSReader(featureClass) as IBDSReader2;
+			if (reader == null || reader.Hierarchy == null || reader.Hierarchy.GeographyLevelCount == 0)
+			{
+				return null;
+			}
+			string folder = System.IO.Path.GetDirectoryName(reader.Hierarchy.FileName);
+			string file = System.IO.Path.Combine(folder, reader.Hierarchy.get_GeographyLevel(0).FileName);
+			var workspace = (IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass().OpenFromFile(System.IO.Path.GetDirectoryName(file), 0);
+			return workspace.OpenFeatureClass(System.IO.Path.GetFileNameWithoutExtension(file));
 		}
 
+		/// <summary>
+		/// The standard-geography layer of the dataset when its BDS holds every field; else another
+		/// BDS of the dataset's data folders of the same standard geography (StandardLayer) that does;
+		/// else null.
+		/// </summary>
 		public static IFeatureClass GetStandardBdsOrCompatible(IDataQuery dataQuery, string layerID, string datasetID, System.Collections.Generic.IEnumerable<string> fields)
 		{
-			throw new NotImplementedException("Standard geographies come with the report calculators.");
+			IFeatureClass layer = dataQuery.get_FeatureClass(layerID, datasetID);
+			if (layer != null && HoldsFields(GetBDSReader(layer), fields))
+			{
+				return layer;
+			}
+			foreach (string folder in DatasetUtilities.GetDemographyDataDirs(datasetID).Where(System.IO.Directory.Exists))
+			{
+				foreach (string bds in System.IO.Directory.GetFiles(folder, "*.bds"))
+				{
+					var reader = (IBDSReader)new BDSReaderProviderClass().GetBDSReader2(bds, true);
+					string shapefile = System.IO.Path.ChangeExtension(bds, ".shp");
+					if (string.Equals(reader.StandardLayerDatasetID, layerID, StringComparison.OrdinalIgnoreCase) && HoldsFields(reader, fields) && System.IO.File.Exists(shapefile))
+					{
+						var workspace = (IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+						return workspace.OpenFeatureClass(System.IO.Path.GetFileNameWithoutExtension(shapefile));
+					}
+				}
+			}
+			return null;
 		}
 
+		private static bool HoldsFields(IBDSReader reader, System.Collections.Generic.IEnumerable<string> fields)
+		{
+			return reader != null && fields.All(f => reader.Summarizations.FindSummarization(f) >= 0);
+		}
+
+		/// <summary>The standard-geography metadata of the feature class (StdGeoLevels in its metadata); null when it has none.</summary>
 		public static MetadataValues.StdGeoLevelsMd GetStdGeoMetadata(IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("Standard geographies come with the report calculators.");
+			var metadata = featureClass as IMetadata;
+			var document = metadata == null ? null : metadata.Metadata as XmlPropertySetClass;
+			var element = document == null ? null : document.Root.Element("StdGeoLevels");
+			return element == null ? null : new MetadataValues.StdGeoLevelsMd(element);
 		}
 
+		/// <summary>Travel distances and times need a road network, which is not available here.</summary>
 		public static void InitNetwork(LocatorAnalysisClass function)
 		{
-			throw new NotImplementedException("Road networks come with the report calculators.");
+			throw new NotSupportedException("No road network is available here: the locator measures straight-line distances only.");
 		}
 
 		public static IBARepository GetRepository()

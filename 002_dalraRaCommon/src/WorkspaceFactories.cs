@@ -1,5 +1,7 @@
 
 using System;
+using System.IO;
+using ESRI.ArcGIS.DataSourcesFile;
 using ESRI.ArcGIS.Geodatabase;
 
 namespace dalraRa.Common
@@ -11,10 +13,18 @@ namespace dalraRa.Common
 	{
 		public static class Scratch
 		{
-			/// <summary>The workspace for the output of analyses.</summary>
+			/// <summary>
+			/// The workspace for the output of analyses: the folder that the global property
+			/// ScratchWorkspace names, else dalraRa/scratch in the temporary folder; made when missing.
+			/// </summary>
 			public static IWorkspace DefaultScratchWorkspace
 			{
-				get { throw new NotImplementedException("The scratch workspace comes with the report calculators."); }
+				get
+				{
+					string folder = GlobalProperties.Get("ScratchWorkspace", Path.Combine(Path.GetTempPath(), "dalraRa", "scratch"));
+					Directory.CreateDirectory(folder);
+					return new ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+				}
 			}
 		}
 	}

@@ -121,7 +121,8 @@ namespace dalraRa.ReportingRuntime
 			}
 			// The business object is released here because only its feature class is read from now
 			// on.
-			Marshal.ReleaseComObject(ibaBusinessObject);
+			if (Marshal.IsComObject(ibaBusinessObject))
+				Marshal.ReleaseComObject(ibaBusinessObject);
 			ibaBusinessObject = null;
 			ESRI.ArcGIS.Geodatabase.IFeatureClass featureClass2 = featureClass;
 			ESRI.ArcGIS.Geodatabase.QueryFilterClass queryFilterClass = new ESRI.ArcGIS.Geodatabase.QueryFilterClass();
@@ -141,8 +142,10 @@ namespace dalraRa.ReportingRuntime
 				reportDataRow.Store();
 				value2 = value.NextFeature();
 			}
-			Marshal.ReleaseComObject(value);
-			Marshal.ReleaseComObject(featureClass);
+			if (Marshal.IsComObject(value))
+				Marshal.ReleaseComObject(value);
+			if (Marshal.IsComObject(featureClass))
+				Marshal.ReleaseComObject(featureClass);
 		}
 
 		protected abstract IBABusinessObject CreateFunction();

@@ -137,7 +137,8 @@ namespace dalraRa.ReportingRuntime
 
 			// The cursor is released only once the enumeration runs to the end. A caller that
 			// stops early leaves it unreleased.
-			Marshal.ReleaseComObject(featCursor);
+			if (Marshal.IsComObject(featCursor))
+				Marshal.ReleaseComObject(featCursor);
 		}
 
 		/// <summary>

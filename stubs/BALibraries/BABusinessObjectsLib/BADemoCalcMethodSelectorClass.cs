@@ -1,4 +1,7 @@
-// Stand-in for the product's native business-analysis library (stubs/BALibraries, see README).
+// Stand-in for the product's native business-analysis library (stubs/BALibraries, see README): it
+// chooses how an area's values are computed from the data source. There is one method here,
+// WeightedCentroidsMethod, which serves geometries (the small areas whose centroid lies inside)
+// and standard-geography areas by object ID.
 using System;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geometry;
@@ -7,19 +10,33 @@ namespace BABusinessObjectsLib
 {
 	public class BADemoCalcMethodSelectorClass : BADemoCalcMethodSelector
 	{
+		private WeightedCentroidsMethod m_method;
+
 		public void Init(BADemoCalcDataSource dataSource, ITrackCancel trackCancel)
 		{
-			throw new NotImplementedException("The demographic methods come with the report calculators.");
+			m_method = new WeightedCentroidsMethod((BADemoCalcDataSourceClass)dataSource);
 		}
 
 		public IBADemoCalcMethod FindBestMethod(IGeometry geometry, IPropertySet properties)
 		{
-			throw new NotImplementedException("The demographic methods come with the report calculators.");
+			return Method;
 		}
 
 		public IBADemoCalcMethod GetMethod(esriBADemoCalcMethods method, bool init)
 		{
-			throw new NotImplementedException("The demographic methods come with the report calculators.");
+			if (method != esriBADemoCalcMethods.esriBADCMStdGeoLevelBasedAreas && method != esriBADemoCalcMethods.esriBADCMWeightedCentroids)
+				throw new NotSupportedException("The demographic method " + method + " is not available here.");
+			return Method;
+		}
+
+		private WeightedCentroidsMethod Method
+		{
+			get
+			{
+				if (m_method == null)
+					throw new InvalidOperationException("The method selector has no data source (Init was not called).");
+				return m_method;
+			}
 		}
 	}
 }

@@ -1,5 +1,8 @@
-// Stand-in for the product's native business-analysis library (stubs/BALibraries, see README).
+// Stand-in for the product's native business-analysis library (stubs/BALibraries, see README): a list
+// of object IDs.
 using System;
+using System.Xml.Linq;
+using System.Xml.XPath;
 using System.Collections.Generic;
 using ESRI.ArcGIS.Geodatabase;
 
@@ -10,9 +13,18 @@ namespace BABusinessObjectsLib
 		private readonly List<int> m_ids = new List<int>();
 		private int m_next;
 
+		/// <summary>
+		/// The IDs of the standard-geography areas that the layer's metadata lists for the feature:
+		/// the Area elements of StdGeoLevels/Feature[@OID] (see MetadataValues.StdGeoLevelsMd).
+		/// </summary>
 		public void InitFromMetadata(IMetadata metadata, int oid, IFeatureClass featureClass)
 		{
-			throw new NotImplementedException("Standard-geography metadata comes with the report calculators.");
+			Clear();
+			var document = metadata.Metadata as XmlPropertySetClass;
+			if (document == null)
+				return;
+			foreach (XElement area in document.Root.XPathSelectElements("StdGeoLevels/Feature[@OID='" + oid + "']/Area"))
+				AddID((int)area.Attribute("OID"));
 		}
 
 		public void AddID(int id)

@@ -3,7 +3,7 @@ namespace BABusinessObjectsLib
 {
 	public interface ISummarizePointsParameters2
 	{
-		/// <summary>The output field names and the input fields they come from, for one group of fields.</summary>
-		void GetFieldsNamesMap(out string[] outputNames, out string[] sourceNames, esriBASummarizePointsAnalysisIndexes index);
+		/// <summary>The input fields (or, for the other fields, their roles) and the output fields they became, for one group of fields.</summary>
+		void GetFieldsNamesMap(out string[] sourceNames, out string[] outputNames, esriBASummarizePointsAnalysisIndexes index);
 	}
 }

@@ -31,8 +31,11 @@ namespace BDSLib
 					FieldName = (string)element.Attribute("FieldName"),
 					Category = (string)element.Attribute("Category"),
 					UsedFields = (string)element.Attribute("UsedFields"),
-					SummarizationScript = (string)element.Attribute("Script")
+					SummarizationScript = (string)element.Attribute("Script"),
+					ScriptLanguage = (string)root.Attribute("ScriptLanguage") ?? "VB",
+					WeightField = (string)element.Attribute("WeightField")
 				};
+				summarization.SummaryType = (string)element.Attribute("SummaryType") ?? summarization.SummaryType;
 				string type = (string)element.Attribute("Type");
 				if (type != null)
 					summarization.Type = (esriFieldType)System.Enum.Parse(typeof(esriFieldType), type);

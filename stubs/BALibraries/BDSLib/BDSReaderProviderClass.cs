@@ -3,7 +3,10 @@
 //   <BDS Name="USA Demographics" ScriptLanguage="VB">
 //     <Summarization Name="TOTPOP_CY" Alias="Total Population" FieldName="TOTPOP_CY"
 //                    Category="Population" Type="esriFieldTypeDouble"/>   (Type: default double)
-//   </BDS>
+//     <Summarization Name="MEDHINC_CY" FieldName="MEDHINC_CY" SummaryType="AVG" WeightField="TOTHH_CY"/>
+//   </BDS>                 (SummaryType: SUM, the default, or AVG; Script and UsedFields: a calculated variable)
+// A BDS whose areas are a shapefile has the shapefile's name beside it (blockgroups.shp, blockgroups.bds);
+// StandardLayer="layer ID" names the dataset layer of its standard geography.
 namespace BDSLib
 {
 	public class BDSReaderProviderClass : IBDSReaderProvider2

@@ -24,6 +24,16 @@ namespace BDSLib
 		public string SummarizationScript { get; set; }
 		public int DefaultDecimalPlaces { get; set; }
 
+		public string CalcType { get; set; }
+
+		public string ScriptLanguage { get; set; }
+
+		public double IndexBaseValue { get; set; }
+
+		public string PercentageField { get; set; }
+
+		public string WeightField { get; set; }
+
 		public IClone Clone()
 		{
 			return (IClone)MemberwiseClone();
@@ -41,6 +51,11 @@ namespace BDSLib
 			UsedFields = other.UsedFields;
 			SummarizationScript = other.SummarizationScript;
 			DefaultDecimalPlaces = other.DefaultDecimalPlaces;
+			CalcType = other.CalcType;
+			ScriptLanguage = other.ScriptLanguage;
+			IndexBaseValue = other.IndexBaseValue;
+			PercentageField = other.PercentageField;
+			WeightField = other.WeightField;
 		}
 
 		public bool IsEqual(IClone other)
