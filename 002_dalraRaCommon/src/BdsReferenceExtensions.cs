@@ -13,8 +13,8 @@ namespace dalraRa.Common
 	public static class BdsReferenceExtensions
 	{
 		/// <summary>
-		/// The reference as a desktop reference (the same object when it is one). A reference known
-		/// only by its text names a standard BDS of the current dataset by its name or file name.
+		/// The reference as a desktop reference: the same object when it is one; for a reference
+		/// that names no file, the standard BDS of the current dataset whose name (or file name) is its text.
 		/// </summary>
 		public static DesktopBdsReference GetDesktopReference(this IBdsReference reference)
 		{
@@ -23,18 +23,18 @@ namespace dalraRa.Common
 			{
 				return desktop;
 			}
-			if (string.IsNullOrEmpty(reference.BdsFile))
+			if (!string.IsNullOrEmpty(reference.BdsFile))
 			{
-				desktop = new DesktopBdsService().GetAllStdBds().Result.Cast<DesktopBdsReference>().FirstOrDefault(b =>
-					string.Equals(b.Text, reference.Text, StringComparison.OrdinalIgnoreCase)
-					|| string.Equals(System.IO.Path.GetFileNameWithoutExtension(b.BdsFile), reference.Text, StringComparison.OrdinalIgnoreCase));
-				if (desktop == null)
-				{
-					throw new ArgumentException("No BDS \"" + reference.Text + "\" in the data folders of the current dataset.");
-				}
-				return desktop;
+				return new DesktopBdsReference { Text = reference.Text, BdsFile = reference.BdsFile, ScriptLanguage = reference.ScriptLanguage };
 			}
-			return new DesktopBdsReference { Text = reference.Text, BdsFile = reference.BdsFile, ScriptLanguage = reference.ScriptLanguage };
+			desktop = new DesktopBdsService().GetAllStdBds().Result.Cast<DesktopBdsReference>()
+				.FirstOrDefault(b => string.Equals(b.Text, reference.Text, StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(System.IO.Path.GetFileNameWithoutExtension(b.BdsFile), reference.Text, StringComparison.OrdinalIgnoreCase));
+			if (desktop == null)
+			{
+				throw new BAUserInfoException("The current dataset has no BDS named " + reference.Text + ".");
+			}
+			return desktop;
 		}
 
 		/// <summary>The variables of the referenced BDS file.</summary>
