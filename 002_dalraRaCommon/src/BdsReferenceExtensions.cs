@@ -14,7 +14,7 @@ namespace dalraRa.Common
 	{
 		/// <summary>
 		/// The reference as a desktop reference: the same object when it is one; for a reference
-		/// that names no file, the standard BDS of the current dataset whose name is its text.
+		/// that names no file, the standard BDS of the current dataset whose name (or file name) is its text.
 		/// </summary>
 		public static DesktopBdsReference GetDesktopReference(this IBdsReference reference)
 		{
@@ -28,7 +28,8 @@ namespace dalraRa.Common
 				return new DesktopBdsReference { Text = reference.Text, BdsFile = reference.BdsFile, ScriptLanguage = reference.ScriptLanguage };
 			}
 			desktop = new DesktopBdsService().GetAllStdBds().Result.Cast<DesktopBdsReference>()
-				.FirstOrDefault(b => string.Equals(b.Text, reference.Text, StringComparison.OrdinalIgnoreCase));
+				.FirstOrDefault(b => string.Equals(b.Text, reference.Text, StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(System.IO.Path.GetFileNameWithoutExtension(b.BdsFile), reference.Text, StringComparison.OrdinalIgnoreCase));
 			if (desktop == null)
 			{
 				throw new BAUserInfoException("The current dataset has no BDS named " + reference.Text + ".");
