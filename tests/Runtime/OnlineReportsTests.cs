@@ -130,6 +130,40 @@ namespace dalraRa.Tests.Runtime
 		}
 
 		[Fact]
+		public void StandardGeographyBoundariesOfAnotherDatasetRunOnlyWhenTheServiceKnowsAllTheirAreas()
+		{
+			File.WriteAllText(Path.Combine(m_portal.Root, "standard", "LOCAL", "geography.xml"),
+				"<Geography><Layer ID='Counties'><Area ID='k0' Name='King'/><Area ID='k1' Name='Kent'/><Area ID='t0' Name='Troy'/></Layer></Geography>");
+			var known = Builder("stdgeo", new[] { "csv" }, "*(US)dip");
+			known.BoundaryInfos = Boundaries(StdGeoBoundary("kings", 2));
+			var unknown = Builder("stdgeo-unknown", new[] { "csv" }, "*(US)dip");
+			unknown.BoundaryInfos = Boundaries(StdGeoBoundary("towns", 2));
+			BAPropertiesUtilities.SetCurrDatasetID("LOCAL");
+			try
+			{
+				known.Build();
+				var error = Assert.Throws<AggregateException>(() => unknown.Build());
+
+				string[] csv = File.ReadAllLines(Path.Combine(known.GetOnlineResults().Single().Result, "[online] Demographic and Income Profile - kings.csv"));
+				Assert.Equal(new[] { "LAYER,ID,NAME", "Counties,k0,King", "Counties,k1,Kent" }, csv.Skip(csv.Length - 3));
+				Assert.IsType<BAUserInfoException>(error.InnerException);
+				Assert.Contains("towns", error.InnerException.Message);
+			}
+			finally
+			{
+				BAPropertiesUtilities.SetCurrDatasetID(null);
+			}
+		}
+
+		/// <summary>Boundaries that are areas of the local dataset's standard-geography layer Counties, as its metadata says.</summary>
+		private BoundaryInfo StdGeoBoundary(string name, int count)
+		{
+			IFeatureLayer layer = Layer(name, Enumerable.Range(0, count).Select(i => new[] { i, 0.0, i + 1, 1 }).ToArray());
+			File.WriteAllText(Path.Combine(m_portal.Root, "layers", name + ".shp.xml"), "<metadata><StdGeoLevels IsLocal='true' DSLayerID='Counties'/></metadata>");
+			return new BoundaryInfo { Layer = layer, AreaIDField = "ID", SummarizationOptions = esriBAReportSummarizationOptions.esriSummarizeEachFeature };
+		}
+
+		[Fact]
 		public void OnlineTemplateNamesAreMadeAndReadBack()
 		{
 			var standard = new ReportTemplateInfo { Name = "dip", Dataset = { Id = "US" } };

@@ -7,7 +7,7 @@ namespace dalraRa.Tests.Runtime
 {
 	/// <summary>
 	/// The loopback portal (stubs/PortalServer) with one standard template, US/dip (a TemplateFolder),
-	/// made the portal of the settings: a
+	/// and a country LOCAL for standard geographies, made the portal of the settings: a
 	/// settings file of its own names its address and the signed-in user.
 	/// </summary>
 	public sealed class PortalFixture : IDisposable
@@ -21,6 +21,7 @@ namespace dalraRa.Tests.Runtime
 		public PortalFixture()
 		{
 			TemplateFolder(Path.Combine("standard", "US", "dip"));
+			Directory.CreateDirectory(Path.Combine(Root, "standard", "LOCAL"));
 			Server = new PortalServer.Server(Path.Combine(Root, "standard"));
 			Environment.SetEnvironmentVariable(GlobalProperties.SettingsVariable, Path.Combine(Root, "settings.xml"));
 			GlobalProperties.Set("Portal", Server.Url);
