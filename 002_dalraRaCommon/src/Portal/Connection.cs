@@ -98,7 +98,7 @@ namespace dalraRa.Common.Portal
 		internal static string WithSlash(string address, char slash = '/')
 		{
 			if (string.IsNullOrEmpty(address))
-				throw new BAException("No portal address is set (global property Portal).");
+				throw new BAException("No address is set for the portal or the report service (global properties Portal, GeoenrichmentUrl).");
 			return address[address.Length - 1] == slash ? address : address + slash;
 		}
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using dalraRa.BAOClient;
 using dalraRa.ReportTemplates;
@@ -24,7 +25,7 @@ namespace dalraRa.Common.Portal
 		public static async Task DownloadUserResourceAsync(string itemID, string folder, string resource)
 		{
 			string path = Connection.GetPathInFolder(folder, resource);
-			byte[] data = await Connection.GetBytesAsync(ItemUri(itemID, "resources/" + resource), Connection.CreateParameters()).ConfigureAwait(false);
+			byte[] data = await Connection.GetBytesAsync(ItemUri(itemID, "resources/" + string.Join("/", resource.Split('/').Select(Uri.EscapeDataString))), Connection.CreateParameters()).ConfigureAwait(false);
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllBytes(path, data);
 		}
