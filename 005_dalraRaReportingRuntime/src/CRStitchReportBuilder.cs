@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 using ESRI.ArcGIS.esriSystem;
@@ -49,6 +50,8 @@ namespace dalraRa.ReportingRuntime
             }
 
 			// Array index i pairs report metadata with template metadata from the same builder.
+			// The report titles are the contents titles, so that a builder on the "Table of
+			// Contents" template (one without a report folder) lists the others.
 			ReportFrameworkUtilities.GenerateBaseReport(
 			    folderPath,
                 reportsMetadata,
@@ -56,7 +59,7 @@ namespace dalraRa.ReportingRuntime
                 TemplateName, 
                 reportFileName,
 				GlobalProperties.DefaultReportStyle, 
-                null,
+                reportsMetadata.Select(m => m == null ? null : m.Report.Title).ToList(),
                 m_reportFormats);
 
             reportsMetadata = null;

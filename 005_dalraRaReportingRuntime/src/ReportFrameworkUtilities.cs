@@ -3420,7 +3420,7 @@ namespace dalraRa.ReportingRuntime
             var newReportMeta2 = newReportMeta.Report as IReportInfo2;
             newReportMeta2.FileName = name + ".pdf";
             newReportMeta2.TemplateName = templateName;
-			newReportMeta2.Title = baseFolder.Substring(baseFolder.LastIndexOf(@"\") + 1);
+			newReportMeta2.Title = baseFolder.Substring(baseFolder.LastIndexOfAny(new[] { '\\', '/' }) + 1);
             newReportMeta2.Stitched = true;
 			newReportMeta.FolderPath = baseFolder;
 			try

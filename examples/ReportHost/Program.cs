@@ -15,6 +15,7 @@ namespace ReportHost
 			{ "render", RenderCommand.Run },
 			{ "stitch", StitchCommand.Run },
 			{ "build", BuildCommand.Run },
+			{ "stitch-build", StitchBuildCommand.Run },
 		};
 
 		private static int Main(string[] args)
