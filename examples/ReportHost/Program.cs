@@ -14,6 +14,7 @@ namespace ReportHost
 			{ "query", QueryCommand.Run },
 			{ "render", RenderCommand.Run },
 			{ "stitch", StitchCommand.Run },
+			{ "preview", PreviewCommand.Run },
 			{ "build", BuildCommand.Run },
 			{ "stitch-build", StitchBuildCommand.Run },
 		};
