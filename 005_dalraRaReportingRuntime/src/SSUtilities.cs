@@ -147,7 +147,7 @@ namespace dalraRa.ReportingRuntime
          try
          {
             // A buffered insert cursor; releasing it in finally without a Flush call depends on
-            // the release to write the buffered row.
+            // the release to write the buffered row (a cursor that is no COM object is flushed).
             cursor = toTable.Insert(true);
             cursor.InsertRow(rowBuff);
          }
@@ -158,7 +158,7 @@ namespace dalraRa.ReportingRuntime
          finally
          {
             if (cursor != null)
-               Marshal.ReleaseComObject(cursor);
+               if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor); else cursor.Flush();
          }
       }
 

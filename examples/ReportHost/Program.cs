@@ -17,6 +17,7 @@ namespace ReportHost
 			{ "preview", PreviewCommand.Run },
 			{ "build", BuildCommand.Run },
 			{ "stitch-build", StitchBuildCommand.Run },
+			{ "match-level", MatchLevelCommand.Run },
 		};
 
 		private static int Main(string[] args)
