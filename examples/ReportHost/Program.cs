@@ -15,6 +15,9 @@ namespace ReportHost
 			{ "render", RenderCommand.Run },
 			{ "stitch", StitchCommand.Run },
 			{ "preview", PreviewCommand.Run },
+			{ "build", BuildCommand.Run },
+			{ "stitch-build", StitchBuildCommand.Run },
+			{ "match-level", MatchLevelCommand.Run },
 		};
 
 		private static int Main(string[] args)
