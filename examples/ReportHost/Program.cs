@@ -17,6 +17,8 @@ namespace ReportHost
 			{ "preview", PreviewCommand.Run },
 			{ "build", BuildCommand.Run },
 			{ "online", OnlineCommand.Run },
+			{ "stitch-build", StitchBuildCommand.Run },
+			{ "match-level", MatchLevelCommand.Run },
 		};
 
 		private static int Main(string[] args)
