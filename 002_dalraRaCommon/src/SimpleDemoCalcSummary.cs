@@ -8,7 +8,7 @@ namespace dalraRa.Common
 	/// <summary>
 	/// Demographic values held by name, in the order they were first set.
 	/// </summary>
-	public class SimpleDemoCalcSummary : IBADemoCalcSummary
+	public class SimpleDemoCalcSummary : IBADemoCalcSummary3
 	{
 		private readonly List<string> m_names;
 
@@ -28,6 +28,19 @@ namespace dalraRa.Common
 		public string get_SummarizationName(int index)
 		{
 			return m_names[index];
+		}
+
+		/// <summary>The value of the name; null when it has none.</summary>
+		public object get_ValueAsObject(string name)
+		{
+			return Values[name];
+		}
+
+		/// <summary>Adds the weighted value to the named value (0 when it has none).</summary>
+		public void AddValue(BDSLib.BDSSummarization summarization, double value, double weight)
+		{
+			object current = Values[summarization.Name];
+			Values[summarization.Name] = (current == null ? 0 : Convert.ToDouble(current)) + value * weight;
 		}
 
 		/// <summary>The values of a summary by name.</summary>

@@ -18,6 +18,7 @@ namespace ReportHost
 			{ "build", BuildCommand.Run },
 			{ "stitch-build", StitchBuildCommand.Run },
 			{ "match-level", MatchLevelCommand.Run },
+			{ "fusion", FusionCommand.Run },
 		};
 
 		private static int Main(string[] args)
