@@ -19,6 +19,7 @@ namespace ReportHost
 			{ "online", OnlineCommand.Run },
 			{ "stitch-build", StitchBuildCommand.Run },
 			{ "match-level", MatchLevelCommand.Run },
+			{ "fusion", FusionCommand.Run },
 		};
 
 		private static int Main(string[] args)
