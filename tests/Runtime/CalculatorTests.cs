@@ -44,6 +44,30 @@ namespace dalraRa.Tests.Runtime
 		}
 
 		[Fact]
+		public void FusionReportBuilderWritesMetadataDataAndTheReportOfEachFormat()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "fusion-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				var builder = new FusionReportBuilder(Template("fusion").Meta) { OutputFolder = folder, Formats = new[] { "csv", "html" } };
+
+				builder.Run();
+
+				string name = Path.GetFileName(folder);
+				Assert.Equal(new[] { "metadata.xml", name + " (Screen).csv", name + " (Screen).html" }, builder.CreatedFiles.Select(Path.GetFileName));
+				Assert.True(File.Exists(Path.Combine(folder, "data.xml")));
+				string csv = File.ReadAllText(builder.CreatedFiles[1]);
+				Assert.Contains("\"S1_2\",\"0 - 2 miles\",\"13,500\",\"5,400\",\"2.50\",\"62.5\",\"45,756\"", csv);
+				Assert.Contains("\"Store Three\",\"Pharmacy\",\"0.24\",\"SE\"", csv);
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
 		public void SpecialFieldsComeFromTheBoundariesAttributes()
 		{
 			ReportDataTable headers = Run(Fusion("headers")).Tables["headers"];
