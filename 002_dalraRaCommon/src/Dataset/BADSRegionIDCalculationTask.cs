@@ -1,6 +1,7 @@
 
 using System;
 using System.Collections.Generic;
+using BACommonInterfacesLib;
 using BADatasetsManagerLib;
 
 namespace dalraRa.Common.Dataset
@@ -23,10 +24,30 @@ namespace dalraRa.Common.Dataset
 		public string RegionAbbreviationField { get; private set; }
 		public List<GeographyLevel> HigherLevels { get; private set; }
 
-		/// <summary>Reads the settings of the dataset; false when it defines no regions layer.</summary>
+		/// <summary>
+		/// Reads the dataset's task RegionIDCalculation (properties RegionsLayer, RegionsDataLayer,
+		/// RegionCodeField, RegionAbbreviationField; array HigherLevels of groups with a Name); false
+		/// when the dataset is missing or defines no regions layer.
+		/// </summary>
 		public bool Init(IDSDataset dataset)
 		{
-			throw new NotImplementedException("Regions come with the report calculators.");
+			IDSTask task = dataset == null ? null : dataset.Tasks.FindTaskByID("RegionIDCalculation");
+			if (task == null || string.IsNullOrEmpty(task.SimpleProperties.GetValueByName("RegionsLayer")))
+			{
+				return false;
+			}
+			DatasetID = dataset.ID;
+			RegionsLayer = task.SimpleProperties.GetValueByName("RegionsLayer");
+			RegionsDataLayer = task.SimpleProperties.GetValueByName("RegionsDataLayer");
+			RegionCodeField = task.SimpleProperties.GetValueByName("RegionCodeField");
+			RegionAbbreviationField = task.SimpleProperties.GetValueByName("RegionAbbreviationField");
+			HigherLevels.Clear();
+			IDSArrayProperty levels = task.ArrayProperties.GetPropertyByName("HigherLevels");
+			for (int i = 0; levels != null && i < levels.Count; i++)
+			{
+				HigherLevels.Add(new GeographyLevel { Name = levels.GetProperty(i).SimpleProperties.GetValueByName("Name") });
+			}
+			return true;
 		}
 
 		/// <summary>A geography level above the regions.</summary>
