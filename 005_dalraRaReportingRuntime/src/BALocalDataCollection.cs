@@ -86,8 +86,9 @@ namespace dalraRa.ReportingRuntime
                 // the caller cannot use the cursor afterwards.
                 if (features != null)
                     foreach (var feature in features)
-                        Marshal.FinalReleaseComObject(feature);
-                if (featureCursor != null)
+                        if (Marshal.IsComObject(feature))
+                            Marshal.FinalReleaseComObject(feature);
+                if (featureCursor != null && Marshal.IsComObject(featureCursor))
                     Marshal.FinalReleaseComObject(featureCursor);
             }
         }

@@ -492,7 +492,7 @@ namespace dalraRa.ReportingRuntime
             }
             finally
             {
-               if (cursor != null)
+               if (cursor != null && Marshal.IsComObject(cursor))
                   Marshal.ReleaseComObject(cursor);
             }
          }
