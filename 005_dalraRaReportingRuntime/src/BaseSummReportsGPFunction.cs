@@ -511,7 +511,7 @@ namespace dalraRa.ReportingRuntime
                 // ValidateDataLayer returns true when the data layer is valid; fcDataLayer
                 // receives its feature class.
                 badDataLayer = !ValidateDataLayer(updateValues, out fcDataLayer);
-                badParameters |= !badDataLayer;
+                badParameters |= badDataLayer;
 
                 #endregion
 
