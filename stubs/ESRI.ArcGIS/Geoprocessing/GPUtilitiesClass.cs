@@ -1,5 +1,4 @@
 // Stand-in for the host GIS framework's geoprocessing utilities (stubs/ESRI.ArcGIS, see README).
-using System;
 using System.IO;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.DataSourcesFile;
@@ -40,8 +39,7 @@ namespace ESRI.ArcGIS.Geoprocessing
 		private static ILayer OpenLayer(string path)
 		{
 			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(Path.GetFullPath(path)), 0);
-			IFeatureClass featureClass = workspace.OpenFeatureClass(Path.GetFileName(path));
-			throw new NotImplementedException("Feature layers come with the report calculators: " + featureClass.AliasName);
+			return new FeatureLayerClass { FeatureClass = workspace.OpenFeatureClass(Path.GetFileName(path)) };
 		}
 	}
 }
