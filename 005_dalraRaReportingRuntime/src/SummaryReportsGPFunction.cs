@@ -28,7 +28,7 @@ namespace dalraRa.ReportingRuntime
 
         public override string DisplayName
         {
-            get { return RMW.GetStr("IDS_GENERATE_REPORT", this); }
+            get { return RMW.GetStr("IDS_BATCH", this); }
         }
 
         public override IArray ParameterInfo
@@ -45,12 +45,12 @@ namespace dalraRa.ReportingRuntime
 
         protected override IGPParameter BoundaryLayerParameter
         {
-            get { return m_paramsSupport.CreateInputParam(IN_BOUNDARY_LAYER, RMW.GetStr("IDS_STORE_LAYER_HEADER", this), new GPFeatureLayerTypeClass(), null); }
+            get { return m_paramsSupport.CreateInputParam(IN_BOUNDARY_LAYER, RMW.GetStr("IDS_BOUNDARY_LAYER", this), new GPFeatureLayerTypeClass(), null); }
         }
 
         protected override IGPParameter DataLayerParameter
         {
-            get { return m_paramsSupport.CreateInputParam(IN_DATA_LAYER, RMW.GetStr("IDS_POINT_LAYER_HEADER", this), new GPFeatureLayerTypeClass(), null); }
+            get { return m_paramsSupport.CreateInputParam(IN_DATA_LAYER, RMW.GetStr("IDS_DATA_LAYER", this), new GPFeatureLayerTypeClass(), null); }
         }
 
         protected override string[] GetReportTemplates(IDataset dataLayer)

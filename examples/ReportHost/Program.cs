@@ -15,6 +15,7 @@ namespace ReportHost
 			{ "render", RenderCommand.Run },
 			{ "stitch", StitchCommand.Run },
 			{ "preview", PreviewCommand.Run },
+			{ "gp-summary", GpSummaryCommand.Run },
 		};
 
 		private static int Main(string[] args)
