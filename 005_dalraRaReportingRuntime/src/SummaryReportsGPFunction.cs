@@ -86,6 +86,7 @@ namespace dalraRa.ReportingRuntime
         protected override void ExecuteFunction(IGPMessages messages)
         {
             ReportTemplateMetadata[] templateMetas = ReadReportTemplates();
+            ProgressorUtilities.SetMessage(m_trackCancel, MSG_CREATE_FIELD_COLL);
             ArrayList fields, calcSumms;
             List<string> storeTotalFields, reportTotalFields;
             ReportFrameworkUtilities.CreateReportFieldsCollection(templateMetas, out fields, out calcSumms, out storeTotalFields, out reportTotalFields);
@@ -93,20 +94,26 @@ namespace dalraRa.ReportingRuntime
             foreach (IBDSSummarization summ in calcSumms)
                 allMapToFields.Add(summ.Name);
 
+            ProgressorUtilities.SetMessage(m_trackCancel, MSG_CALC_DEMO_VALUES);
             IFeatureLayer dataLayer;
             IFeatureClass dataFC;
             m_paramsSupport.DecodeFeatureLayer(IN_DATA_LAYER, out dataLayer, out dataFC);
             BoundaryData data = CalculateBoundaryData(dataFC, fields, calcSumms, allMapToFields);
 
+            ProgressorUtilities.SetMessage(m_trackCancel, MSG_CREATE_REPORT_TABLES);
             string boundaryName = m_boundary.Layer != null ? m_boundary.Layer.Name : ((IDataset)m_boundary.FeatureClass).Name;
             bool generateSingle = m_outputType == SINGLE_REPORT;
             string folder = m_paramsSupport.GetGPValueAsText(OUT_FOLDER);
             if (generateSingle)
                 folder = IOUtilities.GetFreeFilename(folder, boundaryName);
-
             var reportMetas = new IReportMetadata[templateMetas.Length];
             for (int i = 0; i < templateMetas.Length; i++)
+            {
                 reportMetas[i] = ReportFrameworkUtilities.CreateReportFolder(templateMetas[i], data, allMapToFields, folder, boundaryName, i, m_AddRptDataToBoundary);
+                // The map pictures come from the host's map; none is open outside the desktop application.
+                ProgressorUtilities.SetMessage(m_trackCancel, MSG_CREATE_REPORT_IMAGES);
+                ReportFrameworkUtilities.CreateReportImages(null, Utilities.GetDocumentFocusMap(), m_boundary, reportMetas[i], templateMetas[i], data, null, m_boundary.Layer);
+            }
             SaveRPTFiles(generateSingle, templateMetas, reportMetas, folder);
 
             string listFile = m_paramsSupport.GetGPValueAsText(OUT_REPORTS_LIST);
@@ -155,8 +162,9 @@ namespace dalraRa.ReportingRuntime
                     data.layerData.Add(calculate(feature.ShapeCopy));
                     data.LayerInfo.Add(ReportFrameworkUtilities.CreateAreaInfo(feature, demogIdx, indexes, "", null, null));
                 }
-                shapes.AddGeometry(feature.ShapeCopy);
-                ProgressorUtilities.DoStep(m_trackCancel);
+                if (wholeLayer)
+                    shapes.AddGeometry(feature.ShapeCopy);
+                ProgressorUtilities.DoStepWithCheckCancel(m_trackCancel);
             }
             if (wholeLayer)
             {
