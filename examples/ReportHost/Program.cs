@@ -16,6 +16,9 @@ namespace ReportHost
 			{ "stitch", StitchCommand.Run },
 			{ "preview", PreviewCommand.Run },
 			{ "build", BuildCommand.Run },
+			{ "stitch-build", StitchBuildCommand.Run },
+			{ "match-level", MatchLevelCommand.Run },
+			{ "fusion", FusionCommand.Run },
 			{ "gp-summary", GpSummaryCommand.Run },
 		};
 
