@@ -4649,7 +4649,7 @@ namespace dalraRa.ReportingRuntime
 					demogIdx++;
 				}
 
-				Marshal.ReleaseComObject(feats);
+				if (Marshal.IsComObject(feats)) Marshal.ReleaseComObject(feats);
 			}
 			else
 			{
@@ -4738,7 +4738,7 @@ namespace dalraRa.ReportingRuntime
 				businessData.Businesses.Add(businessRow);
 				busFeature = busCursor.NextFeature();
 			}
-			Marshal.ReleaseComObject(busCursor);
+			if (Marshal.IsComObject(busCursor)) Marshal.ReleaseComObject(busCursor);
 			return businessData;
 		}
 
