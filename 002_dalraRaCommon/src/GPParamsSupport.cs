@@ -199,7 +199,10 @@ namespace dalraRa.Common
 			return index >= 0 ? featureClass.Fields.get_Field(index) : new FieldClass { Name = fieldName };
 		}
 
-		/// <summary>The feature layer and feature class of the value; nulls for an empty value or one that is no feature layer.</summary>
+		/// <summary>
+		/// The feature layer and feature class of the value; nulls for an empty value or one that is
+		/// no feature layer. Throws when the value names a dataset that cannot be opened.
+		/// </summary>
 		public void DecodeFeatureLayer(string name, out IFeatureLayer featureLayer, out IFeatureClass featureClass)
 		{
 			featureLayer = DecodeLayer(name) as IFeatureLayer;
