@@ -10,7 +10,14 @@ namespace dalraRa.Common
 	{
 		public string Text { get; set; }
 
-		public string BdsFile { get; set; }
+		private string m_bdsFile;
+
+		/// <summary>The BDS file; unless set, the one beside the feature class (a reference made from a data layer).</summary>
+		public string BdsFile
+		{
+			get { return m_bdsFile ?? (m_featureClass == null ? null : Utilities.GetBDSPath(m_featureClass)); }
+			set { m_bdsFile = value; }
+		}
 
 		public IBdsHierarchyReference Hierarchy { get; set; }
 

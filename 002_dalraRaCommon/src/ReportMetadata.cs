@@ -59,9 +59,10 @@ namespace dalraRa.Common
 		public string SubTitle { get; set; }
 		public List<ExportedReport> ExportedReports { get; private set; }
 
-		/// <summary>Writes metadata.xml into the folder.</summary>
+		/// <summary>Writes metadata.xml into the folder, making the folder when it is missing.</summary>
 		public void Serialize(string folderPath)
 		{
+			Directory.CreateDirectory(folderPath);
 			var root = new XElement("ReportMetadata",
 				Attribute("version", Version),
 				Attribute("subTitle", SubTitle),

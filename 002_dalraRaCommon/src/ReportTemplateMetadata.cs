@@ -105,6 +105,12 @@ namespace dalraRa.Common
 				}
 			}
 
+			if (meta.FieldsMapTo.Count == 0)
+			{
+				// A template that maps no field of a data layer (a table of contents) has none.
+				meta.FieldsMapTo = null;
+			}
+
 			foreach (XElement text in root.Elements("TextObjects").Elements("TextObject"))
 			{
 				((TextObjectInfoCollection)meta.TextObjectInfos).Add(new TextObjectInfo

@@ -17,6 +17,7 @@ namespace ReportHost
 			{ "preview", PreviewCommand.Run },
 			{ "build", BuildCommand.Run },
 			{ "stitch-build", StitchBuildCommand.Run },
+			{ "batch", BatchCommand.Run },
 			{ "match-level", MatchLevelCommand.Run },
 			{ "fusion", FusionCommand.Run },
 		};

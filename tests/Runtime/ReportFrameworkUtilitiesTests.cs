@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using BAInterfaces;
 using dalraRa.Common;
 using dalraRa.ReportingRuntime;
@@ -65,12 +66,15 @@ namespace dalraRa.Tests.Runtime
 		}
 
 		[Fact]
-		public void TemplatesAreListedWhenTheLayerHasEveryFieldTheyMapTo()
+		public void TemplatesOfADataLayerAreThoseWhoseFieldsItsBdsHolds()
 		{
 			GlobalProperties.Set("ReportTemplatesFolder", Path.GetDirectoryName(RuntimeFolder.Template("Population Summary")));
+			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(RuntimeFolder.Sample("usa.shp")), 0);
 
-			Assert.Contains("Population Summary", ReportFrameworkUtilities.GetReportTemplates(null, f => f == "NAME" || f == "POP", null));
-			Assert.DoesNotContain("Population Summary", ReportFrameworkUtilities.GetReportTemplates(null, f => f == "NAME", null));
+			string[] templates = ReportFrameworkUtilities.GetReportTemplates((IDataset)workspace.OpenFeatureClass("usa"));
+
+			Assert.Equal(new[] { "Demographic Summary", "Housing Summary" }, templates.OrderBy(t => t));
+			Assert.Empty(ReportFrameworkUtilities.GetReportTemplates((IDataset)workspace.OpenFeatureClass("counties")));
 		}
 	}
 }
