@@ -3,8 +3,6 @@ using System.Linq;
 using BAInterfaces;
 using dalraRa.ReportingRuntime;
 using ESRI.ArcGIS.Carto;
-using ESRI.ArcGIS.DataSourcesFile;
-using ESRI.ArcGIS.Geodatabase;
 using Xunit;
 
 namespace dalraRa.Tests.Runtime
@@ -19,16 +17,10 @@ namespace dalraRa.Tests.Runtime
 			m_folder = folder;
 		}
 
-		private static IFeatureClass Open(string name)
-		{
-			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(RuntimeFolder.Sample("usa.shp")), 0);
-			return workspace.OpenFeatureClass(name);
-		}
-
 		/// <summary>A boundary of the sample trade areas: the rings of the store (as the host selects them).</summary>
 		private static IBoundaryInfo Store(string name, params int[] rings)
 		{
-			var layer = new FeatureLayerClass { FeatureClass = Open("tradeareas"), Name = name };
+			var layer = new FeatureLayerClass { FeatureClass = RuntimeFolder.OpenSample("tradeareas"), Name = name };
 			foreach (int oid in rings)
 				layer.SelectionSet.Add(oid);
 			return new BoundaryInfo
@@ -54,7 +46,7 @@ namespace dalraRa.Tests.Runtime
 			var builder = new BABatchReportsBuilder
 			{
 				BoundaryInfos = boundaries,
-				DataFeatureClass = Open("usa"),
+				DataFeatureClass = RuntimeFolder.OpenSample("usa"),
 				ReportTemplates = RuntimeFolder.Strings(RuntimeFolder.Template("Demographic Summary"), RuntimeFolder.Template("Housing Summary")),
 				OutputFolder = output,
 				OutputType = type,

@@ -2,8 +2,6 @@ using System.IO;
 using dalraRa.Common;
 using dalraRa.ReportingRuntime;
 using ESRI.ArcGIS.Carto;
-using ESRI.ArcGIS.DataSourcesFile;
-using ESRI.ArcGIS.Geodatabase;
 using Xunit;
 
 namespace dalraRa.Tests.Runtime
@@ -20,8 +18,7 @@ namespace dalraRa.Tests.Runtime
 
 		private static IFeatureLayer Layer(string name)
 		{
-			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(RuntimeFolder.Sample("customers.shp")), 0);
-			return new FeatureLayerClass { FeatureClass = workspace.OpenFeatureClass(name) };
+			return new FeatureLayerClass { FeatureClass = RuntimeFolder.OpenSample(name) };
 		}
 
 		private BAMatchLevelSummaryReportsBuilder Builder(IFeatureLayer layer, string output)

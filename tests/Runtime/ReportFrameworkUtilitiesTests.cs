@@ -69,12 +69,10 @@ namespace dalraRa.Tests.Runtime
 		public void TemplatesOfADataLayerAreThoseWhoseFieldsItsBdsHolds()
 		{
 			GlobalProperties.Set("ReportTemplatesFolder", Path.GetDirectoryName(RuntimeFolder.Template("Population Summary")));
-			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(RuntimeFolder.Sample("usa.shp")), 0);
-
-			string[] templates = ReportFrameworkUtilities.GetReportTemplates((IDataset)workspace.OpenFeatureClass("usa"));
+			string[] templates = ReportFrameworkUtilities.GetReportTemplates((IDataset)RuntimeFolder.OpenSample("usa"));
 
 			Assert.Equal(new[] { "Demographic Summary", "Housing Summary" }, templates.OrderBy(t => t));
-			Assert.Empty(ReportFrameworkUtilities.GetReportTemplates((IDataset)workspace.OpenFeatureClass("counties")));
+			Assert.Empty(ReportFrameworkUtilities.GetReportTemplates((IDataset)RuntimeFolder.OpenSample("counties")));
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System.IO;
 using BAInterfaces;
 using dalraRa.Common;
 using dalraRa.Tests.Reporting;
+using ESRI.ArcGIS.DataSourcesFile;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 using Xunit;
@@ -38,6 +39,13 @@ namespace dalraRa.Tests.Runtime
 		public static string Sample(string file)
 		{
 			return System.IO.Path.Combine(ReportFiles.Samples, "data", file);
+		}
+
+		/// <summary>A layer of the samples' data folder.</summary>
+		public static IFeatureClass OpenSample(string name)
+		{
+			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(Sample(""), 0);
+			return workspace.OpenFeatureClass(name);
 		}
 
 		public string Path(string name)
