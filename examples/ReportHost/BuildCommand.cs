@@ -25,9 +25,10 @@ namespace ReportHost
 			LayerArguments.FillReportTables(builder, LayerArguments.OpenFeatureClass(args[1]));
 			((IReportFormatOptions)builder).ReportFormats = LayerArguments.Formats(args.Skip(3).ToArray());
 			builder.BuildReport();
-			for (int i = 0; i < builder.CreatedFiles.Count; i++)
+			// The builder lists its folder when it makes it and again with its metadata.
+			foreach (string file in Enumerable.Range(0, builder.CreatedFiles.Count).Select(builder.CreatedFiles.get_Element).Distinct())
 			{
-				Console.WriteLine("wrote " + builder.CreatedFiles.get_Element(i));
+				Console.WriteLine("wrote " + file);
 			}
 			return 0;
 		}
