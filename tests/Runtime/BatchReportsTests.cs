@@ -3,6 +3,7 @@ using System.Linq;
 using BAInterfaces;
 using dalraRa.ReportingRuntime;
 using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.Geodatabase;
 using Xunit;
 
 namespace dalraRa.Tests.Runtime
@@ -31,6 +32,23 @@ namespace dalraRa.Tests.Runtime
 			};
 		}
 
+		private BABatchReportsBuilder Builder(string output, esriBAReportFrameworkOutputType type, params string[] templates)
+		{
+			Directory.CreateDirectory(m_folder.Path(output));
+			var boundaries = new BoundaryInfoCollection();
+			boundaries.Add(Store("One", 0, 1));
+			boundaries.Add(Store("Two", 2));
+			return new BABatchReportsBuilder
+			{
+				BoundaryInfos = boundaries,
+				DataFeatureClass = RuntimeFolder.OpenSample("usa"),
+				ReportTemplates = RuntimeFolder.Strings(templates.Select(RuntimeFolder.Template).ToArray()),
+				OutputFolder = m_folder.Path(output),
+				OutputType = type,
+				ReportFormats = new[] { "csv" }
+			};
+		}
+
 		[Theory]
 		[InlineData(esriBAReportFrameworkOutputType.INDIVIDUAL_REPORT_FILES, "Demographic Summary - One", "Demographic Summary - Two", "Housing Summary - One", "Housing Summary - Two")]
 		[InlineData(esriBAReportFrameworkOutputType.SINGLE_REPORT_FILE, "Stitched - Multiple Sites")]
@@ -39,19 +57,7 @@ namespace dalraRa.Tests.Runtime
 		public void EveryTemplateIsCalculatedForEveryBoundaryInTheFilesOfTheOutputType(esriBAReportFrameworkOutputType type, params string[] reports)
 		{
 			string output = m_folder.Path(type.ToString());
-			Directory.CreateDirectory(output);
-			var boundaries = new BoundaryInfoCollection();
-			boundaries.Add(Store("One", 0, 1));
-			boundaries.Add(Store("Two", 2));
-			var builder = new BABatchReportsBuilder
-			{
-				BoundaryInfos = boundaries,
-				DataFeatureClass = RuntimeFolder.OpenSample("usa"),
-				ReportTemplates = RuntimeFolder.Strings(RuntimeFolder.Template("Demographic Summary"), RuntimeFolder.Template("Housing Summary")),
-				OutputFolder = output,
-				OutputType = type,
-				ReportFormats = new[] { "csv" }
-			};
+			var builder = Builder(type.ToString(), type, "Demographic Summary", "Housing Summary");
 
 			var folders = builder.Build();
 
@@ -59,6 +65,22 @@ namespace dalraRa.Tests.Runtime
 			string csv = string.Concat(reports.Select(r => File.ReadAllText(Path.Combine(output, r, r + ".csv"))));
 			Assert.Contains("\"0 - 2 miles\",\"13,500\",\"5,400\",\"45,756\"", csv);
 			Assert.Contains("\"0 - 1 mile\",\"3,600\",\"2,250\",\"62.5\"", csv);
+		}
+
+		[Fact]
+		public void CalculatedTablesAreKeptForTheBoundaryLayerByAreaID()
+		{
+			var builder = Builder("appended", esriBAReportFrameworkOutputType.INDIVIDUAL_REPORT_FILES, "Housing Summary");
+			builder.AddRptDataToBoundary = true;
+
+			builder.Build();
+
+			ITable table = builder.DataForAppending[1].Tables.Single();
+			Assert.Equal(new[] { "OID", "AREA_ID", "TOTHH", "OWNER", "PCT_OWNER" },
+				Enumerable.Range(0, table.Fields.FieldCount).Select(i => table.Fields.get_Field(i).Name));
+			IRow row = table.Search(null, false).NextRow();
+			Assert.Equal(new object[] { "S2_1", 3600.0, 2250.0, 62.5 }, Enumerable.Range(1, 4).Select(row.get_Value));
+			Assert.Equal("Owner Occupied (%)", builder.DataForAppending[1].Name2Alias["PCT_OWNER"]);
 		}
 	}
 }

@@ -4,6 +4,7 @@ using BAInterfaces;
 using BDSLib;
 using dalraRa.Common;
 using dalraRa.Tests.Templates;
+using ESRI.ArcGIS.DataSourcesFile;
 using ESRI.ArcGIS.Geodatabase;
 using Xunit;
 
@@ -122,6 +123,24 @@ namespace dalraRa.Tests.Runtime
 			Assert.Equal(esriFieldType.esriFieldTypeInteger, joined.Fields[0].Type);
 			Assert.Equal("({AREA_ID} <> '1')", read.Images[0].SuppressCondition);
 			Assert.Equal("Screen", read.ExportedReports.Single().Style);
+		}
+
+		[Fact]
+		public void FieldRolesOfABoundaryLayerAreReadFromItsMetadata()
+		{
+			string folder = m_folder.Path("layers");
+			Directory.CreateDirectory(folder);
+			foreach (string file in Directory.GetFiles(Path.GetDirectoryName(RuntimeFolder.Sample("counties.shp")), "counties.*"))
+				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+			Assert.Null(new MetadataValues(workspace.OpenFeatureClass("counties")).NameField);
+
+			File.WriteAllText(Path.Combine(folder, "counties.shp.xml"),
+				"<metadata><Esri><BusinessAnalyst><LayerInfo NameField='NAME' RingDescField='POP' /></BusinessAnalyst></Esri></metadata>");
+			var values = new MetadataValues(workspace.OpenFeatureClass("counties"));
+
+			Assert.Equal("NAME", values.NameField);
+			Assert.Equal("POP", values.RingDescField);
 		}
 	}
 }
