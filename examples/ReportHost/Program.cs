@@ -16,6 +16,7 @@ namespace ReportHost
 			{ "stitch", StitchCommand.Run },
 			{ "preview", PreviewCommand.Run },
 			{ "build", BuildCommand.Run },
+			{ "online", OnlineCommand.Run },
 			{ "stitch-build", StitchBuildCommand.Run },
 			{ "batch", BatchCommand.Run },
 			{ "match-level", MatchLevelCommand.Run },
