@@ -32,19 +32,7 @@ namespace dalraRa.Common
 
 		public BDSVariableType Type
 		{
-			get
-			{
-				switch (Summarization.Type)
-				{
-					case esriFieldType.esriFieldTypeString:
-						return BDSVariableType.String;
-					case esriFieldType.esriFieldTypeInteger:
-					case esriFieldType.esriFieldTypeSmallInteger:
-						return BDSVariableType.Int32;
-					default:
-						return BDSVariableType.Double;
-				}
-			}
+			get { return DesktopBdsService.GetVariableType(Summarization.Type); }
 			set
 			{
 				Summarization.Type = value == BDSVariableType.String ? esriFieldType.esriFieldTypeString

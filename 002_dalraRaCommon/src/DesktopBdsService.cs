@@ -131,7 +131,7 @@ namespace dalraRa.Common
 			return Enum.TryParse(language, true, out result) ? result : ScriptLanguage.VB;
 		}
 
-		private static BDSVariableType GetVariableType(esriFieldType type)
+		internal static BDSVariableType GetVariableType(esriFieldType type)
 		{
 			switch (type)
 			{
