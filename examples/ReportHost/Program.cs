@@ -18,8 +18,10 @@ namespace ReportHost
 			{ "build", BuildCommand.Run },
 			{ "online", OnlineCommand.Run },
 			{ "stitch-build", StitchBuildCommand.Run },
+			{ "batch", BatchCommand.Run },
 			{ "match-level", MatchLevelCommand.Run },
 			{ "fusion", FusionCommand.Run },
+			{ "gp-summary", GpSummaryCommand.Run },
 		};
 
 		private static int Main(string[] args)

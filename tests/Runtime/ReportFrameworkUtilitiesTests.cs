@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using BAInterfaces;
 using dalraRa.Common;
 using dalraRa.ReportingRuntime;
@@ -65,12 +66,13 @@ namespace dalraRa.Tests.Runtime
 		}
 
 		[Fact]
-		public void TemplatesAreListedWhenTheLayerHasEveryFieldTheyMapTo()
+		public void TemplatesOfADataLayerAreThoseWhoseFieldsItsBdsHolds()
 		{
 			GlobalProperties.Set("ReportTemplatesFolder", Path.GetDirectoryName(RuntimeFolder.Template("Population Summary")));
+			string[] templates = ReportFrameworkUtilities.GetReportTemplates((IDataset)RuntimeFolder.OpenSample("usa"));
 
-			Assert.Contains("Population Summary", ReportFrameworkUtilities.GetReportTemplates(null, f => f == "NAME" || f == "POP", null));
-			Assert.DoesNotContain("Population Summary", ReportFrameworkUtilities.GetReportTemplates(null, f => f == "NAME", null));
+			Assert.Equal(new[] { "Demographic Summary", "Housing Summary" }, templates.OrderBy(t => t));
+			Assert.Empty(ReportFrameworkUtilities.GetReportTemplates((IDataset)RuntimeFolder.OpenSample("counties")));
 		}
 	}
 }
