@@ -13,11 +13,11 @@ namespace dalraRa.Common
 	public class MetadataValues
 	{
 		/// <summary>The path of the element of layer metadata that the product writes the field roles on.</summary>
-		public const string LayerInfoPath = "Esri/BusinessAnalyst/LayerInfo";
+		public const string LayerInfoPath = "dalraRa/LayerInfo";
 
 		/// <summary>
 		/// The field roles that the feature class's metadata keeps as attributes NameField and
-		/// RingDescField of its element Esri/BusinessAnalyst/LayerInfo; null for a role it does not
+		/// RingDescField of its element dalraRa/LayerInfo; null for a role it does not
 		/// name (or when the class keeps no metadata).
 		/// </summary>
 		public MetadataValues(IFeatureClass featureClass)

@@ -136,7 +136,7 @@ namespace dalraRa.Tests.Runtime
 			Assert.Null(new MetadataValues(workspace.OpenFeatureClass("counties")).NameField);
 
 			File.WriteAllText(Path.Combine(folder, "counties.shp.xml"),
-				"<metadata><Esri><BusinessAnalyst><LayerInfo NameField='NAME' RingDescField='POP' /></BusinessAnalyst></Esri></metadata>");
+				"<metadata><dalraRa><LayerInfo NameField='NAME' RingDescField='POP' /></dalraRa></metadata>");
 			var values = new MetadataValues(workspace.OpenFeatureClass("counties"));
 
 			Assert.Equal("NAME", values.NameField);
