@@ -123,19 +123,12 @@ namespace dalraRa.Common
 		}
 
 		/// <summary>
-		/// Limits the filter to the analysis extent of the product: the global property
-		/// AnalysisExtent ("xmin ymin xmax ymax"); the filter is left as it is when none is set.
+		/// Limits the filter to the analysis extent of the product (GetBAExtension); the filter is
+		/// left as it is when none is set.
 		/// </summary>
 		public static void ApplySAGeometryFilter(ISpatialFilter filter, IFeatureClass featureClass)
 		{
-			string[] extent = GlobalProperties.Get("AnalysisExtent", "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (extent.Length == 4)
-			{
-				double[] c = extent.Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-				var envelope = new EnvelopeClass();
-				envelope.PutCoords(c[0], c[1], c[2], c[3]);
-				ApplySAGeometryFilter(filter, featureClass, envelope);
-			}
+			ApplySAGeometryFilter(filter, featureClass, GetBAExtension().AnalysisExtent);
 		}
 
 		/// <summary>
@@ -203,7 +196,30 @@ namespace dalraRa.Common
 		/// <summary>The product's extension of the host application.</summary>
 		public static BAInterfaces.IBAExtension GetBAExtension()
 		{
-			throw new NotSupportedException("The host application's extensions are not available here.");
+			return new BAExtension();
+		}
+
+		/// <summary>
+		/// The product's settings in the host application: the analysis extent is the global
+		/// property AnalysisExtent ("xmin ymin xmax ymax"), null when it is not set.
+		/// </summary>
+		private class BAExtension : BAInterfaces.IBAExtension
+		{
+			public IGeometry AnalysisExtent
+			{
+				get
+				{
+					string[] extent = GlobalProperties.Get("AnalysisExtent", "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (extent.Length != 4)
+					{
+						return null;
+					}
+					double[] c = extent.Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+					var envelope = new EnvelopeClass();
+					envelope.PutCoords(c[0], c[1], c[2], c[3]);
+					return envelope;
+				}
+			}
 		}
 
 		/// <summary>True when the feature class has a BDS: a .bds file of its name beside it.</summary>
