@@ -20,7 +20,7 @@ namespace ReportHost
 				return 2;
 			}
 			var builder = new CRReportBuilder();
-			builder.Init(Path.GetFullPath(args[0]));
+			LayerArguments.Init(builder, args[0]);
 			builder.CreateReportFolder(Path.GetFullPath(args[2]), "Report.rpt", Path.GetFileNameWithoutExtension(args[1]));
 			LayerArguments.FillReportTables(builder, LayerArguments.OpenFeatureClass(args[1]));
 			((IReportFormatOptions)builder).ReportFormats = LayerArguments.Formats(args.Skip(3).ToArray());

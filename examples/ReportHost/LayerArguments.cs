@@ -3,6 +3,8 @@
 using System;
 using System.IO;
 using BAInterfaces;
+using dalraRa.BACommon;
+using dalraRa.Common;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.DataSourcesFile;
 using ESRI.ArcGIS.esriSystem;
@@ -18,6 +20,19 @@ namespace ReportHost
 			string full = Path.GetFullPath(path);
 			var workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(Path.GetDirectoryName(full), 0);
 			return workspace.OpenFeatureClass(Path.GetFileNameWithoutExtension(full));
+		}
+
+		/// <summary>
+		/// Init of the builder on the template folder; a folder that holds no readable template
+		/// stops the command before anything is written.
+		/// </summary>
+		public static void Init(IReportBuilder builder, string templateFolder)
+		{
+			builder.Init(Path.GetFullPath(templateFolder));
+			if (builder.ReportTemplateMetadata == null)
+			{
+				throw new InvalidDataException(templateFolder + ": " + new BAGPException(esriBACommonExceptions.IDS_EXCEPTION_INCORRECT_TEMPLATE_STRUCTURE).Message);
+			}
 		}
 
 		/// <summary>A layer over the shapefile, named after it.</summary>

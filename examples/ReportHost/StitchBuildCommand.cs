@@ -1,6 +1,7 @@
 // The "stitch-build" command: does the hosting application's part for a stitched report through
 // CRStitchReportBuilder over several CRReportBuilders, with an optional table of contents.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using BAInterfaces;
 using dalraRa.Common;
@@ -30,13 +31,20 @@ namespace ReportHost
 			{
 				// The contents: a builder on the template without a report folder of its own.
 				IReportBuilder toc = stitch.Reports.CreateItem();
-				toc.Init(Path.GetFullPath(args[4]));
+				LayerArguments.Init(toc, args[4]);
 				stitch.Reports.Add(toc);
 			}
+			// Every template is read before any report folder is made.
+			var builders = new List<IReportBuilder>();
 			for (int i = first; i < args.Length; i += 2)
 			{
 				IReportBuilder builder = stitch.Reports.CreateItem();
-				builder.Init(Path.GetFullPath(args[i]));
+				LayerArguments.Init(builder, args[i]);
+				builders.Add(builder);
+			}
+			for (int i = first; i < args.Length; i += 2)
+			{
+				IReportBuilder builder = builders[(i - first) / 2];
 				string layer = Path.GetFileNameWithoutExtension(args[i + 1]);
 				string name = Path.GetFileName(Path.GetFullPath(args[i]).TrimEnd(Path.DirectorySeparatorChar)) + " - " + layer;
 				builder.CreateReportFolder(IOUtilities.GetFreeFilename(folder, name), "Report.rpt", layer);

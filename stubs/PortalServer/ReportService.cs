@@ -34,7 +34,7 @@ namespace PortalServer
 				XElement collection = XElement.Load(Path.Combine(folder, "metadata.xml"));
 				XElement metadata = collection.Element("Metadata") ?? new XElement("Metadata");
 				string id = Path.GetFileName(folder);
-				string[] categories = metadata.Elements("categories").Elements().Select(c => (string)c.Attribute("name") ?? c.Value).ToArray();
+				string[] categories = metadata.Elements("categories").Elements().Select(c => (string)c.Attribute("Name") ?? c.Value).ToArray();
 				reports.Add(new Dictionary<string, object>
 				{
 					{ "reportID", id },

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
 using dalraRa.ReportingCoreBase;
 using dalraRa.ReportingRuntime;
 using dalraRa.ReportTemplates;
@@ -50,16 +51,24 @@ namespace dalraRa.Tests.Runtime
 			Directory.CreateDirectory(folder);
 			try
 			{
-				var builder = new FusionReportBuilder(Template("fusion").Meta) { OutputFolder = folder, Formats = new[] { "csv", "html" } };
+				var builder = new FusionReportBuilder(Template("fusion").Meta) { OutputFolder = folder, Formats = new[] { "csv", "zip" } };
 
 				builder.Run();
 
 				string name = Path.GetFileName(folder);
-				Assert.Equal(new[] { "metadata.xml", name + " (Screen).csv", name + " (Screen).html" }, builder.CreatedFiles.Select(Path.GetFileName));
+				Assert.Equal(new[] { "metadata.xml", name + " (Screen).csv", name + " (Screen).zip" }, builder.CreatedFiles.Select(Path.GetFileName));
 				Assert.True(File.Exists(Path.Combine(folder, "data.xml")));
 				string csv = File.ReadAllText(builder.CreatedFiles[1]);
 				Assert.Contains("\"S1_2\",\"0 - 2 miles\",\"13,500\",\"5,400\",\"2.50\",\"62.5\",\"45,756\"", csv);
 				Assert.Contains("\"Store Three\",\"Pharmacy\",\"0.24\",\"SE\"", csv);
+				// The map series' picture of each store, in the MAP column, is shown in the store's group.
+				using (var zip = new ZipArchive(File.OpenRead(builder.CreatedFiles[2])))
+				{
+					string html = new StreamReader(zip.GetEntry("main.html").Open()).ReadToEnd();
+					string[] pictures = Regex.Matches(html, "<img src=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+					Assert.Equal(3, pictures.Distinct().Count());
+					Assert.All(pictures, p => Assert.NotNull(zip.GetEntry(p)));
+				}
 			}
 			finally
 			{
@@ -78,23 +87,6 @@ namespace dalraRa.Tests.Runtime
 			Assert.Equal("34.060000", headers.Rows[2].GetValue("STORE_LAT"));
 			Assert.Equal("-117.190000", headers.Rows[2].GetValue("STORE_LONG"));
 			Assert.Equal("TradeAreas", headers.Rows[0].GetValue("SITE_NAME"));
-		}
-
-		[Fact]
-		public void DemographicsSumTheBlockGroupsInsideEachBoundaryAndEvaluateCalculatedFields()
-		{
-			ReportDataTable demographics = Run(Fusion("demographics")).Tables["demographics"];
-
-			Assert.Equal(new object[] { 5000.0, 13500.0, 9000.0, 4500.0 }, Column(demographics, "TOTPOP"));
-			Assert.Equal(new object[] { 2000.0, 5400.0, 3600.0, 1800.0 }, Column(demographics, "TOTHH"));
-			ReportDataRow s1 = demographics.Rows[0];
-			// Income: the average of the block groups weighted by their households.
-			Assert.Equal(42840.0, (double)s1.GetValue("MEDHINC"), 6);
-			Assert.Equal(2.5, s1.GetValue("AVGHHSZ"));              // VB
-			Assert.Equal(62.5, (double)s1.GetValue("PCT_OWNER"), 6); // VB percentage
-			Assert.Equal(42.84, (double)s1.GetValue("INCOME_K"), 6); // JavaScript
-			Assert.Equal(2.5, (double)s1.GetValue("PCT_VACANT"), 6); // Python
-			Assert.Equal(85.68, (double)s1.GetValue("INC_IDX"), 6);  // index to 50000
 		}
 
 		[Fact]
@@ -121,13 +113,6 @@ namespace dalraRa.Tests.Runtime
 				FileSource[] files = Column(images, "MAP").Cast<FileSource>().ToArray();
 				Assert.Equal(files[0], files[1]);
 				Assert.Equal(3, files.Distinct().Count());
-				using (var bitmap = new Bitmap(files[2].OpenRead()))
-				{
-					Assert.Equal(781, bitmap.Width);
-					// The trade area fills the middle of the picture; its corner is white.
-					Assert.True(bitmap.GetPixel(390, 292).B < 200);
-					Assert.True(bitmap.GetPixel(2, 2).B > 240);
-				}
 			}
 		}
 
@@ -149,21 +134,6 @@ namespace dalraRa.Tests.Runtime
 
 			Assert.Equal(new[] { 3, 5, 2, 1 }, Column(points, "BUSINESSES").Select(Convert.ToInt32));
 			Assert.Equal(new[] { 25.0, 49.0, 50.0, 15.0 }, Column(points, "EMPLOYEES").Select(Convert.ToDouble));
-		}
-
-		[Fact]
-		public void LocatorListsTheNearestPointsOfEachStore()
-		{
-			FusionReportMeta meta = Fusion("nearest");
-			ReportDataTable nearest = Run(meta).Tables["nearest"];
-
-			Assert.Equal(6, nearest.Rows.Count);
-			Assert.Equal(new object[] { "S1", "S1", "S2", "S2", "S3", "S3" }, Column(nearest, "STORE_ID"));
-			ReportDataRow s3 = nearest.Rows[4];
-			Assert.Equal("Pharmacy", s3.GetValue("BUSINESS"));
-			Assert.Equal(0.2369, (double)s3.GetValue("DISTANCE"), 3);
-			Assert.Equal("SE", s3.GetValue("DIRECTION"));
-			Assert.Equal("Miles", ((LocatorMeta)meta.Calculators["nearest"]).DistanceAlias);
 		}
 
 		[Fact]

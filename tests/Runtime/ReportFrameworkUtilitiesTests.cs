@@ -63,6 +63,8 @@ namespace dalraRa.Tests.Runtime
 			ITable table = workspace.OpenTable("Site A_data");
 			Assert.Equal(2, table.RowCount(null));
 			Assert.Equal("North", table.Search(null, false).NextRow().get_Value(table.FindField("NAME")));
+			// Only the table's files, not the report's data.xml beside it.
+			Assert.Empty(Directory.GetFiles(m_folder.Path("export"), "*.xml"));
 		}
 
 		[Fact]

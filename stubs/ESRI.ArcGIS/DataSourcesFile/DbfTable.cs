@@ -86,7 +86,7 @@ namespace ESRI.ArcGIS.DataSourcesFile
 			get { return new TableNameClass { Name = Name, WorkspaceName = (IWorkspaceName)((IDataset)m_workspace).FullName }; }
 		}
 
-		/// <summary>Copies the files of the table (all files of its name) into the folder of the workspace.</summary>
+		/// <summary>Copies the table's own files (FileExtensions) into the folder of the workspace.</summary>
 		public IDataset Copy(string copyName, IWorkspace copyWorkspace)
 		{
 			foreach (string file in Files())
@@ -296,10 +296,16 @@ namespace ESRI.ArcGIS.DataSourcesFile
 			return value;
 		}
 
+		/// <summary>The extensions of the table's own files: the dBase file, its code page and its metadata.</summary>
+		protected virtual string[] FileExtensions
+		{
+			get { return new[] { ".dbf", ".cpg", ".dbf.xml" }; }
+		}
+
 		private IEnumerable<string> Files()
 		{
-			return Directory.GetFiles(Path.GetDirectoryName(m_path), Name + ".*")
-				.Where(f => Path.GetFileName(f).Substring(Name.Length).StartsWith("."));
+			string stem = Path.Combine(Path.GetDirectoryName(m_path), Name);
+			return FileExtensions.Select(extension => stem + extension).Where(File.Exists);
 		}
 	}
 }

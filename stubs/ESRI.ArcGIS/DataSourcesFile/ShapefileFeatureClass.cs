@@ -23,6 +23,12 @@ namespace ESRI.ArcGIS.DataSourcesFile
 		{
 		}
 
+		/// <summary>The extensions of the shapefile's own files.</summary>
+		protected override string[] FileExtensions
+		{
+			get { return new[] { ".shp", ".shx", ".dbf", ".prj", ".cpg", ".sbn", ".sbx", ".shp.xml" }; }
+		}
+
 		public IFeatureCursor Search(IQueryFilter filter, bool Recycling)
 		{
 			return (IFeatureCursor)((ITable)this).Search(filter, Recycling);

@@ -632,8 +632,8 @@ namespace dalraRa.ReportingCore
 
         /// <summary>
         /// The map picture of the record: the ImagePath of the row joined from the picture table
-        /// (DataTable), else of that table's first row; a src given in the template stays when
-        /// neither has one.
+        /// (DataTable), or its File column (the map series' field) where it has no ImagePath, else
+        /// of that table's first row; a src given in the template stays when neither has one.
         /// </summary>
         private void ResolveMapImage(MapImageObject image, Scope scope)
         {
@@ -641,10 +641,16 @@ namespace dalraRa.ReportingCore
             {
                 return;
             }
-            var field = new FieldReference(image.DataTable, "ImagePath");
-            object value = GetValue(scope.First, field);
             ReportDataTable table;
-            if (value == null && data.Tables.TryGetValue(image.DataTable, out table) && table.Rows.Count != 0)
+            data.Tables.TryGetValue(image.DataTable, out table);
+            string column = "ImagePath";
+            if (table != null && !table.Columns.Contains(column))
+            {
+                column = table.Columns.Where(c => c.Type == DataType.File).Select(c => c.Name).FirstOrDefault() ?? column;
+            }
+            var field = new FieldReference(image.DataTable, column);
+            object value = GetValue(scope.First, field);
+            if (value == null && table != null && table.Rows.Count != 0)
             {
                 value = table.Rows[0].GetValue(field.Name);
             }
