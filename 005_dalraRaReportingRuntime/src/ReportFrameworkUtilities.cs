@@ -4649,7 +4649,8 @@ namespace dalraRa.ReportingRuntime
 					demogIdx++;
 				}
 
-				if (Marshal.IsComObject(feats)) Marshal.ReleaseComObject(feats);
+				if (Marshal.IsComObject(feats))
+					Marshal.ReleaseComObject(feats);
 			}
 			else
 			{
@@ -4738,7 +4739,8 @@ namespace dalraRa.ReportingRuntime
 				businessData.Businesses.Add(businessRow);
 				busFeature = busCursor.NextFeature();
 			}
-			if (Marshal.IsComObject(busCursor)) Marshal.ReleaseComObject(busCursor);
+			if (Marshal.IsComObject(busCursor))
+				Marshal.ReleaseComObject(busCursor);
 			return businessData;
 		}
 

@@ -158,7 +158,12 @@ namespace dalraRa.ReportingRuntime
          finally
          {
             if (cursor != null)
-               if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor); else cursor.Flush();
+            {
+               if (Marshal.IsComObject(cursor))
+                  Marshal.ReleaseComObject(cursor);
+               else
+                  cursor.Flush();
+            }
          }
       }
 

@@ -58,5 +58,21 @@ namespace dalraRa.ReportTemplates
 		{
 			return type.IsGenericType && type.GetGenericTypeDefinition() == nullableType;
 		}
+
+		public static BDSVariableType BDSType(this DataType dataType)
+		{
+			switch (dataType)
+			{
+				case DataType.Text:
+					return BDSVariableType.Text;
+				case DataType.Numeric:
+					return BDSVariableType.Numeric;
+				case DataType.Date:
+					return BDSVariableType.Date;
+				// Any other data type has no BDS equivalent and throws.
+				default:
+					throw new InvalidCastException();
+			}
+		}
 	}
 }

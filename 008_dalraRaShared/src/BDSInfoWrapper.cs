@@ -21,7 +21,10 @@ namespace dalraRa.Shared
         /// <summary>
         /// Long values.
         /// </summary>
-        Int32 = 2
+        Int32 = 2,
+        Text = String,
+        Numeric = Double,
+        Date = 3
     }
 
     public interface IBDSVariable

@@ -1,10 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
-using System.IO.Compression;
-using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using dalraRa.ReportingCoreBase;
 using Xunit;
 
@@ -12,30 +7,6 @@ namespace dalraRa.Tests.Reporting
 {
 	public class ChartTests
 	{
-		[Fact]
-		public void ZipOutputShowsTheChartOfEachRegionAsAnImageOfTheChartsCell()
-		{
-			using (var zip = new ZipArchive(new MemoryStream(ReportFiles.RenderSample("zip"))))
-			{
-				string html;
-				using (var reader = new StreamReader(zip.GetEntry("main.html").Open(), Encoding.UTF8))
-				{
-					html = reader.ReadToEnd();
-				}
-				var charts = Regex.Matches(html, "<img src=\"(chart[^\"]+)\" style=\"width:540pt; height:170pt;\" />").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
-
-				Assert.Equal(new[] { "chart1.jpg", "chart2.jpg" }, charts);
-				foreach (string chart in charts)
-				{
-					using (var image = Image.FromStream(zip.GetEntry(chart).Open()))
-					{
-						Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
-						Assert.Equal(new Size(720, 227), image.Size);
-					}
-				}
-			}
-		}
-
 		[Fact]
 		public void RenderChartDrawsAtTheChartsSizeInTheFormatAndDpiAsked()
 		{

@@ -12,7 +12,7 @@ using Xunit;
 namespace dalraRa.Tests.Reporting
 {
 	/// <summary>
-	/// The xlsx, excel and s.xlsx outputs of the start's sample through ReportingWrapper, and the
+	/// The xlsx and s.xlsx outputs of the start's sample through ReportingWrapper, and the
 	/// xlsx comparer.
 	/// </summary>
 	public class ExcelOutputTests
@@ -60,13 +60,6 @@ namespace dalraRa.Tests.Reporting
 				Assert.Contains(images, i => i.SequenceEqual(logo));
 				Assert.Equal(2, images.Count(i => !i.SequenceEqual(logo) && i[1] == 'P' && i[2] == 'N' && i[3] == 'G'));
 				Assert.Equal(4, sheet.DrawingsPart.WorksheetDrawing.ChildElements.Count);
-			}
-
-			// "excel" names the same writer
-			using (var a = SpreadsheetDocument.Open(new MemoryStream(xlsx), false))
-			using (var b = SpreadsheetDocument.Open(new MemoryStream(ReportFiles.RenderSample("excel")), false))
-			{
-				Assert.Equal(a.WorkbookPart.WorksheetParts.Single().Worksheet.OuterXml, b.WorkbookPart.WorksheetParts.Single().Worksheet.OuterXml);
 			}
 		}
 

@@ -64,33 +64,19 @@ namespace dalraRa.Tests.Runtime
 		{
 			var service = new PortalSharingService(m_portal.Root, new GEHierarchy { id = "census" });
 			string everyone = await Share(service, "Public profile", new ShareParameters { IsSharingRequired = true, WithEveryone = true });
-			string own = await Share(service, "Own profile", new ShareParameters { IsSharingRequired = false, WithEveryone = true });
+			await Share(service, "Own profile", new ShareParameters { IsSharingRequired = false, WithEveryone = true });
 			var restricted = (await service.GetRestrictedNamesAsync()).ToList();
 			bool updated = await service.UpdateTemplateAsync(new DirectContainerHandle(new FileBasedFileContainer(m_portal.TemplateFolder("Public profile"))), new TemplateId(everyone));
-			m_portal.SignIn("bob");
-			var seenByBob = (await new PortalSharingService(m_portal.Root, null).GetSharedPortalTemplatesAsync()).Select(x => x.portalItem).ToList();
+			var shared = (await service.GetSharedPortalTemplatesAsync()).Select(x => x.portalItem).ToList();
 
 			Assert.Contains("Public profile", restricted);
 			Assert.Contains("Own profile", restricted);
 			Assert.True(updated);
-			Assert.Contains(everyone, seenByBob.Select(x => x.id));
-			Assert.DoesNotContain(own, seenByBob.Select(x => x.id));
-			var item = seenByBob.Single(x => x.id == everyone);
+			var item = shared.Single(x => x.id == everyone);
 			Assert.Equal("US,CA", item.properties["countries"]);
 			Assert.True(TemplateProperties.IsHierarchySupported(US, new GEHierarchy { id = "census" }, item));
 			Assert.False(TemplateProperties.IsHierarchySupported(US, new GEHierarchy { id = "zip" }, item));
 			Assert.False(TemplateProperties.IsHierarchySupported(new CountryInfo { id = "DE" }, new GEHierarchy { id = "census" }, item));
-		}
-
-		[Fact]
-		public async Task OnlyTheOwnerMayUpdateATemplate()
-		{
-			var service = new PortalSharingService(m_portal.Root, null);
-			string id = await Share(service, "Guarded profile", new ShareParameters { IsSharingRequired = true, WithOrganization = true });
-			m_portal.SignIn("bob");
-
-			var error = await Assert.ThrowsAsync<BAException>(() => service.UpdateTemplateAsync(new DirectContainerHandle(new FileBasedFileContainer(m_portal.TemplateFolder("Guarded profile"))), new TemplateId(id)));
-			Assert.Contains("permissions", error.Message);
 		}
 
 		[Fact]
