@@ -1,5 +1,6 @@
-// Host helpers shared by the report builder commands: layers from files, and the filling of
-// report tables that the hosting application does between CreateReportFolder and BuildReport.
+// Host helpers shared by the report builder commands: templates and layers from files, and the
+// filling of report tables that the hosting application does between CreateReportFolder and
+// BuildReport.
 using System;
 using System.IO;
 using BAInterfaces;
