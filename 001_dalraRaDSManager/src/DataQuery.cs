@@ -112,7 +112,7 @@ namespace dalraRa.DSManager
 		}
 
 		/// <summary>
-		/// Returns "" for an unknown layer, an SDC file that was not found or an unsupported
+		/// Returns "" for an unknown dataset or layer, an SDC file that was not found or an unsupported
 		/// workspace type, but null for a BDS file or GDB folder that was not found. Callers must
 		/// handle both.
 		/// </summary>
@@ -121,6 +121,10 @@ namespace dalraRa.DSManager
 			string filePath, fileToSearchExt;
 
 			IDSDataset pDataSet = GetDSDataset(pDataSetID);
+			if (pDataSet == null)
+			{
+				return "";
+			}
 			IDSLayer pDSLayer = GetDSLayerByIDFromDataSet( pLayerID, pDataSet );
 			if( pDSLayer == null)
 			{
@@ -347,11 +351,11 @@ namespace dalraRa.DSManager
 
 			if (pDSLayer.PathType == "Preset")
 			{
-				paths = pDataSet.PresetDataDir;
+				paths = Path.Combine(pDataSet.PresetDataDir, sDBPath);
 
 				// Tests the same subfolder and file under the preset folder. The returned path
-				// leaves out sDBPath, unlike the matches in the loop.
-				string s = Path.Combine(paths, Path.Combine(sDBPath, fileToSearchExt));
+				// includes sDBPath, like the matches in the loop.
+				string s = Path.Combine(paths, fileToSearchExt);
 				if (!File.Exists(s) && !Directory.Exists(s))
 				{
 					paths = "";
@@ -625,8 +629,8 @@ namespace dalraRa.DSManager
 
 		#region Get Datasets
 		/// <summary>
-		/// Returns null for a null ID. The result is passed on to GetDSLayerByIDFromDataSet without
-		/// a null check, and that method reads its Layers.
+		/// Returns null for a null ID. OpenDatasetByDSLayerID passes the result on to
+		/// GetDSLayerByIDFromDataSet without a null check, and that method reads its Layers.
 		/// </summary>
 		private IDSDataset GetDSDataset(object sDataSetID)
 		{		
