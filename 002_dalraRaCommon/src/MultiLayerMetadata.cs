@@ -220,11 +220,12 @@ namespace dalraRa.Common
 				CreationTime = LastModificationTime;
 			}
 
+			TDLayerInfoClass savedTDLayerInfo = tdLayerInfo;
 			if (tdLayerInfo != null)
 			{
-				// Dropping an info block with no datasource keeps an empty TDLayerInfo element out
-				// of the file, and this null is not restored after writing.
-				if (tdLayerInfo.TDLayerDatasource.Trim() == null || tdLayerInfo.TDLayerDatasource.Trim() == "")
+				// Dropping an info block with no elements keeps an empty TDLayerInfo element out
+				// of the file; it is put back after writing.
+				if (tdLayerInfo.tdLayerInfoElements == null || tdLayerInfo.tdLayerInfoElements.Length == 0)
 				{
 					tdLayerInfo = null;
 				}
@@ -259,6 +260,7 @@ namespace dalraRa.Common
 			}
 			finally 
 			{
+				tdLayerInfo = savedTDLayerInfo;
 				if (tw != null) 
 				{
 					tw.Close();
