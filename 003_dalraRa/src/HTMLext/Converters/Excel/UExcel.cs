@@ -167,8 +167,8 @@ namespace HTMLext.Converters.Excel {
     /// <returns>Cell number</returns>
     public int GetPos(ref double offSet) {
       int i = 0;
-      // The index grows by two each pass, so only even-numbered boundaries are tested.
-      for (; i < division.Count - 1; i++, i++) {
+      // The index grows by one each pass, so every boundary is tested.
+      for (; i < division.Count - 1; i++) {
         if (offSet <= division[i + 1]) {
           break;
         }
