@@ -77,6 +77,12 @@ namespace dalraRa.ReportingCore
     {
       sort = report.Clone();
       needSort = sort.MoveToChild("sort", "");
+      if (needSort)
+      {
+        XPathNavigator sortNode = sort.SelectSingleNode("field");
+        if (sortNode != null)
+          sortField = sortNode.GetAttribute("name", "");
+      }
       group = report.Clone();
       needGroup = group.MoveToChild("group", "");
 
