@@ -46,7 +46,9 @@ namespace dalraRa.ReportingCore.Excel
         {
             m_document = document;
             m_workbookPart = m_document.WorkbookPart;
-            m_sharedStringsValues = m_workbookPart.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().ToArray();
+            m_sharedStringsValues = m_workbookPart.SharedStringTablePart != null
+                ? m_workbookPart.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().ToArray()
+                : new SharedStringItem[0];
             var ss = m_workbookPart.WorkbookStylesPart.Stylesheet;
             m_fonts = ss.Fonts.Cast<Font>().ToArray();
             m_styles = ss.CellFormats.Elements<CellFormat>().ToArray();
@@ -82,7 +84,7 @@ namespace dalraRa.ReportingCore.Excel
             
             foreach (var row in rows)
             {
-                int boundaryHeight = PointsToPixels(row.Height);
+                int boundaryHeight = row.Height != null && row.Height.HasValue ? PointsToPixels(row.Height.Value) : heightDefault;
                 rowHeights.Add(new KeyValuePair<int,int>((int)row.RowIndex.Value, boundaryHeight));
             }
             // Rows may be listed out of order, so they are sorted by index before boundaries are
@@ -90,9 +92,8 @@ namespace dalraRa.ReportingCore.Excel
             rowHeights.Sort((x, y) => x.Key.CompareTo(y.Key));
             int virtualY = 0;
             m_virtualSheet.AddRowBoundary(virtualY);
-            // Throws when the sheet has no row elements, because the first entry is read without
-            // checking the list is empty.
-            int lastRow = rowHeights[0].Key;
+            // A sheet with no row elements lays down only the initial boundary.
+            int lastRow = rowHeights.Count > 0 ? rowHeights[0].Key : 0;
             for (int i = 0; i < rowHeights.Count; i++)
             {
                 int currRow = rowHeights[i].Key;
@@ -226,23 +227,24 @@ namespace dalraRa.ReportingCore.Excel
                 result.Width = width;
                 result.Height = height;
             }
-            // Throws when the cell has no style index. The exception is caught by Compare, which
-            // then fails the test.
-            uint styleIdx = m_currentCell.StyleIndex.Value;
+            // A cell without a style index uses the default style 0.
+            uint styleIdx = m_currentCell.StyleIndex != null ? m_currentCell.StyleIndex.Value : 0;
             var style = m_styles[styleIdx];
             if (style.Alignment != null)
             {
                 // Alignment stays at its default when the style has no Alignment element, so base
                 // and test still compare equal in that case.
-                result.Vertical = (VerticalAlignmentValues)(style.Alignment.Vertical);
-                result.Horizontal = (HorizontalAlignmentValues)(style.Alignment.Horizontal);
+                if (style.Alignment.Vertical != null && style.Alignment.Vertical.HasValue)
+                    result.Vertical = (VerticalAlignmentValues)(style.Alignment.Vertical);
+                if (style.Alignment.Horizontal != null && style.Alignment.Horizontal.HasValue)
+                    result.Horizontal = (HorizontalAlignmentValues)(style.Alignment.Horizontal);
             }
             return result;
         }
 
         private void PopulateTextPropertiesFromCurrentCell(XLSXCellProperties.XLSXTextRun textRun)
         {
-            uint styleIdx = m_currentCell.StyleIndex.Value;
+            uint styleIdx = m_currentCell.StyleIndex != null ? m_currentCell.StyleIndex.Value : 0;
             var style = m_styles[styleIdx];
             var font = m_fonts[(int)style.FontId.Value];
             PopulateTextRun(font, textRun);
