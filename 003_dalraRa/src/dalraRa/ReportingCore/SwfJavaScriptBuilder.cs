@@ -131,9 +131,9 @@ function getValue(id, fieldName, recIdx) {
                         if (recSb.Length > 1)
                             recSb.Append(", ");
                         
-                        // rec.GetValue(fr).ToString() throws NullReferenceException when a field
-                        // value is null; no empty-string fallback here.
-                        recSb.Append(String.Format("'{0}':'{1}'", EscapeJsString(fr.Name), EscapeJsString(rec.GetValue(fr).ToString())));
+                        // Field values go through Convert.ToString, so a null field value
+                        // becomes an empty string, as with variables.
+                        recSb.Append(String.Format("'{0}':'{1}'", EscapeJsString(fr.Name), EscapeJsString(Convert.ToString(rec.GetValue(fr)))));
                     }
 					recSb.Append("}");
                     // Record separators use the same trick; the first record goes straight in
