@@ -239,6 +239,7 @@ namespace dalraRa.ReportingCore
             m_hyperlinks = null;
             m_rowBreaks = null;
             m_drawingsPart = null;
+            m_imageSourceCache = new Cache<FileSource, string>(AddImageSource);
 
             m_rowCount = 0;
             m_totalReportY = 0;
