@@ -76,6 +76,7 @@ namespace dalraRa.ReportingCore
                     
                 else if (Output is MemoryOutput)
                     ((MemoryOutput)Output).Save(exporter);
+                exporter = null;
             }
             // Cleared after the document is finalised so a reused writer does not repeat earlier
             // scripts.
@@ -97,6 +98,7 @@ namespace dalraRa.ReportingCore
             if (exporter == null)
             {
                 formatter = TextFormatter.Create();
+                imageCache = new Cache <FileSource, int> (AddImageSource);
                 exporter = new PdfExporter();
                 exporter.Init(); 
                 chartRenderer = new ChartRenderer();
@@ -770,7 +772,7 @@ namespace dalraRa.ReportingCore
                         if (runProperties.HyperlinkUrl != null)
                         {
                             int index = ((ITextSourceIndex)span.Value).TextSourceIndex;
-                            foreach (var bounds in line.GetTextBounds(index, Math.Min(index + span.Value.Length, position)))
+                            foreach (var bounds in line.GetTextBounds(index, Math.Min(span.Value.Length, position - index)))
                             {
                                 Rect r = bounds.Rectangle;
                                 // The hyperlink Y is measured from cellTop, which advances by
@@ -813,9 +815,9 @@ namespace dalraRa.ReportingCore
                 if (top < bottom)
                     break;
 
-                // cellTop advances by the raw line height only for hyperlink placement. Glyph
+                // cellTop advances by the line height only for hyperlink placement. Glyph
                 // placement uses top instead.
-                cellTop += line.Height;
+                cellTop -= Pt.FromPx(line.Height);
             }
             
             // The clip is removed only if this cell installed one, so the clip never leaks into
