@@ -39,7 +39,7 @@ namespace dalraRa.ReportingCore
                             string name = xel.GetAttribute("name");
                             // Layout entries naming a column the table lacks are dropped rather
                             // than emitted empty.
-                            if (!table.Columns.Contains(name))
+                            if (!table.Columns.Contains(name) || taken.Contains(name))
                                 continue;
                             layoutXmlFields.Add(Tuple.Create(name, xel.GetAttribute("value")));
                             taken.Add(name);
@@ -63,6 +63,7 @@ namespace dalraRa.ReportingCore
                                 if (UtilitiesX.InvalidAttName(xa))
                                     xa = fn;
                                 layoutXmlFields.Add(Tuple.Create(fn, xa));
+                                taken.Add(fn);
                             }
                             continue;
                     }                
