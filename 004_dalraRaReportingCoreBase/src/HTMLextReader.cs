@@ -81,14 +81,14 @@ namespace dalraRa.ReportingCoreBase {
 			// is finalized.
 			foreach (var section in reportTemplate.Sections) section.EndInit();
 			// Files older than 10.1 store main table, sort and group on the root element, so a
-			// single default query is built from them here. groupFields and sortings are used as
-			// given and stay null when the file set none.
+			// single default query is built from them here. groupFields and sortings are added
+			// only when the file set them.
 			if (reportTemplate.Version < new Version(10, 1)) { //Create queries from old format (10.0)
 				var query = new ReportDataQuery();
 				query.Name = "default";
 				query.Table = mainTable;
-				query.GroupBy.AddRange(groupFields.Select(f => new FieldReference(mainTable, f)));
-				query.Sortings.AddRange(sortings);
+				if (groupFields != null) query.GroupBy.AddRange(groupFields.Select(f => new FieldReference(mainTable, f)));
+				if (sortings != null) query.Sortings.AddRange(sortings);
 				query.Joins.Add(new DataJoin {Table = "images"});
 				reportTemplate.Queries.Add(query);
 			}
@@ -904,7 +904,7 @@ namespace dalraRa.ReportingCoreBase {
 			if (ReadToDescendant()) {
 				ReadTriggerAndBindings(cell);
 				cellBuilder.Start(cell);
-				ReadCellContent();
+				if (reader.NodeType != XmlNodeType.EndElement) ReadCellContent();
 				}
 			}
 
