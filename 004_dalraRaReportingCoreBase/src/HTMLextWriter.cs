@@ -352,7 +352,7 @@ public class HTMLextWriter : HtmlExt
                             // Details take the maximum level so that every group section after
                             // them falls below maxLevel and is written as a footer.
                             level = int.MaxValue;
-                            output.WriteAttributeString("type", type.ToString());
+                            output.WriteAttributeString("type", SectionType.Details.ToString());
                             break;
 
                         case SectionType.PageHeader:
@@ -517,7 +517,8 @@ public class HTMLextWriter : HtmlExt
         image.Source = savedFile;
 
         output.WriteStartElement("img");
-        output.WriteAttributeString("src", savedFile.FileName);
+        if (savedFile != null)
+            output.WriteAttributeString("src", savedFile.FileName);
 
         if (image.Parent is TableCell == false)
         {
@@ -860,7 +861,8 @@ public class HTMLextWriter : HtmlExt
         swf.Source = source;
 
         output.WriteStartElement("swf");
-        output.WriteAttributeString("src", source.FileName);
+        if (source != null)
+            output.WriteAttributeString("src", source.FileName);
 
         if (swf.Parent is TableCell == false)
         {
