@@ -531,7 +531,7 @@ namespace dalraRa.ReportingRuntime
                     {
                         string zipType = "0";
                         if (zipIndex >= 0)
-                            zipType = ((string)aRow.get_Value(zipIndex));
+                            zipType = Convert.ToString(aRow.get_Value(zipIndex));
                         switch (zipType.Trim())
                         {
                             case "2":
