@@ -675,6 +675,7 @@ namespace dalraRa.ReportingRuntime
                 return false;
 
             m_boundary = new BoundaryInfo();
+            m_isTDLayer = false;
 
             // init additional parameters
             IFeatureLayer boundaryLayer = null;
