@@ -52,6 +52,8 @@ namespace dalraRa.ReportingRuntime
 		/// </summary>
 		public void Init(string folderPath)
 		{
+			if (m_subReportBuilders == null)
+				m_subReportBuilders = new ArrayList();
 			m_subReportBuilders.Clear();
             m_isBuilt = false;
             m_createdFiles = new ESRI.ArcGIS.esriSystem.StrArrayClass();
@@ -214,8 +216,9 @@ namespace dalraRa.ReportingRuntime
 			IReportTableInfo info;
 
 			info = m_templateMeta.GetHeaderTableByProgName(progName);
-			// Header tables are never opened here. A progName whose table was not cached first
-			// through GetDataTable yields null.
+			// The table is opened lazily on first request and reused afterwards.
+			if (m_tableInfo2esriTable.ContainsKey(info) == false)
+				m_tableInfo2esriTable[info] = OpenITable(info);
 			return m_tableInfo2esriTable[info] as ITable;
 		}
 
