@@ -200,9 +200,10 @@ namespace dalraRa.ReportingRuntime
             string regionIDField = "REGION_ID";
             // REGION_ID is not a data field. Taking it out of the requested set keeps it away from
             // the calculation, and it is added to the summary separately below. Because dsInfo is
-            // cached and this removal changes it, a second call with the same boundaries finds
-            // REGION_ID already gone and adds no region ID.
-            bool isRegionIDRequested = dsInfo.standardFields.Remove(regionIDField);
+            // cached and this removal changes it, the request is remembered on calcInfo for later
+            // calls.
+            bool isRegionIDRequested = dsInfo.standardFields.Remove(regionIDField) || calcInfo.IsRegionIDRequested;
+            calcInfo.IsRegionIDRequested = isRegionIDRequested;
             var varNames = calcInfo.VarNames;
             var summaries = new SimpleDemoCalcSummary[geoms.Length];
             for (int i = 0; i < geoms.Length; i++)
@@ -400,6 +401,7 @@ namespace dalraRa.ReportingRuntime
 
         internal DemographicMeta DemographicMeta { get; private set; }
         internal List<string> VarNames { get; private set; }
+        internal bool IsRegionIDRequested { get; set; }
 
         /// <summary>
         /// int.MaxValue means nothing is cached. It can never match a real ID or the int.MinValue
