@@ -55,7 +55,7 @@ namespace dalraRa.ReportingRuntime
 						case DataType.Double:
 							value = DataCollectionsPreviewCalculator.GetPreviewValue();
 							break;
-						case DataType.Int:
+						case DataType.Int32:
 							value = (int)DataCollectionsPreviewCalculator.GetPreviewValue();
 							break;
 						case DataType.String:
