@@ -172,8 +172,8 @@ namespace dalraRa.ReportingRuntime
             // One ID list is reused for all boundaries and cleared before each, so OIDs from a
             // previous area never carry over.
             BAEnumIDsClass oids = new BAEnumIDsClass();
-            IBAStdGeoLevelBasedAreasMethod stdGeoMethod =
-                (IBAStdGeoLevelBasedAreasMethod)this.methodSelector.GetMethod(esriBADemoCalcMethods.esriBADCMStdGeoLevelBasedAreas, true);
+            IBAStdGeoLevelBasedAreasMethod stdGeoMethod = this.needDemoCalc ?
+                (IBAStdGeoLevelBasedAreasMethod)this.methodSelector.GetMethod(esriBADemoCalcMethods.esriBADCMStdGeoLevelBasedAreas, true) : null;
             var fieldNames = demographic.RawFields.Select(f => f.MapTo);
             foreach (IBoundary boundary in this.EnumerateBoundaries2(false, fieldNames))
             {
