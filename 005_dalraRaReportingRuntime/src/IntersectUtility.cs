@@ -1,3 +1,4 @@
+using System;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Display;
@@ -27,7 +28,12 @@ namespace dalraRa.ReportingRuntime
             //  check for the degenerate extent in any of its dimensions
             if (polygonalEnv.Height * polygonalEnv.Width == 0)
             {
-                polygonalEnv.Expand(polygonalEnv.XMin / 100, polygonalEnv.YMin / 100, false);
+                double expandBy = Math.Max(Math.Max(polygonalEnv.Width, polygonalEnv.Height), Math.Max(Math.Abs(polygonalEnv.XMin), Math.Abs(polygonalEnv.YMin))) / 100;
+                if (expandBy == 0)
+                {
+                    expandBy = 1;
+                }
+                polygonalEnv.Expand(expandBy, expandBy, false);
             }
 
             // Expand the extent to form polygon geometry to be used in the spatial filter
