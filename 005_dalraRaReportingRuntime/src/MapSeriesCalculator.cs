@@ -108,9 +108,9 @@ namespace dalraRa.ReportingRuntime
 
     protected override void Dispose(bool disposing)
     {
-      // tempDir is set only in Execute, so disposing before Execute has run would hit a null
-      // reference.
-      tempDir.Dispose();
+      // tempDir is set only in Execute, so it is still null if Execute has not created it.
+      if (tempDir != null)
+        tempDir.Dispose();
       base.Dispose(disposing);
     }
   }
