@@ -230,6 +230,8 @@ namespace dalraRa.ReportingRuntime
                 }
 
                 UserItem item = activeSharedTemplates.FirstOrDefault(x => x.id == portalTemplateId);
+                if (item == null)
+                    continue;
                 // With the alternate URL and no token requirement, the token and portal URL are
                 // placed in the template name itself.
                 string portalTemplateName = arcGISOnlineInfo.OnlineTasksUseAltURL && !arcGISOnlineInfo.OnlineTasksAltURLRequiresToken 
