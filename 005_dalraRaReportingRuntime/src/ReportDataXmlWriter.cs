@@ -188,7 +188,7 @@ namespace dalraRa.ReportingRuntime
             w.WriteElementString("TemplateName", m_templateMeta.TemplateName);
 
             // DataPath names the first table, which is the main data table in both build paths.
-            if (ds.Tables.Count > 0)
+            if (ds != null && ds.Tables.Count > 0)
             {
                 w.WriteElementString("DataPath", ds.Tables[0] != null ? ds.Tables[0].TableName : m_dataTableElementName);
             }
