@@ -1549,8 +1549,8 @@ namespace dalraRa.ReportingRuntime
 		public static IReportMetadata CreateReportFolder(IReportTemplateMetadata templateMeta, string reportFolderPath, string reportFileName, string reportTitle, out List<object> createdFiles)
 		{
 			// createdFiles collects the folder, only when it is created here, and every table
-			// file. Any exception deletes reportFolderPath recursively, even a folder that existed
-			// before the call, and then rethrows.
+			// file. Any exception deletes reportFolderPath recursively when it was created here,
+			// and then rethrows.
 			createdFiles = new List<object>();
 
 			try
@@ -1606,7 +1606,8 @@ namespace dalraRa.ReportingRuntime
 			}
 			catch
 			{
-				Directory.Delete(reportFolderPath, true);
+				if (createdFiles.Contains(reportFolderPath))
+					Directory.Delete(reportFolderPath, true);
 				throw;
 			}
 		}
@@ -2483,12 +2484,12 @@ namespace dalraRa.ReportingRuntime
 					indices[REGION_ID_FIELDNAME] = result.Fields.FindField(outFields.get_Field(flds.FindField(REGION_ID_FIELDNAME)).Name);
 				}
 				
-				for (int i = 0; i < tableFields.Count; i++)
+				for (int i = 0; i < fieldCount; i++)
 				{
 					string fieldName = tableFields.get_item(i).Name;
 					int fieldId = flds.FindField(fieldName);
 					IField fieldInfo = outFields.get_Field(fieldId);
-					indices[fieldName] = result.Fields.FindField(fieldName);
+					indices[fieldName] = result.Fields.FindField(fieldInfo.Name);
 				}
 				
 				#endregion calaculate indices
@@ -2755,7 +2756,11 @@ namespace dalraRa.ReportingRuntime
 							{
 								inFeats = Utilities.GetFeatureCursor(fcIn, useSelectedFeatures, filter);
 
-								envelope = CalculateExtentByFeatureCursor(inFeats);
+								IEnvelope extent = CalculateExtentByFeatureCursor(inFeats);
+								if (envelope == null)
+									envelope = extent;
+								else if (extent != null)
+									envelope.Union(extent);
 							}
 							finally
 							{
@@ -3138,7 +3143,7 @@ namespace dalraRa.ReportingRuntime
 		/// </summary>
 		public static FileContainer GetReportTemplateFiles(IReportTemplateMetadata templateMeta, IReportMetadata reportMeta)
 		{
-			var templateDirectory = new FileBasedFileContainer(templateMeta.FolderPath);
+			var templateDirectory = new FileBasedFileContainer(templateMeta != null ? templateMeta.FolderPath : reportMeta.FolderPath);
 			ReplacingFileContainer replacingFileContainer = null;
 
 			if (templateMeta != null)
@@ -4247,7 +4252,7 @@ namespace dalraRa.ReportingRuntime
 			{
 				// Maybe it was just added ...
 				ReinitCache(DatasetUtilities.CurrentDatasetID);
-				if (!cache.TryGetValue(bdsLayerPath.ToLower(), out mapToHash))
+				if (!s_bds2MaptoFieldsCache.TryGetValue(DatasetUtilities.CurrentDatasetID, out cache) || !cache.TryGetValue(bdsLayerPath.ToLower(), out mapToHash))
 					return null;
 			}
 
@@ -4465,7 +4470,8 @@ namespace dalraRa.ReportingRuntime
 					metadataCache.TryGetValue(templateName, out meta);
 				}
 
-				if (FusionReportMetaHeader.FromDirectory(tmplt).Type != "Business")
+				var header = FusionReportMetaHeader.FromDirectory(tmplt);
+				if (header == null || header.Type != "Business")
 					continue;
 
 				if (meta == null)
