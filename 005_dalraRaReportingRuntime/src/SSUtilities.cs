@@ -80,35 +80,33 @@ namespace dalraRa.ReportingRuntime
             if (newComments != null)
                ((SessionParameters)existSegStudy).Comments = newComments; 
 
-            // The old metadata.xml is removed before the move so the later Serialize writes the
-            // current metadata into the renamed folder.
-            File.Delete(Path.Combine(existSegStudy.FolderPath, "metadata.xml"));
-
             string newFullName = Path.Combine(Directory.GetParent(existSegStudy.FolderPath).FullName, newName);
             string oldFullName = existSegStudy.FolderPath;
-            // The folder is compared as an exact string, so a change of letter case alone counts
+            // The folder is compared ignoring letter case, so a change of letter case alone counts
             // as the same folder and goes through the temp-folder branch.
-            if (oldFullName != newFullName)
+            if (!string.Equals(oldFullName, newFullName, StringComparison.OrdinalIgnoreCase))
             {
                Directory.Move(oldFullName, newFullName);
             }
+            // The old metadata.xml is removed after the move so the later Serialize writes the
+            // current metadata into the renamed folder.
+            File.Delete(Path.Combine(newFullName, "metadata.xml"));
             if (existSegStudy.GenerateContents && tableOfConetnts != null)
                existSegStudy.SubReports.Add(tableOfConetnts);
             // The metadata is written into the target folder before any table copy or case-only
             // rename takes place.
             existSegStudy.Serialize(newFullName);
 
-            if (oldFullName != newFullName)
+            if (!string.Equals(oldFullName, newFullName, StringComparison.OrdinalIgnoreCase))
             {
                 // FIXED ISSUE #46474: Segmentation reports: Not all analysis tables are copied to a Segmentation Study
                 SegStudyMetadata.SetSubReportsTables(existSegStudy);
             }
-            else
+            else if (oldFullName != newFullName)
             {
-                // Moving to the temp folder and back lets a rename that changes only letter case
-                // take effect on a file system that ignores case; it fails if a folder with that
-                // name already exists in the temp path.
-                string sTempPath = Path.Combine(Path.GetTempPath(), Path.GetFileName(oldFullName));
+                // Moving to a temporary folder beside it and back lets a rename that changes only
+                // letter case take effect on a file system that ignores case.
+                string sTempPath = Path.Combine(Directory.GetParent(oldFullName).FullName, Guid.NewGuid().ToString("N"));
                 Directory.Move(oldFullName, sTempPath);
                 Directory.Move(sTempPath, newFullName);
             }
