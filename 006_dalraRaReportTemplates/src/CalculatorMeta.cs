@@ -55,7 +55,7 @@ namespace dalraRa.ReportTemplates
         {
             // Initialize the field collection
             Fields = (CreateFieldCollection());
-            // Every new instance and every clone starts with Python as its script language.
+            // Every new instance starts with Python as its script language; Clone restores the original's.
             ScriptLanguage = ScriptLanguage.Python;
         }
 
@@ -111,9 +111,10 @@ namespace dalraRa.ReportTemplates
         public override object Clone(IDictionary<string, Parameter> parameters)
         {
             var clone = (CalculatorMeta)base.Clone(parameters);
-            // Init also sets ScriptLanguage back to Python, so the clone does not keep the
-            // original's script language.
+            // Init also sets ScriptLanguage back to Python, so the original's script language is
+            // copied back afterwards.
             clone.Init();
+            clone.ScriptLanguage = ScriptLanguage;
             clone.Fields.CopyFrom(Fields, parameters);
             return clone as CalculatorMeta;
         }
@@ -136,7 +137,7 @@ namespace dalraRa.ReportTemplates
             {
                 if (group.TryGetValue(fieldName, out var field))
                 {
-                    if (mark)
+                    if (mark && GetIsReferenced(field) == false)
                     {
                         SetIsReferenced(this, true);
                         SetIsReferenced(field, true);
@@ -158,8 +159,8 @@ namespace dalraRa.ReportTemplates
                                 {
                                     calculator = calculators[fr.Table];
                                 }
-                                // This recursion has no check for already marked fields, so
-                                // references forming a cycle keep calling each other.
+                                // Already marked fields are not followed again, so references
+                                // forming a cycle end the recursion.
                                 calculator.FindReferencedFields(fr.Name, true);
                             }
                         }
