@@ -106,7 +106,11 @@ namespace dalraRa.ReportTemplates
 				if (targetType.IsAssignableFrom(typeof(string)))
 					return s;
 				if (targetType.IsNullable())
+				{
+					if (s == null)
+						return null;
 					targetType = targetType.GetGenericArguments()[0];
+				}
 				// Enum names are parsed case-sensitively; unknown names throw.
 				if (targetType.IsEnum)
 					return Enum.Parse(targetType, s);
@@ -139,11 +143,13 @@ namespace dalraRa.ReportTemplates
 
 			protected override object ConvertFromString(string s, Type targetType)
 			{
-				// Null reads back as an empty array, while an empty string gives a one-element
-				// array parsed from "".
+				// Null reads back as an empty array. An empty string gives a one-element array
+				// parsed from "" for string elements, and an empty array otherwise.
 				if (s == null)
 					return EmptyArray;
 				Type elementType = typeof(T);
+				if (s.Length == 0 && !elementType.IsAssignableFrom(typeof(string)))
+					return EmptyArray;
 				// Splits only on commas not preceded by a backslash.
 				string[] strings = Regex.Split(s, @"(?<!\\)" + comma);
 				int n = strings.Length;
