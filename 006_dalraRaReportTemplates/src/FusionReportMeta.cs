@@ -498,16 +498,15 @@ namespace dalraRa.ReportTemplates
                 {
                     string rangeMin = element.GetAttribute("rangeMin");
                     double doubleRangeMin = 0.0;
-                    // The range values are parsed with the current culture but written with the
-                    // invariant culture, so in a culture that uses a comma decimal separator "1.5"
-                    // may fail to parse; on failure the old value is kept.
-                    if (double.TryParse(rangeMin, out doubleRangeMin))
+                    // The range values are parsed and written with the invariant culture; on
+                    // failure the old value is kept.
+                    if (double.TryParse(rangeMin, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleRangeMin))
                     {
                         RangeMin = doubleRangeMin;
                     }
                     string rangeMax = element.GetAttribute("rangeMax");
                     double doubleRangeMax = 0.0;
-                    if (double.TryParse(rangeMax, out doubleRangeMax))
+                    if (double.TryParse(rangeMax, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleRangeMax))
                     {
                         RangeMax = doubleRangeMax;
                     }
