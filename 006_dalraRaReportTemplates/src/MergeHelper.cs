@@ -20,6 +20,7 @@ namespace dalraRa.ReportTemplates
 		private FusionReportMeta newTargetMeta;
 		private List<ReportDataQuery> addedQueries;
 		private SortedList<int, ReportDataQueryChange> changedQueries;
+		private List<KeyValuePair<ReportDataQuery, DataJoin>> addedJoins;
 
 		private Section[] sourceSections;
 
@@ -111,6 +112,7 @@ namespace dalraRa.ReportTemplates
 
 			addedQueries = new List<ReportDataQuery>(2);
 			changedQueries = new SortedList<int, ReportDataQueryChange>(2);
+			addedJoins = new List<KeyValuePair<ReportDataQuery, DataJoin>>();
 
 			// This Concat is lazy, so queries appended to addedQueries later in the loop are seen
 			// by the following FindTable and FirstOrDefault calls.
@@ -132,7 +134,12 @@ namespace dalraRa.ReportTemplates
 						// Only joins to tables the target query does not already join are added,
 						// so no table is joined twice.
 						var srcJoins = srcDataSource.Joins.Where(sourceJoin => !targetDataSource.Joins.Any(j => (j.Table == sourceJoin.Table)));
+						var joinCount = targetDataSource.Joins.Count;
 						targetDataSource.Joins.AddRange(srcJoins);
+						for (int i = joinCount; i < targetDataSource.Joins.Count; i++)
+						{
+							addedJoins.Add(new KeyValuePair<ReportDataQuery, DataJoin>(targetDataSource, targetDataSource.Joins[i]));
+						}
 					}
 				}
 				else
@@ -146,6 +153,7 @@ namespace dalraRa.ReportTemplates
 					{
 						renameDataSource[srcDataSource.Name] = targetDataSource.Name;
 						targetDataSource.Joins.Add(join);
+						addedJoins.Add(new KeyValuePair<ReportDataQuery, DataJoin>(targetDataSource, join));
 					}
 					else
 					{
@@ -207,17 +215,30 @@ namespace dalraRa.ReportTemplates
 					if (index > newDataSource.GroupBy.Count)
 					{
 						var order = this.target.Queries.IndexOf(newDataSource);
-						var queryChange = new ReportDataQueryChange(
-							newDataSource, newDataSource.Clone());
+						ReportDataQueryChange queryChange;
+						var isNewChange = !changedQueries.TryGetValue(order, out queryChange);
+						if (isNewChange)
+						{
+							queryChange = new ReportDataQueryChange(
+								newDataSource, newDataSource.Clone());
+						}
 						while (index > queryChange.NewQuery.GroupBy.Count)
 						{
 							queryChange.NewQuery.GroupBy.Add(oldDataSource.GroupBy[queryChange.NewQuery.GroupBy.Count]);
 						}
 						// Keyed by position in target.Queries, so DoMerge and UndoMerge can swap
 						// the clone and the original in place.
-						changedQueries.Add(order, queryChange);
+						if (isNewChange)
+						{
+							changedQueries.Add(order, queryChange);
+						}
 					}
 				}
+			}
+
+			foreach (var pair in addedJoins)
+			{
+				pair.Key.Joins.Remove(pair.Value);
 			}
 
 			// Example: target width 800 and source width 400 give a ratio of 2.0, so Left 35
@@ -304,6 +325,10 @@ namespace dalraRa.ReportTemplates
 				target.Queries[item.Key] = item.Value.NewQuery;
 			}
 			target.Queries.AddRange(this.addedQueries);
+			foreach (var pair in addedJoins)
+			{
+				pair.Key.Joins.Add(pair.Value);
+			}
 		}
 
 		public void UndoMerge(object[] dummy)
@@ -318,6 +343,10 @@ namespace dalraRa.ReportTemplates
 				target.Queries[item.Key] = item.Value.OldQuery;
 			}
 			target.Meta = this.oldTargetMeta;
+			for (int i = addedJoins.Count - 1; i >= 0; i--)
+			{
+				addedJoins[i].Key.Joins.Remove(addedJoins[i].Value);
+			}
 			var list = target.Sections;
 			foreach (var item in sourceSections)
 			{
