@@ -249,6 +249,7 @@ namespace dalraRa.ReportTemplates
                     );
             }
 
+            RemoveParameterReferenceListener(property, GetParameterReference(property));
             SetValue(property, r);
             // The change listener on the reference is attached only if someone already listens to
             // this property; AddListener attaches it later otherwise.
@@ -489,16 +490,33 @@ namespace dalraRa.ReportTemplates
                 {
                     writer.WriteStartElement(joinedElementName);
 
-                    // The dependency comparer is not a total order, so only direct reference pairs
-                    // are guaranteed to come out in dependency order; OrderBy is a stable sort, so
-                    // unrelated elements keep their list order.
-                    foreach (MetaElement e in list.OfType<MetaElement>().OrderBy(e => e, new DependencyComparer()))
+                    // The dependency comparer is not a total order, so elements are taken one at a
+                    // time: the first remaining element that references no other remaining element
+                    // comes next, and unrelated elements keep their list order.
+                    foreach (MetaElement e in OrderByDependency(list.OfType<MetaElement>()))
                         e.WriteXml(writer);
 
                     writer.WriteEndElement();
                     continue;
                 }
             }
+        }
+
+        private static List<MetaElement> OrderByDependency(IEnumerable<MetaElement> elements)
+        {
+            List<MetaElement> remaining = new List<MetaElement>(elements);
+            List<MetaElement> result = new List<MetaElement>(remaining.Count);
+            DependencyComparer comparer = new DependencyComparer();
+            while (remaining.Count != 0)
+            {
+                int index = remaining.FindIndex(e => !remaining.Any(o => o != e && comparer.Compare(e, o) > 0));
+                if (index < 0)
+                    index = 0;
+                result.Add(remaining[index]);
+                remaining.RemoveAt(index);
+            }
+
+            return result;
         }
 
         private IEnumerable<KeyValuePair<MetaProperty, object>> GetValuesForSerialization()
