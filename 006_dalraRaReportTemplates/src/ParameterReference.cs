@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using dalraRa.ReportingCoreBase;
 
@@ -250,12 +251,21 @@ namespace dalraRa.ReportTemplates
         }
 
         /// <summary>
-        /// Uses the identity hash, so two references that are equal can have different hashes. This
-        /// breaks the Equals/GetHashCode contract in hash-based collections.
+        /// Combines the parameter's identity hash with the hashes of the path elements, matching
+        /// how Equals compares them.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = RuntimeHelpers.GetHashCode(parameter);
+            if (path != null)
+            {
+                hash = hash * 31 + path.Length;
+                foreach (ParameterPathElement pathElement in path)
+                {
+                    hash = hash * 31 + (pathElement == null ? 0 : pathElement.GetHashCode());
+                }
+            }
+            return hash;
         }
 
         #region ValueChanged event
