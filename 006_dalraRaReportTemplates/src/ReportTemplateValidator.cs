@@ -36,7 +36,7 @@ namespace dalraRa.ReportTemplates
         if (!CalcResults.Any())
           ValidatonResult = ValidationResultCode.Success;
         else
-          ValidatonResult = CalcResults.Min(x => x.Result);
+          ValidatonResult = CalcResults.Max(x => x.Result);
       }
     }
     
@@ -106,7 +106,7 @@ namespace dalraRa.ReportTemplates
     public enum ValidationResultCode
     {
       /// <summary>
-      /// Numeric order is relied on by TemplateValidationResult, which takes the minimum.
+      /// Numeric order is relied on by TemplateValidationResult, which takes the maximum.
       /// </summary>
       Success = 0,
       Warning = 1,
