@@ -110,12 +110,15 @@ namespace dalraRa.ReportTemplates
                 return;
             // Each language has its own reference syntax, so the regex has to match the script's
             // language.
-            Regex regex = Utils.ScriptLanguageFromString(ScriptLanguage) == dalraRa.Shared.ScriptLanguage.Python
+            bool python = Utils.ScriptLanguageFromString(ScriptLanguage) == dalraRa.Shared.ScriptLanguage.Python;
+            Regex regex = python
                 ? ScriptHelper.UsedFieldsRegexPython
                 : ScriptHelper.UsedFieldsRegexVB;
-            // Only references whose captured name equals oldName exactly are rewritten, and each
-            // is rewritten in bracket form.
-            Script = regex.Replace(script, m => m.Groups["name"].Value == oldName ? "[" + newName + "]" : m.Value);
+            // Only references whose captured name equals oldName exactly are rewritten; Python
+            // references keep their own syntax, others are rewritten in bracket form.
+            Script = regex.Replace(script, m => m.Groups["name"].Value != oldName ? m.Value
+                : python ? m.Value.Substring(0, m.Groups["name"].Index - m.Index) + newName + m.Value.Substring(m.Groups["name"].Index + m.Groups["name"].Length - m.Index)
+                : "[" + newName + "]");
         }
     }
 }
