@@ -69,9 +69,9 @@ namespace dalraRa.ReportTemplates
     public override object Clone(IDictionary<string, Parameter> parameters)
     {
       var result = (ScriptsMeta)base.Clone(parameters);
-      // The copy is built for this instance's RawFieldsProperty and then assigned to the clone, so
+      // The copy is built for the clone's RawFieldsProperty and then assigned to the clone, so
       // the clone does not share the field list.
-      var fields = new FieldCollection(this, RawFieldsProperty);
+      var fields = new FieldCollection(result, RawFieldsProperty);
       fields.CopyFrom(RawFields, parameters);
       result.RawFields = fields;
       return result;
