@@ -120,9 +120,12 @@ namespace dalraRa.ReportTemplates
           if (reference.Table == oldName)
           {
             reference.Table = newName;
-            // The match is replaced whole, so the brackets are written back around the rewritten
-            // reference; unmatched references keep their original text.
-            return "[" + reference.ToString() + "]";
+            // Python references keep their own syntax around the rewritten reference; others are
+            // written back in bracket form. Unmatched references keep their original text.
+            var name = replaceMatch.Groups["name"];
+            return language == ScriptLanguage.Python
+              ? replaceMatch.Value.Substring(0, name.Index - replaceMatch.Index) + reference.ToString() + replaceMatch.Value.Substring(name.Index + name.Length - replaceMatch.Index)
+              : "[" + reference.ToString() + "]";
           }
           
           return replaceMatch.Value;
