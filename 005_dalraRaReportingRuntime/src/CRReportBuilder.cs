@@ -62,6 +62,7 @@ namespace dalraRa.ReportingRuntime
 
 		public void CreateReportFolder(string reportFolderPath, string reportFileName, string reportTitle)
 		{
+			bool folderCreated = false;
 			try
 			{
                 // Without Init, nothing is created and no error is raised. Later calls that need
@@ -74,6 +75,7 @@ namespace dalraRa.ReportingRuntime
 					// A newly created folder is recorded so it appears in CreatedFiles.
 					IOUtilities.CreateFoldersChain(reportFolderPath);
 					m_createdFiles.Add(reportFolderPath);
+					folderCreated = true;
 				}
 
 				// create empty tables
@@ -128,9 +130,10 @@ namespace dalraRa.ReportingRuntime
 			}
 			catch (Exception ex)
 			{
-				// On any failure the whole folder is removed, including one that existed before
-				// this call, and then the exception is rethrown.
-				Directory.Delete(reportFolderPath, true);
+				// On any failure a folder that this call created is removed, and then the exception
+				// is rethrown.
+				if (folderCreated)
+					Directory.Delete(reportFolderPath, true);
 				throw ex;
 			}
 		}
