@@ -77,6 +77,13 @@ namespace dalraRa.Tests.ReportModel
 			Assert.Equal("areas.REGION", query.GroupBy.Single().ToString());
 			Assert.Equal("areas.POP", query.Sortings.Single().Field.ToString());
 			Assert.Equal("images", query.Joins.Single().Table);
+
+			// Without sort and group the default query has neither; a cell holding only a trigger
+			// leaves the next cell its own text.
+			var old = Read("<HTMLextReport version=\"10.0\" mainTable=\"areas\"><section type=\"Details\"><table width=\"20\" widths=\"10;10\"><tr height=\"5\">"
+				+ "<td><trigger type=\"OneField\" field=\"areas.POP\"><default><setter property=\"ForeColor\" value=\"#000000\"/></default></trigger></td><td>y</td></tr></table></section></HTMLextReport>");
+			Assert.Empty(old.Queries.Single().GroupBy);
+			Assert.Equal("y", ((TextObject)old.Sections.Single().Table[1, 0].Content).Text);
 		}
 
 		private static ReportTemplate Read(string xml)

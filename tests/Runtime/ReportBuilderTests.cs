@@ -36,6 +36,15 @@ namespace dalraRa.Tests.Runtime
 			Assert.Equal("data.dbf", meta.Tables[0].FileName);
 			Assert.Equal("csv", meta.ExportedReports.Single().Format);
 			Assert.True(builder.IsReportCreated);
+
+			// A report that fails in a folder that was there before leaves the folder's files.
+			string existing = m_folder.Path("Existing");
+			Directory.CreateDirectory(Path.Combine(existing, "metadata.xml"));
+			File.WriteAllText(Path.Combine(existing, "notes.txt"), "mine");
+			var failing = new CRReportBuilder();
+			failing.Init(RuntimeFolder.Template("Population Summary"));
+			Assert.ThrowsAny<System.Exception>(() => failing.CreateReportFolder(existing, "Report.rpt", "Areas"));
+			Assert.True(File.Exists(Path.Combine(existing, "notes.txt")));
 		}
 
 		[Fact]

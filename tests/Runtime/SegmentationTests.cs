@@ -185,6 +185,10 @@ namespace dalraRa.Tests.Runtime
 			Assert.Equal("Golf and boats", (string)written.Element("Comments"));
 			Assert.Equal(new[] { "Leisure profile", "Contents" }, written.Element("SubReports").Elements("SubReport").Select(s => (string)s.Attribute("Title")));
 			Assert.False(SSUtilities.RenameItem(metadata, "", null));
+			// A move that fails leaves the study its metadata.
+			Directory.CreateDirectory(m_folder.Path("taken"));
+			Assert.Throws<BAException>(() => SSUtilities.RenameItem(metadata, "taken", null));
+			Assert.True(File.Exists(Path.Combine(renamed, "metadata.xml")));
 		}
 	}
 }

@@ -66,6 +66,14 @@ namespace dalraRa.Tests.Templates
 			Assert.Equal(new[] { "DISTANCE" }, locator.Fields.Select(f => f.Name));
 			Assert.Empty(locator.StoreFields);
 			Assert.Equal(new[] { "BOUNDARIES", "USE_SELECTED_FEATURES", "DATA", "STORES" }, meta.Parameters.Select(p => p.Name));
+
+			// Script fields that use each other are both kept.
+			meta = FusionReportMeta.Deserialize(Copy("datacollection", "cycle"));
+			var ratios = meta.Calculators["ratios"];
+			ratios.Fields.Add(new ScriptField { Name = "A", Script = "ReturnValue([B])", ScriptLanguage = "VB" });
+			ratios.Fields.Add(new ScriptField { Name = "B", Script = "ReturnValue([A])", ScriptLanguage = "VB" });
+			meta.Purge(new[] { new FieldReference("ratios", "A") }, new string[0]);
+			Assert.Equal(new[] { "A", "B" }, meta.Calculators["ratios"].Fields.Select(f => f.Name));
 		}
 
 		[Fact]

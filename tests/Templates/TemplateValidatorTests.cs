@@ -82,6 +82,9 @@ namespace dalraRa.Tests.Templates
 
 			Assert.Equal(ValidationResultCode.Error, result.ValidatonResult);
 			Assert.Equal("Invalid BDS", result.CalcResults.Single().ErrorDescription);
+			// An error outweighs another calculator's warning.
+			var warning = new ReportTemplateValidator.CalculatorValidationResult(null, new[] { new FieldMeta() }, new ReportTemplateValidator.CalculatorValidationResult.ScriptvalidationInfo[0]);
+			Assert.Equal(ValidationResultCode.Error, new ReportTemplateValidator.TemplateValidationResult(new[] { warning, result.CalcResults.Single() }).ValidatonResult);
 		}
 	}
 }
