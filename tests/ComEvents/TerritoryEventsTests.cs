@@ -10,7 +10,7 @@ namespace dalraRa.Tests.ComEvents
 		[Fact]
 		public void LayerVisibilityReachesTheSubscribedHandler()
 		{
-			// The IID the provider looks up, as its bytes in Interop.TerritoryDesign.cs spell it.
+			// The IID the provider looks up, as its bytes in ILayerEvents_EventProvider.cs spell it.
 			var source = new FakeConnectionPoint(new Guid("BDA426B2-A692-11D2-A300-080009B6F22B"));
 			var provider = new ILayerEvents_EventProvider(source);
 			bool? visible = null;
