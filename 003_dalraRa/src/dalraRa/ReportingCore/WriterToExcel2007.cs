@@ -1061,10 +1061,10 @@ namespace dalraRa.ReportingCore
             // 100000 / 1440 = 69, which is 0.69 inches.
             PageMargins pageMargins = new PageMargins()
             {
-                Left = (margins.Left * 100 / 1440) / 100.0,
-                Right = (margins.Right * 100 / 1440) / 100.0,
-                Top = (margins.Top * 100 / 1440) / 100.0,
-                Bottom = (margins.Bottom * 100 / 1440) / 100.0,
+                Left = (margins.Left * 100 / Twips.PerInch) / 100.0,
+                Right = (margins.Right * 100 / Twips.PerInch) / 100.0,
+                Top = (margins.Top * 100 / Twips.PerInch) / 100.0,
+                Bottom = (margins.Bottom * 100 / Twips.PerInch) / 100.0,
                 Header = 0.0,
                 Footer = 0.0
             };

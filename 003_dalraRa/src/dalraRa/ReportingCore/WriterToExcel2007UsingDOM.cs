@@ -929,10 +929,10 @@ namespace dalraRa.ReportingCore
             // multiply-then-divide by 100 does the division in integers, so the result is
             // truncated to hundredths of an inch. For example, a margin of 1000 twips gives
             // 1000*100/1440 = 69, which becomes 0.69.
-            double left = margin.Left *100/ 1440 / 100.0;
-            double right = margin.Right * 100 / 1440 / 100.0;
-            double top = margin.Top * 100 / 1440 / 100.0;
-            double bottom = margin.Bottom * 100 / 1440 / 100.0;
+            double left = margin.Left *100 / Twips.PerInch / 100.0;
+            double right = margin.Right * 100 / Twips.PerInch / 100.0;
+            double top = margin.Top * 100 / Twips.PerInch / 100.0;
+            double bottom = margin.Bottom * 100 / Twips.PerInch / 100.0;
             PageMargins pageMargins = new PageMargins() 
             { 
                 Left = left, 
