@@ -33,7 +33,7 @@ namespace dalraRa.ReportingCore.Excel
         // Fills stylesheet
         private Fills m_fills;
 
-        private Dictionary<string, string> m_megres = new Dictionary<string, string>();
+        private Dictionary<string, string> m_merges = new Dictionary<string, string>();
 
         private Dictionary<string, Fill> m_color2Fill = new Dictionary<string, Fill>();
         private Dictionary<string, uint> m_color2FillIdx = new Dictionary<string, uint>();
@@ -127,7 +127,7 @@ namespace dalraRa.ReportingCore.Excel
             foreach(var merge in m_worksheetPart.Worksheet.Descendants<MergeCell>())
             {
                 var refs = merge.Reference.Value.Split(':');
-                m_megres[refs[0]] = refs[1];
+                m_merges[refs[0]] = refs[1];
             }
         }
 
@@ -212,7 +212,7 @@ namespace dalraRa.ReportingCore.Excel
             int width, height;
             m_virtualSheet.GetExcelCellBoundaries(refs, out result.X, out result.Y, out width, out height);
             string refMerge;
-            if (m_megres.TryGetValue(refs, out refMerge))
+            if (m_merges.TryGetValue(refs, out refMerge))
             {
                 int x, y, w, h;
                 m_virtualSheet.GetExcelCellBoundaries(refMerge, out x, out y, out w, out h);
