@@ -147,8 +147,8 @@ namespace dalraRa.ReportingCoreBase
 
 		private void SetTriggerValue(string key, string value)
 		{
-			// A trigger is built only when none of this kind exists yet; an existing one is left
-			// as it is.
+			// A trigger is built only when none of this kind exists yet; an existing one gets the
+			// value in the key's case.
 			OneFieldTrigger trigger = this.Trigger as OneFieldTrigger;
 			if (trigger == null)
 			{
@@ -160,6 +160,10 @@ namespace dalraRa.ReportingCoreBase
 				// The new trigger watches this object's own field.
 				trigger.Field = Field;
 				Trigger = trigger;
+			}
+			else
+			{
+				trigger.AddSetter(key, new Setter(ValueProperty, value));
 			}
 		}
 

@@ -52,8 +52,9 @@ namespace dalraRa.ReportingRuntime
                 String name = field.Name;
                 String summName = field.MapTo;
                 IBDSSummarization4 summ = summs.GetSum(summName);
-                // Unlike the report calculator, a missing summarization is not checked here.
-                outputTable.Columns.AddNew(name, ReportFrameworkUtilities.GetDataType(summ.Type));
+                // Unlike the report calculator, a missing summarization is not checked here;
+                // REGION_ID, which is no summarization, holds text.
+                outputTable.Columns.AddNew(name, summName == "REGION_ID" ? DataType.String : ReportFrameworkUtilities.GetDataType(summ.Type));
 
                 this.AddUsedStandardField(summName, summs, standardFields);
             }

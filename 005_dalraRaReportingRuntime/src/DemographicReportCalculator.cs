@@ -113,8 +113,14 @@ namespace dalraRa.ReportingRuntime
             BDSSummarizationCollection summs = demographic.Data.GetDesktopReference().Summarizations;
             foreach (FieldMeta fm in fields)
             {
-                // Every report field must map to a known summarization; a missing one stops the
-                // whole report with a user-facing message instead of producing an empty column.
+                // REGION_ID is no summarization: AddCalculatedFields adds its text per area.
+                if (fm.MapTo == "REGION_ID")
+                {
+                    outputTable.Columns.AddNew(fm.Name, DataType.String);
+                    continue;
+                }
+                // Every other report field must map to a known summarization; a missing one stops
+                // the whole report with a user-facing message instead of producing an empty column.
                 IBDSSummarization4 summ = summs.GetSum(fm.MapTo);
                 if (summ == null)
                 {

@@ -17,7 +17,8 @@ namespace dalraRa.ReportingRuntime
     class LocatorCalculator : AnalysisBasedCalculator
     {
         /// <summary>
-        /// Set in CreateFunction and read in OnExecuted. It stays 0 when there is no points filter.
+        /// Set in CreateFunction and read in OnExecuted. It stays the default units unless a Distance
+        /// points filter gives its own.
         /// </summary>
         int distanceUnits;
 
@@ -53,10 +54,10 @@ namespace dalraRa.ReportingRuntime
             function.Businesses = meta.Points.GetFeatureLayer();
 
             var pointsFilter = meta.PointsFilter;
+            // Default units apply unless a Distance filter supplies its own.
+            distanceUnits = (int) WizardUtilities.GetDefaultUnits();
             if (pointsFilter != null)
             {
-                // Default units apply unless a Distance filter supplies its own.
-                distanceUnits = (int) WizardUtilities.GetDefaultUnits();
                 switch (pointsFilter.Type)
                 {
                     case LocatorPointsFilterType.Distance:
@@ -108,7 +109,7 @@ namespace dalraRa.ReportingRuntime
             }
             function.TableFields = fields;
 
-            // Set even without a points filter, in which case it is 0.
+            // Set even without a points filter, in which case the default units apply.
             function.DistanceUnit = distanceUnits;
             function.AddDistanceBack = false;
 

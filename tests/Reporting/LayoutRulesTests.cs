@@ -99,14 +99,16 @@ namespace dalraRa.Tests.Reporting
 		{
 			string template = ReportFiles.Template(Query, Section("Details", "", "288",
 				Row("12", "<d f=\"V\" m=\"#,##0.0\" />|<d f=\"V\" decimals=\"2\" thousands=\"false\" />|<d f=\"V\" decimals=\"0\" symbol=\"currency\" />"
-					+ "|<d f=\"R\" decimals=\"1\" symbol=\"percent\" />|<d f=\"R\" m=\"0.0%\" />|<d f=\"V\" lessThanZero=\"neg\" />"
+					+ "|<d f=\"R\" decimals=\"1\" symbol=\"percent\" />|<d f=\"R\" m=\"0.0%\" />|<d f=\"V\" lessThanZero=\"neg\" equalToZero=\"zero\" />"
 					+ "|<d f=\"V\" decimals=\"2\" thousands=\"false\"><script>[V] / [R]</script></d>")));
-			var data = ReportFiles.Data("t", new object[] { "V", "R" }, new object[] { 12345.678, 0.26 }, new object[] { -2.0, 4.0 });
+			var data = ReportFiles.Data("t", new object[] { "V", "R" }, new object[] { 12345.678, 0.26 }, new object[] { -2.0, 4.0 }, new object[] { 0.0, 1.0 });
 
 			var lines = ReportFiles.Render(template, data, "csv").Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
 			Assert.Equal("\"12,345.7|12345.68|$12,346|0.3%|26.0%|12345.678|47483.38\",", lines[0]);
 			Assert.Equal("\"-2.0|-2.00|-$2|4.0%|400.0%|neg|-0.50\",", lines[1]);
+			// A field with both trigger texts keeps each one.
+			Assert.Equal("\"0.0|0.00|$0|1.0%|100.0%|zero|0.00\",", lines[2]);
 		}
 
 		[Fact]

@@ -27,6 +27,8 @@ namespace dalraRa.Tests.Runtime
 			var demographics = (DemographicMeta)meta.Calculators["demographics"];
 			demographics.UnionBy = "STORE_ID";
 			demographics.RawFields.Add(new FieldMeta { Name = "STORE", MapTo = "STORE_ID" });
+			// REGION_ID is no summarization of the data; each area gets its region's ID, none here.
+			demographics.Fields.Add(new FieldMeta { Name = "REGION", MapTo = "REGION_ID" });
 
 			ReportDataTable table = Run(meta).Tables["demographics"];
 
@@ -34,6 +36,7 @@ namespace dalraRa.Tests.Runtime
 			Assert.Equal(new object[] { 13500.0, 9000.0, 4500.0 }, Column(table, "TOTPOP"));
 			Assert.Equal(new object[] { "S1", "S2", "S3" }, Column(table, "STORE"));
 			Assert.Equal(new object[] { null, "S2_1", "S3_1" }, Column(table, "AREA_ID"));
+			Assert.Equal(new object[] { "", "", "" }, Column(table, "REGION"));
 		}
 
 		[Fact]

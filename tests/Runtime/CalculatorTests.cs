@@ -74,6 +74,13 @@ namespace dalraRa.Tests.Runtime
 			{
 				Directory.Delete(folder, true);
 			}
+
+			// A locator without a points filter measures in the default units.
+			FusionReportMeta nearest = Fusion("nearest");
+			var locator = (LocatorMeta)nearest.Calculators["nearest"];
+			locator.PointsFilter = null;
+			Run(nearest);
+			Assert.Equal("Miles", locator.DistanceAlias);
 		}
 
 		[Fact]

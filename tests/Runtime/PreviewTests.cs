@@ -34,12 +34,15 @@ namespace dalraRa.Tests.Runtime
 		[Fact]
 		public void EachCalculatorFillsItsTableWithSampleRows()
 		{
-			ReportDataSource data = new DesktopPreviewService().CalculatePreview(Template("preview").Meta);
+			FusionReportMeta meta = Template("preview").Meta;
+			((DemographicMeta)meta.Calculators["demographics"]).Fields.Add(new FieldMeta { Name = "REGION", MapTo = "REGION_ID" });
+			ReportDataSource data = new DesktopPreviewService().CalculatePreview(meta);
 
 			Assert.Equal(new[] { 3, 3, 3, 3, 3, 3, 5, 3, 5 },
 				new[] { "headers", "demographics", "collections", "images", "stdgeo", "points", "nearest", "ratios", "notes" }.Select(t => data.Tables[t].Rows.Count));
 			ReportDataTable demographics = data.Tables["demographics"];
 			Assert.Equal(DataType.Double, demographics.Columns["TOTPOP"].Type);
+			Assert.Equal(DataType.String, demographics.Columns["REGION"].Type);
 			Assert.Equal(new[] { "1_1", "1_2", "1_3" }, Enumerable.Range(0, 3).Select(i => demographics.Rows[i].GetValue("AREA_ID")));
 			// Each file of the map series is the placeholder picture.
 			var image = (FileSource)data.Tables["images"].Rows[2].GetValue("ImagePath");
